@@ -1,0 +1,26 @@
+using Framework.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CoinsLabel : MonoBehaviour
+{
+	public Text coinsLabel;
+
+	/// <summary>
+	/// Shows the stored count at start, then whatever value the shop event passes.
+	/// </summary>
+	private void Start()
+	{
+		// Display current coins
+		coinsLabel.text = MonoSingleton<PlayerData>.Instance.data.coins.ToString();
+
+		// Add callback
+		ShopManager.onCoinChangeHandler += OnCoinChange;
+	}
+
+	// Update coin label when we receive coins
+	private void OnCoinChange( int coins )
+	{
+		coinsLabel.text = coins.ToString();
+	}
+}

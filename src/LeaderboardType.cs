@@ -1,0 +1,10 @@
+/// <summary>
+/// Leaderboard scopes: by group or by school, each optionally split by content.
+/// </summary>
+public enum LeaderboardType
+{
+    GroupLeaderboard,
+    GroupLeaderboardByContent,
+    SchoolLeaderboard,
+    SchoolLeaderboardByContent
+}

@@ -1,0 +1,173 @@
+using Framework.Utils;
+using MiniJSON;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class OfflineCall
+{
+    public string service;
+    public List<OfflineCallParam> parameters = new List<OfflineCallParam>();
+}
+
+[System.Serializable]
+public class OfflineCallParam
+{
+    public string key;
+    public string value;
+}
+
+public class QueueManager : MonoSingleton<QueueManager>
+{
+
+    public bool connectionAvailable = true;
+
+    public List<OfflineCall> calls = new List<OfflineCall>();
+
+    void Start()
+    {
+        // An empty string means no queue was saved, and it yields an empty list.
+        string jsonCalls = PlayerPrefs.GetString("offlineCalls", "");
+        calls = ReadJsonString(jsonCalls);
+
+        if (calls == null)
+        {
+            calls = new List<OfflineCall>();
+        }
+    }
+
+    public IEnumerator CheckInternetConnection()
+    {
+        // Reachability is tested by fetching a public page. Any error marks the connection as
+        // unavailable.
+        WWW www = new WWW("http://google.com");
+        yield return www;
+        if (www.error != null)
+        {
+            Debug.Log(www.error);
+            connectionAvailable = false;
+        }
+        else
+        {
+            connectionAvailable = true;
+
+            // Log in again before replaying the queue. Calls are sent only if this login succeeds.
+            MonoSingleton<RequestsManager>.Instance.StudentLogin(MonoSingleton<PlayerData>.Instance.data.name, MonoSingleton<PlayerData>.Instance.data.password, MonoSingleton<PlayerData>.Instance.data.code);
+
+            // The login runs elsewhere, so poll busy once per frame until it finishes.
+            while (RequestsManager.Instance.busy)
+            {
+                yield return null;
+            }
+
+            if (RequestsManager.Instance.success)
+            {
+                foreach (OfflineCall call in calls)
+                {
+                    // Sending does not dequeue a call. It stays saved until RemoveOfflineCall
+                    // runs.
+                    RequestsManager.Instance.SendOfflineCall(call);
+                }
+            }
+
+        }
+    }
+
+    public void AddOfflineCall(OfflineCall call)
+    {
+        calls.Add(call);
+
+        string jsonCalls = ConvertToJsonString(calls);
+        // Every change rewrites the whole queue to PlayerPrefs so it survives an app restart.
+        PlayerPrefs.SetString("offlineCalls", jsonCalls);
+
+        RequestsManager.Instance.success = true;
+    }
+
+    public IEnumerator RemoveOfflineCallCoroutine(OfflineCall call)
+    {
+        yield return new WaitForSeconds(1.5f);
+        RemoveOfflineCall(call);
+    }
+
+    public void RemoveOfflineCall(OfflineCall call)
+    {
+        // Remove matches by reference, so pass an instance taken from calls.
+        calls.Remove(call);
+
+        string jsonCalls = ConvertToJsonString(calls);
+        PlayerPrefs.SetString("offlineCalls", jsonCalls);
+    }
+
+    private List<OfflineCall> ReadJsonString(string callsString)
+    {
+        List<OfflineCall> callsList = new List<OfflineCall>();
+
+        if (!callsString.Equals(""))
+        {
+            // Objects stored as quoted string values are unquoted here so they parse as JSON
+            // objects. This is why value is read with ToString.
+            callsString = callsString.Replace("\"{", "{").Replace("}\"", "}");
+            Debug.Log(callsString);
+            Dictionary<string, object> json = (Dictionary<string, object>)Json.Deserialize(callsString);
+
+            // The expected shape mirrors ConvertToJsonString:
+            // {"Calls":{"OfflineCall":[{"service":..,"params":[{"key":..,"value":..}]}]}}.
+            List<object> calls = (List<object>)((Dictionary<string, object>)json["Calls"])["OfflineCall"];
+            foreach (Dictionary<string, object> call in calls)
+            {
+                OfflineCall callInst = new OfflineCall();
+                callInst.service = (string)(call["service"]);
+
+                List<object> parameters = (List<object>)(call["params"]);
+                foreach (Dictionary<string, object> parameter in parameters)
+                {
+                    OfflineCallParam paramInst = new OfflineCallParam();
+                    paramInst.key = (string)parameter["key"];
+                    paramInst.value = parameter["value"].ToString();
+
+                    callInst.parameters.Add(paramInst);
+                }
+
+                callsList.Add(callInst);
+            }
+        }
+
+        return callsList;
+    }
+
+    private string ConvertToJsonString(List<OfflineCall> offlineCalls)
+    {
+        string jsonString = "{\"Calls\":{";
+
+        jsonString += "\"OfflineCall\":[";
+        foreach (OfflineCall call in offlineCalls)
+        {
+            jsonString += "{";
+            jsonString += "\"service\":\"" + call.service + "\",";
+            jsonString += "\"params\":";
+
+            jsonString += "[";
+            foreach (OfflineCallParam parameter in call.parameters)
+            {
+                jsonString += "{\"key\":\"" + parameter.key + "\",";
+                jsonString += "\"value\":\"" + parameter.value + "\"},";
+            }
+            // This drops the comma after the last parameter. With no parameters the string ends in
+            // "[" and nothing is removed.
+            jsonString = jsonString.TrimEnd(',');
+            jsonString += "]";
+
+            jsonString += "},";
+        }
+        // An empty queue gives {"Calls":{"OfflineCall":[]}}.
+        jsonString = jsonString.TrimEnd(',');
+        jsonString += "]";
+
+        jsonString += "}}";
+
+        return jsonString;
+    }
+
+}

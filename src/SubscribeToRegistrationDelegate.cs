@@ -1,0 +1,36 @@
+using UnityEngine;
+using Framework.UI;
+
+public class SubscribeToRegistrationDelegate : MonoBehaviour
+{
+    public ModifiablePanelBounced panel;
+    [SerializeField]
+    PanelBase gelPanel;
+
+    /// <summary>
+    /// Subscribing in Awake and removing in OnDestroy keeps the error modal listening while the
+    /// object is inactive.
+    /// </summary>
+    void Awake()
+    {
+        ConnectionDelegate.onLoginFailedHandler += ShowModal;
+        ConnectionDelegate.onRegistrationFailedHandler += ShowModal;
+    }
+
+    void OnDestroy()
+    {
+        ConnectionDelegate.onLoginFailedHandler -= ShowModal;
+        ConnectionDelegate.onRegistrationFailedHandler -= ShowModal;
+    }
+
+    /// <summary>
+    /// Login and registration failures both show the same modal, together with the gel panel behind
+    /// it.
+    /// </summary>
+    void ShowModal(string message)
+    {
+        panel.SetText(message);
+        panel.Show();
+        gelPanel.Show();
+    }
+}
