@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ExerciseBatteryTests : EngineTest
+{
+    static Lesson LoadLesson()
+    {
+        var lesson = (Lesson)ScriptableObject.CreateInstance(typeof(Lesson));
+        JsonUtility.FromJsonOverwrite(@"{""key"":""M1"",""exercise"":[
+            {""id"":""a"",""level"":1},{""id"":""b"",""level"":2},{""id"":""c"",""level"":2},{""id"":""d"",""level"":1}]}", lesson);
+        return lesson;
+    }
+
+    [Fact]
+    public void BatteryOfALevelServesItsExercisesUntilAllAreAnswered()
+    {
+        Lesson lesson = LoadLesson();
+        Random.InitState(7);
+        // As GameManager.GetBattery builds it: every exercise of the lesson, the chosen level, shuffled.
+        var battery = new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 2, true);
+
+        Assert.NotEmpty(battery.battery);
+        Assert.All(battery.battery, e => Assert.Equal(2, e.level));
+        var served = battery.battery.Select(_ => { Exercise e = battery.GetExercise(); battery.AnsweredExercise(); return e.id; });
+        Assert.Equal(battery.battery.Select(e => e.id).OrderBy(id => id), served.ToList().OrderBy(id => id));
+        Assert.True(battery.isAnswered);
+        Assert.Null(battery.GetExercise());
+    }
+
+    [Fact]
+    public void LevelZeroTakesEveryExerciseAndRepeatsTheUnansweredInOrder()
+    {
+        Lesson lesson = LoadLesson();
+        var battery = new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 0, true);
+
+        string[] round = Enumerable.Range(0, 4).Select(_ => battery.GetExercise().id).ToArray();
+        Assert.Equal(new[] { "a", "b", "c", "d" }, round.OrderBy(id => id));
+        Assert.Equal(round[0], battery.GetExercise().id);
+        Assert.False(battery.isAnswered);
+    }
+}
