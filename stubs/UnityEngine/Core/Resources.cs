@@ -1,5 +1,8 @@
-// Stand-in for Unity's UnityEngine.Resources: Load answers from a registry that the host fills (Resources.Register).
+// Stand-in for Unity's UnityEngine.Resources: Load answers from a registry that the host fills (Resources.Register), and, as
+// Unity does for the files of a Resources folder, gives the text files of the program's Resources folder as TextAssets.
+using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -10,7 +13,16 @@ namespace UnityEngine
         /// <summary>Host-facing: makes an asset loadable under a path.</summary>
         public static void Register(string path, Object asset) { registry[path] = asset; }
 
-        public static Object Load(string path) { return registry.TryGetValue(path, out Object asset) ? asset : null; }
+        public static Object Load(string path)
+        {
+            if (registry.TryGetValue(path, out Object asset)) return asset;
+            foreach (string extension in new[] { ".txt", ".json", ".csv", ".xml", ".bytes" })
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
+                if (File.Exists(file)) return registry[path] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
 
         public static T Load<T>(string path) where T : Object
         {

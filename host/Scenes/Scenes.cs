@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Host.Scenes
+{
+    /// <summary>The scenes the game loads by name, each with the builder that plays the part of its scene file.</summary>
+    public static class Scenes
+    {
+        public const string TeacherMenu = "TeacherMenu";
+        public const string StudentMenu = "StudentMenu";
+
+        public static void RegisterAll()
+        {
+            Engine.RegisterScene(LandingScene.Name, LandingScene.Build);
+        }
+    }
+}
