@@ -54,6 +54,14 @@ namespace Framework.Tweening
         /// <summary>
         /// Runs the tween on the owner's coroutines, so the owner's StopAllCoroutines stops it.
         /// </summary>
+        public static IEnumerator TweenVector3(MonoBehaviour owner, Vector3 from, Vector3 to, float duration, float delay, ETweenType type, SimpleDelegate<Vector3> onUpdate, SimpleDelegate onEnd = null, bool unscaledTime = true)
+        {
+            return owner.TweenFloat(0, 1, duration, delay, type, value => onUpdate(Vector3.LerpUnclamped(from, to, value)), onEnd, unscaledTime);
+        }
+
+        /// <summary>
+        /// Runs the tween on the owner's coroutines, so the owner's StopAllCoroutines stops it.
+        /// </summary>
         public static IEnumerator TweenFloat(this MonoBehaviour owner, float from, float to, float duration, float delay, ETweenType type, SimpleDelegate<float> onUpdate, SimpleDelegate onEnd = null, bool unscaledTime = true)
         {
             IEnumerator tween = TweenFloat(from, to, duration, delay, type, onUpdate, onEnd, unscaledTime);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Framework.Pooling;
 
 namespace Framework.Utils
 {
@@ -11,6 +12,7 @@ namespace Framework.Utils
         protected Transform _CachedTransform;
         protected RectTransform _CachedRectTransform;
         protected AudioSource _CachedAudioSource;
+        protected PoolManaged _CachedPoolManaged;
 
         public virtual Transform CachedTransform
         {
@@ -39,6 +41,16 @@ namespace Framework.Utils
                 if (_CachedAudioSource == null)
                     _CachedAudioSource = GetComponent<AudioSource>();
                 return _CachedAudioSource;
+            }
+        }
+
+        public virtual PoolManaged CachedPoolManaged
+        {
+            get
+            {
+                if (_CachedPoolManaged == null)
+                    _CachedPoolManaged = GetComponent<PoolManaged>();
+                return _CachedPoolManaged;
             }
         }
     }

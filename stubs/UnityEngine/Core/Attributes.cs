@@ -1,4 +1,4 @@
-// Stand-in for Unity's inspector and component attributes. SerializeField and RequireComponent are read by the engine;
+// Stand-in for Unity's inspector and component attributes and ISerializationCallbackReceiver. SerializeField and RequireComponent are read by the engine;
 // the others only describe the inspector.
 using System;
 
@@ -38,6 +38,13 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    }
+
+    /// <summary>Lets a type keep what Unity can't serialize (a dictionary...) in serialized fields, around each copy.</summary>
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
     }
 
     [AttributeUsage(AttributeTargets.Class)]

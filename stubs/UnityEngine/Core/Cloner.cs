@@ -111,8 +111,10 @@ namespace UnityEngine
 
         internal static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
         {
+            (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (FieldInfo f in SerializedFields(source.GetType()))
                 f.SetValue(target, Copy(f.GetValue(source), f.FieldType, map, depth, false));
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         /// <summary>Gives the serialized fields that hold null the empty value that Unity's deserialization gives them.</summary>

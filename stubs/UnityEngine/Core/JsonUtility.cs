@@ -77,6 +77,7 @@ namespace UnityEngine
                 }
             }
             Cloner.Normalize(target);
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static object Read(JToken token, Type type, object existing)
@@ -129,6 +130,7 @@ namespace UnityEngine
                 return;
             }
             if (value == null) value = Cloner.Copy(null, type, null, depth, false);
+            (value as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             text.Append('{');
             int n = 0;
             foreach (FieldInfo f in Cloner.SerializedFields(type))

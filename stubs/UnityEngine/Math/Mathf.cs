@@ -32,6 +32,9 @@ namespace UnityEngine
             return value > max ? max : value;
         }
 
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 
         public static bool Approximately(float a, float b)
