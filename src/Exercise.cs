@@ -70,9 +70,9 @@ public class Exercise
         AddKey("id",            ref id,         info);
         AddKey("mechanic",      ref mechanic,   info);
         AddKey("difficulty",    ref difficulty, info);
-        // A numeric value that is not boxed as an int fails the type check, and level stays
-        // unchanged.
-        AddKey("level",         ref level,      info);
+        long jsonLevel = level;
+        AddKey("level",         ref jsonLevel,  info);
+        level = (int)jsonLevel;
         AddKey("question",      ref question,   info);
         AddKey("image",         ref image,      info);
         AddKey("aux1",          ref aux1,       info);

@@ -10,6 +10,7 @@ namespace Host.Scenes
 
         public static void RegisterAll()
         {
+            Assets.RegisterAll();
             Engine.RegisterScene(LandingScene.Name, LandingScene.Build);
         }
     }
