@@ -1,26 +1,8 @@
-// Stand-in for the global SerializableDictionary asset (not RotaryHeart's): a dictionary that Unity's serialization
-// (Instantiate, JsonUtility) copies through two serialized lists of its keys and values.
+// Stand-in for the global SerializableDictionary asset (not RotaryHeart's): the same serializable dictionary, under the
+// name its callers use.
 using System;
-using System.Collections.Generic;
-using UnityEngine;
 
 [Serializable]
-public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, ISerializationCallbackReceiver
+public class SerializableDictionary<TKey, TValue> : RotaryHeart.Lib.SerializableDictionary.SerializableDictionaryBase<TKey, TValue>
 {
-    [SerializeField] private List<TKey> keys = new List<TKey>();
-    [SerializeField] private List<TValue> values = new List<TValue>();
-
-    public void OnBeforeSerialize()
-    {
-        keys = new List<TKey>(Keys);
-        values = new List<TValue>(Values);
-    }
-
-    public void OnAfterDeserialize()
-    {
-        Clear();
-        if (keys == null || values == null) return;
-        for (int i = 0; i < keys.Count && i < values.Count; i++)
-            if (keys[i] != null) this[keys[i]] = values[i];
-    }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(call);
         }
 
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
         protected void InvokePersistent(object[] eventArgs)
         {

@@ -71,12 +71,6 @@ namespace UnityEngine
             return Clamp(t - Floor(t / length) * length, 0f, length);
         }
 
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
-        }
-
         // Shortest signed difference between two angles in degrees, in [-180, 180].
         public static float DeltaAngle(float current, float target)
         {

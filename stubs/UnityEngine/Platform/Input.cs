@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return Valid(button) && held[button]; }
         public static bool GetMouseButtonDown(int button) { return Valid(button) && down[button]; }
-        public static bool GetMouseButtonUp(int button) { return Valid(button) && up[button]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
         static bool Valid(int button) { return button >= 0 && button < 3; }

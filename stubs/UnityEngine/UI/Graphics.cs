@@ -49,8 +49,6 @@ namespace UnityEngine.UI
 
     public class Shadow : BaseMeshEffect
     {
-        [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
     }
 
     public class Outline : Shadow { }
