@@ -15,5 +15,6 @@ public enum GameState
     Lose,
     Countdown,
     Intro,
-    Loot
+    Loot,
+    None
 }

@@ -74,7 +74,7 @@ public class LeaderboardPanel : MonoBehaviour
     return res;
   }
 
-  public bool TryGetDelta(int index, ref float delta)
+  public bool TryGetDelta(int index, out float delta)
   {
     delta = 0;
     if (_leaderboard == null) return false;

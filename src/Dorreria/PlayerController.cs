@@ -44,6 +44,8 @@ namespace Dorreria {
         _rightAnswers = value;
       }
     }
+    [SyncVar] public string team;
+    [SyncVar] public Color color;
     [SyncVar] int _wrongAnswers;
     public int wrongAnswers {
       get {

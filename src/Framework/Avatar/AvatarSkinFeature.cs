@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Framework.Avatar
 {
     /// <summary>
-    /// One part of an avatar's skin that can be coloured, with the range of colours the picker offers:
+    /// One part of an avatar's skin that can be coloured (and has variations), with the range of colours the picker offers:
     /// hue steps between hueMin and hueMax (each nudged by hueAdjustmemts), saturation and value steps,
     /// and greys.
     /// </summary>
@@ -12,6 +12,7 @@ namespace Framework.Avatar
     {
         public string name;
         public Color Color = Color.white;
+        public int variation;
         public bool allowSetColor = true;
 
         public int hueSteps = 8;

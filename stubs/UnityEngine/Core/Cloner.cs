@@ -118,10 +118,10 @@ namespace UnityEngine
         }
 
         /// <summary>Gives the serialized fields that hold null the empty value that Unity's deserialization gives them.</summary>
-        internal static void Normalize(object target)
+        internal static void Normalize(object target, bool strings = true)
         {
             foreach (FieldInfo f in SerializedFields(target.GetType()))
-                if (f.GetValue(target) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+                if (f.GetValue(target) == null && !typeof(Object).IsAssignableFrom(f.FieldType) && (strings || f.FieldType != typeof(string)))
                     f.SetValue(target, Copy(null, f.FieldType, null, 0, false));
         }
 

@@ -34,6 +34,9 @@ namespace UnityEngine
         /// <summary>Engine parts that keep state between frames (input...) clear it here.</summary>
         internal static event Action Resetting;
 
+        /// <summary>A scene's builder has run (its objects are awake): engine parts that wait for a load (networking) go on.</summary>
+        internal static event Action<string> SceneLoaded;
+
         public static bool QuitRequested { get; internal set; }
 
         public static IReadOnlyList<GameObject> Objects { get { return SceneObjects().ToList(); } }
@@ -75,6 +78,7 @@ namespace UnityEngine
                 Resume();
             }
             SceneManager.activeSceneName = name;
+            SceneLoaded?.Invoke(name);
         }
         #endregion
 
@@ -199,6 +203,7 @@ namespace UnityEngine
                     if (!b.awoken)
                     {
                         b.awoken = true;
+                        (b as IEngineAwake)?.EngineAwake();
                         Messages.Send(b, "Awake");
                     }
                     CallOnEnable(b);
@@ -265,5 +270,12 @@ namespace UnityEngine
             target.destroyed = true;
         }
         #endregion
+    }
+
+    /// <summary>An engine component that sets itself up when it wakes, just before the game's Awake (the engine's classes declare
+    /// no Unity message, so that the game's subclasses can declare their own).</summary>
+    internal interface IEngineAwake
+    {
+        void EngineAwake();
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.JsonUtility, with Unity's rules: public and [SerializeField] fields only (no properties,
 // dictionaries or other generic types than List<T>), nested [Serializable] types, arrays and lists, enums as numbers, no null
-// strings, lists or plain objects, null for empty input, ArgumentException for bad JSON. Parsing hands on to Newtonsoft.Json.
+// lists or plain objects (a string the JSON leaves out stays as the object had it), null for empty input, ArgumentException for
+// bad JSON. Parsing hands on to Newtonsoft.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -76,13 +77,14 @@ namespace UnityEngine
                     // A value of the wrong kind leaves the field as it was.
                 }
             }
-            Cloner.Normalize(target);
+            Cloner.Normalize(target, false);
             (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static object Read(JToken token, Type type, object existing)
         {
-            if (token.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (token.Type == JTokenType.Null && type == typeof(string)) return null;
+            if (token.Type == JTokenType.Null) return Read(new JObject(), type, null);
             if (type == typeof(string)) return token.Type == JTokenType.String ? (string)token : token.ToString(Formatting.None);
             if (type.IsEnum) return Enum.ToObject(type, Convert.ToInt64(((JValue)token).Value, CultureInfo.InvariantCulture));
             if (type.IsPrimitive) return Convert.ChangeType(((JValue)token).Value, type, CultureInfo.InvariantCulture);

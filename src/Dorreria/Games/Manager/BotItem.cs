@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dorreria.Games.Manager
+{
+  /// <summary>
+  /// A row of the simulation panel for one simulated player.
+  /// </summary>
+  public class BotItem : MonoBehaviour
+  {
+  }
+}
