@@ -542,8 +542,8 @@ public class GameManager : MonoBehaviour
     #region AUDIOS & TIME SCALE
     private void ManageTime()
     {
-        // Start and Pause freeze Time.timeScale; every other state sets it back to 1.
-        if (state == GameState.Start || state == GameState.Pause)
+        // Pause freezes Time.timeScale; every other state sets it back to 1.
+        if (state == GameState.Pause)
         {
             Time.timeScale = 0;
             return;

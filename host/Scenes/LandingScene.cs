@@ -12,7 +12,7 @@ namespace Host.Scenes
 
         public static void Build()
         {
-            new GameObject("Localization", typeof(LocalizationManager));
+            Managers.Build();
             var landing = new GameObject("Landing").AddComponent<Landing>();
             Transform canvas = Ui.Canvas("Canvas").transform;
 
@@ -48,7 +48,7 @@ namespace Host.Scenes
         }
 
         /// <summary>The transition that fades in at start and slides out before a scene change, with its loading prefab.</summary>
-        static UIFade Fade(Transform canvas)
+        public static UIFade Fade(Transform canvas)
         {
             GameObject loader = Engine.CreatePrefab("Loader");
             loader.tag = "Loader";

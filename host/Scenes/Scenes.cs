@@ -12,6 +12,8 @@ namespace Host.Scenes
         {
             Assets.RegisterAll();
             Engine.RegisterScene(LandingScene.Name, LandingScene.Build);
+            Engine.RegisterScene(SimulationMenuScene.Name, SimulationMenuScene.Build);
+            Engine.RegisterScene(RaceScene.Name, RaceScene.Build);
         }
     }
 }

@@ -76,7 +76,6 @@ namespace Dorreria.Race
                     ship.AddPlayer(player);
                 ships[teams[i].alias] = ship;
                 energy[teams[i].alias] = 0;
-                GameManager.Instance.SetProgress(teams[i].alias, 0);
             }
             GameInfo info = GameManager.Instance.info;
             timed = info != null && info.useTimer;

@@ -48,5 +48,32 @@ namespace Dorreria.Games.Manager
 
     private bool giveRandomAnswers;
     #endregion
+
+    #region GameEvents Methods
+    /// <summary>
+    /// Each player that joins gets a row, from which the teacher answers for that player.
+    /// </summary>
+    protected override void PlayerAdded(PlayerController player)
+    {
+      if (itemsPool == null)
+      {
+        itemsPool = PoolManager.CreatePoolForPrefab(itemPrefab);
+        itemsList = new List<BotItem>();
+      }
+      BotItem item = itemsPool.SpawnAt(Vector3.zero, Quaternion.identity, container).GetComponent<BotItem>();
+      item.SetUp(player);
+      itemsList.Add(item);
+    }
+
+    protected override void PlayerDeleted(PlayerController player)
+    {
+      BotItem item = itemsList != null ? itemsList.Find(x => x.player == player) : null;
+      if (item != null)
+      {
+        item.GetComponent<PoolManaged>().Despawn();
+        itemsList.Remove(item);
+      }
+    }
+    #endregion
   }
 }
