@@ -222,6 +222,8 @@ namespace Host.Scenes
                 .Set("winnerPanel", winner).Set("podiumPanel", podium).Set("lootPanel", loot).Set("mvpPanel", mvp)
                 .Set("chooseThemePanel", Panel<PanelBase>("Choose Theme", root)).Set("leaderboardPanel", leaderboard)
                 .Set("fadePanel", LandingScene.Fade(root));
+            // The game manager shows the teacher's canvas; a student's pad never does.
+            canvas.SetActive(false);
             return canvas;
         }
 

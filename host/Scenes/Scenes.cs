@@ -14,6 +14,8 @@ namespace Host.Scenes
             Engine.RegisterScene(LandingScene.Name, LandingScene.Build);
             Engine.RegisterScene(SimulationMenuScene.Name, SimulationMenuScene.Build);
             Engine.RegisterScene(RaceScene.Name, RaceScene.Build);
+            Engine.RegisterScene(TeacherMenu, TeacherMenuScene.Build);
+            Engine.RegisterScene(StudentMenu, StudentMenuScene.Build);
         }
     }
 }

@@ -244,7 +244,7 @@ namespace UnityEngine.Networking
         {
             if (t.IsEnum) t = Enum.GetUnderlyingType(t);
             return t == typeof(bool) || t == typeof(byte) || t == typeof(int) || t == typeof(uint) || t == typeof(float) || t == typeof(string)
-                || t == typeof(byte[]) || t == typeof(Vector3) || t == typeof(Quaternion) || Generated(t).write != null && Generated(t).read != null;
+                || t == typeof(byte[]) || t == typeof(Vector3) || t == typeof(Quaternion) || t == typeof(Color) || Generated(t).write != null && Generated(t).read != null;
         }
 
         internal static void Write(NetworkWriter w, Type t, object value)
@@ -263,6 +263,14 @@ namespace UnityEngine.Networking
             else if (t == typeof(byte[])) w.WriteBytesAndSize((byte[])value, ((byte[])value)?.Length ?? 0);
             else if (t == typeof(Vector3)) w.Write((Vector3)value);
             else if (t == typeof(Quaternion)) w.Write((Quaternion)value);
+            else if (t == typeof(Color))
+            {
+                var c = (Color)value;
+                w.Write(c.r);
+                w.Write(c.g);
+                w.Write(c.b);
+                w.Write(c.a);
+            }
             else Generated(t).write.Invoke(null, new[] { w, value });
         }
 
@@ -278,6 +286,7 @@ namespace UnityEngine.Networking
             if (t == typeof(byte[])) return r.ReadBytesAndSize();
             if (t == typeof(Vector3)) return r.ReadVector3();
             if (t == typeof(Quaternion)) return r.ReadQuaternion();
+            if (t == typeof(Color)) return new Color(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
             try
             {
                 return Generated(t).read.Invoke(null, new object[] { r });

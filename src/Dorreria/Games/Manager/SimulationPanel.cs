@@ -51,8 +51,16 @@ namespace Dorreria.Games.Manager
 
     #region GameEvents Methods
     /// <summary>
-    /// Each player that joins gets a row, from which the teacher answers for that player.
+    /// Each player in the game gets a row, from which the teacher answers for that player.
     /// </summary>
+    protected override void OnEnable()
+    {
+      base.OnEnable();
+      if (GameManager.Instance)
+        foreach (PlayerController player in GameManager.Instance.playersList)
+          PlayerAdded(player);
+    }
+
     protected override void PlayerAdded(PlayerController player)
     {
       if (itemsPool == null)
@@ -60,6 +68,8 @@ namespace Dorreria.Games.Manager
         itemsPool = PoolManager.CreatePoolForPrefab(itemPrefab);
         itemsList = new List<BotItem>();
       }
+      if (itemsList.Exists(x => x.player == player))
+        return;
       BotItem item = itemsPool.SpawnAt(Vector3.zero, Quaternion.identity, container).GetComponent<BotItem>();
       item.SetUp(player);
       itemsList.Add(item);

@@ -7,8 +7,8 @@ namespace Dorreria.Menu.Teacher
     using UnityEngine.UI;
 
     /// <summary>
-    /// The teacher's menu: one panel at a time, from the login through the group, the lesson and the
-    /// level to the start of the class session.
+    /// The teacher's menu, where the user acts as a teacher: one panel at a time, from the login
+    /// through the group, the lesson and the level to the start of the class session.
     /// </summary>
     public class TeacherMenu : MonoBehaviour
     {
@@ -34,6 +34,7 @@ namespace Dorreria.Menu.Teacher
 
         void Start()
         {
+            PlayerData.Instance.data.kind = UserKind.TEACHER;
             if (MatchMaker.Instance)
                 MatchMaker.Instance.game = game;
             ShowOtherPanel(firstPanel);

@@ -4,8 +4,8 @@ namespace Dorreria.Menu.Teacher
     using UnityEngine.UI;
 
     /// <summary>
-    /// A tile of one of the lesson panel's three columns. Choosing it sets its column's key on the
-    /// panel; the info button shows the lesson's information.
+    /// A tile of one of the lesson panel's three columns, named by its key. Choosing it sets its
+    /// column's key on the panel; the info button shows the lesson's information.
     /// </summary>
     public class ThemePanelItem : MonoBehaviour
     {
@@ -23,7 +23,7 @@ namespace Dorreria.Menu.Teacher
 
         public void Init(string key, string label, string subLabel, ChooseLessonPanel panel)
         {
-            this.key = key;
+            this.key = name = key;
             this.label.text = label;
             this.subLabel.text = subLabel;
             this.panel = panel;

@@ -1,0 +1,39 @@
+using Dorreria;
+using Dorreria.Networking;
+using Framework.UI;
+using Framework.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host.Scenes
+{
+    /// <summary>What the two menu scenes share: the network object (kept across scenes), the game starter and the dialog.</summary>
+    public static class Menus
+    {
+        /// <summary>The network manager with its match maker (LAN), which finds or announces the class session.</summary>
+        public static void Network()
+        {
+            var network = new GameObject("Network", typeof(PlayerNetwork), typeof(MatchMaker));
+            network.GetComponent<MatchMaker>().Set("games", new System.Collections.Generic.List<GameInfo> { Assets.Race });
+        }
+
+        public static void Starter()
+        {
+            new GameObject("Game Starter").AddComponent<GameStarter>().Set("_gameInfo", Assets.Race);
+        }
+
+        /// <summary>The dialog that shows the texts by code, with its accept button.</summary>
+        public static void Dialog(Transform canvas)
+        {
+            var panel = RaceScene.Panel<PanelBase>("Dialog", canvas);
+            var dialog = new GameObject("Dialog Manager").AddComponent<DialogManager>();
+            dialog.Set("panel", panel).Set("message", Ui.Text("Message", panel.transform, ""));
+            Ui.Button("Accept", panel.transform, "Aceptar", dialog, nameof(DialogManager.Accept));
+        }
+
+        public static InputField Input(string name, Transform parent)
+        {
+            return Ui.Add<InputField>(name, parent);
+        }
+    }
+}

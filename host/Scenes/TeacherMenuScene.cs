@@ -1,0 +1,82 @@
+using Dorreria.Menu.Teacher;
+using Framework.Pooling;
+using Framework.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host.Scenes
+{
+    /// <summary>
+    /// The teacher's menu: login, the group (class), the lesson in three columns (subject, grade, lesson), the level, and
+    /// the start of the class session.
+    /// </summary>
+    public static class TeacherMenuScene
+    {
+        public static void Build()
+        {
+            Managers.Build();
+            Menus.Network();
+            Menus.Starter();
+            Transform canvas = Ui.Canvas("Canvas").transform;
+            var menu = canvas.gameObject.AddComponent<TeacherMenu>();
+
+            var login = RaceScene.Panel<PanelBase>("Login", canvas);
+            menu.Set("emailInput", Menus.Input("Email", login.transform)).Set("passwordInput", Menus.Input("Password", login.transform));
+            Ui.Button("Enter", login.transform, "Entrar", menu, nameof(TeacherMenu.Login));
+
+            var level = RaceScene.Panel<ChooseLevelPanel>("Level", canvas);
+            var lessons = LessonsPanel(canvas, menu, level);
+
+            var groups = RaceScene.Panel<TeacherChooseGroupPanel>("Groups", canvas);
+            var dropdown = Ui.Add<Dropdown>("Group", groups.transform);
+            dropdown.Set("m_CaptionText", Ui.Text("Caption", dropdown.transform, ""));
+            dropdown.onValueChanged.Wire(groups, nameof(TeacherChooseGroupPanel.DropdownValueChanged), dropdown);
+            groups.Set("groupsDropdown", dropdown).Set("placeHolder", Ui.Node("Place Holder", groups.transform))
+                .Set("continueButton", Ui.Button("Continue", groups.transform, "Continuar", menu, nameof(TeacherMenu.ShowOtherPanel), lessons));
+
+            var slider = Ui.Add<Slider>("Slider", level.transform);
+            slider.Set("m_MaxValue", 3f).Set("m_WholeNumbers", true);
+            slider.onValueChanged.Wire(level, nameof(ChooseLevelPanel.ChangeValue));
+            var levelButtons = new Button[4];
+            for (int i = 0; i < levelButtons.Length; i++)
+                levelButtons[i] = Ui.Button("Level " + i, level.transform, i == 0 ? "Todos" : "Nivel " + i, level, nameof(ChooseLevelPanel.ChangeValue), i);
+            level.Set("levelSlider", slider).Set("levelButtons", levelButtons);
+            Ui.Button("Start", level.transform, "Comenzar", lessons, nameof(ChooseLessonPanel.StartGame));
+
+            menu.Set("game", Assets.Race).Set("firstPanel", login).Set("groupsPanel", groups);
+            Menus.Dialog(canvas);
+        }
+
+        /// <summary>The lesson panel: three columns of tiles, each column filtering the next, and the lesson's information.</summary>
+        static ChooseLessonPanel LessonsPanel(Transform canvas, TeacherMenu menu, PanelBase level)
+        {
+            var panel = RaceScene.Panel<ChooseLessonPanel>("Lessons", canvas);
+            var info = RaceScene.Panel<PanelBase>("Info", panel.transform);
+            panel.Set("continueButton", Ui.Button("Continue", panel.transform, "Continuar", menu, nameof(TeacherMenu.ShowOtherPanel), level))
+                .Set("infoModal", info).Set("infoGel", RaceScene.Panel<PanelBase>("Gel", panel.transform)).Set("chooseLevelPanel", level)
+                .Set("lessonLabel", Ui.Text("Lesson", info.transform, "")).Set("objectiveLabel", Ui.Text("Objective", info.transform, ""))
+                .Set("subjectLabel", Ui.Text("Subject", info.transform, ""));
+            Ui.Button("Close", info.transform, "Cerrar", panel, nameof(ChooseLessonPanel.HideInfo));
+            panel.Set("first", Column(panel, "Subjects", 1, Lesson.Param.SUBJECT, Lesson.Param.SUBJECT, Lesson.Param.NONE))
+                .Set("second", Column(panel, "Grades", 2, Lesson.Param.GRADE, Lesson.Param.GRADE, Lesson.Param.NONE))
+                .Set("third", Column(panel, "Titles", 3, Lesson.Param.KEY, Lesson.Param.TITLE, Lesson.Param.AXIS));
+            return panel;
+        }
+
+        /// <summary>One column: its tiles' prefab (a button that chooses the tile, another that shows the lesson's information).</summary>
+        static object Column(ChooseLessonPanel panel, string name, int column, Lesson.Param key, Lesson.Param label, Lesson.Param subLabel)
+        {
+            GameObject tile = Prefabs.Pooled(name + " Tile");
+            var item = tile.AddComponent<ThemePanelItem>();
+            item.Set("column", column).Set("label", Ui.Text("Label", tile.transform, "")).Set("subLabel", Ui.Text("Sub Label", tile.transform, ""))
+                .Set("highlight", Ui.Node("Highlight", tile.transform));
+            Ui.Button("Choose", tile.transform, "", item, nameof(ThemePanelItem.Choose));
+            Ui.Button("Info", tile.transform, "i", item, nameof(ThemePanelItem.ShowInfo));
+
+            object value = System.Activator.CreateInstance(typeof(ChooseLessonPanel).GetNestedType("Column", System.Reflection.BindingFlags.NonPublic));
+            value.Set("key", key).Set("labelType", label).Set("subLabelType", subLabel).Set("sort", Lesson.Param.ORDER)
+                .Set("container", Ui.Node(name, panel.transform).transform).Set("prefab", tile.GetComponent<PoolManaged>());
+            return value;
+        }
+    }
+}
