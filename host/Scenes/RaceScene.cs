@@ -113,7 +113,7 @@ namespace Host.Scenes
             var gameCanvas = canvas.AddComponent<GameCanvas>();
             gameCanvas.labelsRoot = Ui.Add<LabelsPanel>("Labels", root).Set("labelPrefab", Prefabs.Label()).transform;
 
-            var simulation = Panel<SimulationPanel>("Simulation", root, false);
+            var simulation = Panel<SimulationPanel>("Simulation", root, Dorreria.PlayerNetwork.Instance);
             GameObject botRow = Prefabs.Pooled("Bot");
             botRow.AddComponent<BotItem>().Set("nameLabel", Ui.Text("Name", botRow.transform, ""));
             Ui.Button("Right", botRow.transform, "Correcta", botRow.GetComponent<BotItem>(), nameof(BotItem.Answer), true);

@@ -16,6 +16,7 @@ namespace Host.Scenes
             Engine.RegisterScene(RaceScene.Name, RaceScene.Build);
             Engine.RegisterScene(TeacherMenu, TeacherMenuScene.Build);
             Engine.RegisterScene(StudentMenu, StudentMenuScene.Build);
+            Engine.RegisterScene(PadScene.Name, PadScene.Build);
         }
     }
 }

@@ -22,5 +22,5 @@ public abstract class EngineTest : IDisposable
         for (float t = 0; t < seconds; t += step) Engine.Step(step);
     }
 
-    public void Dispose() { Engine.Reset(); }
+    public virtual void Dispose() { Engine.Reset(); }
 }

@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -40,11 +41,16 @@ namespace UnityEngine.Networking
             socket.NoDelay = true;
             stream = socket.GetStream();
             events.Enqueue(new NetEvent(NetEventType.Connect, this, null));
-            Receive();
+            Task.Run(Receive);
         }
 
         /// <summary>A client's connection: connects in the background, then says so (or that it is disconnected) in the queue.</summary>
-        internal async void Connect(IPAddress host, int port)
+        internal void Connect(IPAddress host, int port)
+        {
+            Task.Run(() => ConnectAsync(host, port));
+        }
+
+        async Task ConnectAsync(IPAddress host, int port)
         {
             socket = new TcpClient(AddressFamily.InterNetwork) { NoDelay = true };
             try
@@ -59,10 +65,10 @@ namespace UnityEngine.Networking
             }
             if (closed) return;
             events.Enqueue(new NetEvent(NetEventType.Connect, this, null));
-            Receive();
+            await Receive();
         }
 
-        async void Receive()
+        async Task Receive()
         {
             try
             {

@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -46,7 +47,8 @@ namespace UnityEngine.Networking
             socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             socket.Client.Bind(new IPEndPoint(IPAddress.Any, m_BroadcastPort));
             isClient = running = true;
-            Receive(socket);
+            UdpClient client = socket;
+            Task.Run(() => Receive(client));
             Engine.FrameStarted += Tick;
             return true;
         }
@@ -61,7 +63,7 @@ namespace UnityEngine.Networking
 
         public virtual void OnReceivedBroadcast(string fromAddress, string data) { }
 
-        async void Receive(UdpClient client)
+        async Task Receive(UdpClient client)
         {
             try
             {

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine.Networking.Match;
 
 namespace UnityEngine.Networking
@@ -53,11 +54,11 @@ namespace UnityEngine.Networking
             listenPort = port;
             events = new ConcurrentQueue<NetEvent>();
             active = true;
-            Accept(socket, events);
+            Task.Run(() => Accept(socket, events));
             return true;
         }
 
-        static async void Accept(TcpListener socket, ConcurrentQueue<NetEvent> queue)
+        static async Task Accept(TcpListener socket, ConcurrentQueue<NetEvent> queue)
         {
             try
             {
