@@ -24,6 +24,16 @@ public class SimulationRaceTests : EngineTest
 
     static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
 
+    /// <summary>Presses each panel's Next button in turn.</summary>
+    static void Next(params string[] panels)
+    {
+        foreach (string panel in panels)
+        {
+            Commands.Execute("click Canvas/" + panel + "/Next");
+            Run(1f);
+        }
+    }
+
     /// <summary>The rows of the simulated players of a team, from which the teacher answers for them.</summary>
     static BotItem[] Team(string alias) { return Object.FindObjectsOfType<BotItem>().Where(b => b.player.team == alias).ToArray(); }
 
@@ -143,8 +153,7 @@ public class SimulationRaceTests : EngineTest
     {
         AzulWins();
         Run(6f);
-        Commands.Execute("click Canvas/Winner/Next");
-        Run(1f);
+        Next("Winner");
         Assert.True(Active("Canvas/Podium"));
         Assert.Equal(new[] { "90", "60", "0", "0", "" }, Enumerable.Range(1, 5).Select(i => Text("Podium/Loot " + i)));
         Assert.Equal(4, Object.FindObjectOfType<PodiumManager>().GetAvatars().Count(a => a.gameObject.activeSelf));
@@ -155,10 +164,7 @@ public class SimulationRaceTests : EngineTest
     {
         AzulWins();
         Run(6f);
-        Commands.Execute("click Canvas/Winner/Next");
-        Run(1f);
-        Commands.Execute("click Canvas/Podium/Next");
-        Run(1f);
+        Next("Winner", "Podium");
         Assert.True(Active("Canvas/MVP"));
         Assert.Equal("9 correctas", Text("Canvas/MVP/Right"));
         Assert.Equal("90 gemas", Text("Canvas/MVP/Points"));
@@ -169,12 +175,7 @@ public class SimulationRaceTests : EngineTest
     {
         AzulWins();
         Run(6f);
-        Commands.Execute("click Canvas/Winner/Next");
-        Run(1f);
-        Commands.Execute("click Canvas/Podium/Next");
-        Run(1f);
-        Commands.Execute("click Canvas/MVP/Next");
-        Run(1f);
+        Next("Winner", "Podium", "MVP");
         Assert.True(Active("Canvas/Loot/Number 3"));
         Run(4f);
         Assert.Equal(GameState.Loot, GameManager.Instance.state);

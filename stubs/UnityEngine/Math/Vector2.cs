@@ -54,38 +54,12 @@ namespace UnityEngine
             return new Vector2(a.x * b.x, a.y * b.y);
         }
 
+        // The spring of Vector3.SmoothDamp in the plane.
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        // Same spring as Mathf.SmoothDamp, on both axes at once; maxSpeed limits the length of the change.
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            if (deltaTime <= 0f)
-            {
-                return current;
-            }
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector2 originalTarget = target;
-            Vector2 change = current - target;
-            float maxChange = maxSpeed * smoothTime;
-            if (change.sqrMagnitude > maxChange * maxChange)
-            {
-                change = change.normalized * maxChange;
-            }
-            target = current - change;
-            Vector2 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector2 output = target + (change + temp) * exp;
-            if (Dot(originalTarget - current, output - originalTarget) > 0f)
-            {
-                output = originalTarget;
-                currentVelocity = (output - originalTarget) / deltaTime;
-            }
+            Vector3 velocity = currentVelocity;
+            Vector3 output = Vector3.SmoothDamp(current, target, ref velocity, smoothTime);
+            currentVelocity = velocity;
             return output;
         }
 

@@ -3,6 +3,7 @@ namespace Dorreria.Menu.Student
     using System.Collections;
     using Dorreria.Networking;
     using Framework.UI;
+    using Framework.Utils;
     using UnityEngine;
     using UnityEngine.UI;
 
@@ -10,20 +11,8 @@ namespace Dorreria.Menu.Student
     /// The student's menu: one panel at a time, for registering or logging in with the class code,
     /// and then joining the class session.
     /// </summary>
-    public class StudentMenu : MonoBehaviour
+    public class StudentMenu : MonoSingleton<StudentMenu>
     {
-        static StudentMenu instance;
-
-        public static StudentMenu Instance
-        {
-            get
-            {
-                if (instance == null)
-                    instance = FindObjectOfType<StudentMenu>();
-                return instance;
-            }
-        }
-
         public PanelBase loginPanel;
         public PanelBase registrationPasswordPanel;
 

@@ -3,6 +3,7 @@ namespace Dorreria.Menu.Teacher
     using System.Collections;
     using Dorreria.Networking;
     using Framework.UI;
+    using Framework.Utils;
     using UnityEngine;
     using UnityEngine.UI;
 
@@ -10,20 +11,8 @@ namespace Dorreria.Menu.Teacher
     /// The teacher's menu, where the user acts as a teacher: one panel at a time, from the login
     /// through the group, the lesson and the level to the start of the class session.
     /// </summary>
-    public class TeacherMenu : MonoBehaviour
+    public class TeacherMenu : MonoSingleton<TeacherMenu>
     {
-        static TeacherMenu instance;
-
-        public static TeacherMenu Instance
-        {
-            get
-            {
-                if (instance == null)
-                    instance = FindObjectOfType<TeacherMenu>();
-                return instance;
-            }
-        }
-
         [SerializeField] GameInfo game;
         [SerializeField] PanelBase firstPanel;
         [SerializeField] PanelBase groupsPanel;
