@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -173,17 +174,31 @@ namespace Host
             return PathOf(a.target) + " = " + slider.value.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Presses on the object, moves to the target's centre and releases there.</summary>
+        /// <summary>Presses on the object, moves to the target's centre and releases there half a second later, so what
+        /// follows the pointer gets there.</summary>
         static string Drag((GameObject source, string targetPath) a)
         {
             GameObject target = Find(a.targetPath);
             PointerEventData down = Pointer(a.source), up = Pointer(target);
             Input.PressMouse(down.position);
+            Input.PressMouse(up.position);
             ExecuteEvents.ExecuteHierarchy(a.source, down, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, up, ExecuteEvents.pointerEnterHandler);
-            Input.ReleaseMouse(up.position);
-            ExecuteEvents.ExecuteHierarchy(a.source, up, ExecuteEvents.pointerUpHandler);
+            var hold = new GameObject("Drag").AddComponent<Hold>();
+            hold.StartCoroutine(hold.Release(a.source, up));
             return "dragged " + PathOf(a.source) + " to " + PathOf(target);
+        }
+
+        /// <summary>A drag's press held over its target until the release.</summary>
+        class Hold : MonoBehaviour
+        {
+            public IEnumerator Release(GameObject source, PointerEventData up)
+            {
+                yield return new WaitForSecondsRealtime(0.5f);
+                Input.ReleaseMouse(up.position);
+                if (source) ExecuteEvents.ExecuteHierarchy(source, up, ExecuteEvents.pointerUpHandler);
+                Destroy(gameObject);
+            }
         }
 
         /// <summary>A press and release on the object: its pointer handlers and the mouse as the game polls it.</summary>

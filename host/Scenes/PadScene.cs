@@ -11,7 +11,7 @@ namespace Host.Scenes
     /// The student's pad, loaded over the game scene for the local player: the pad's screens for each state of the game,
     /// the answer pads of the exercises' mechanics, the feedback, the closet and the loot chest.
     /// </summary>
-    public static class PadScene
+    public static partial class PadScene
     {
         public const string Name = "HUDSelector";
 
@@ -21,7 +21,12 @@ namespace Host.Scenes
             var pad = canvas.gameObject.AddComponent<PadCanvas>();
             var manager = new GameObject("Pad Manager").AddComponent<PadManager>();
             Transform pads = Ui.Node("Pads", canvas).transform;
-            new GameObject("HUD Selector").AddComponent<HUDSelector>().Set("root", pads).Set("_padPrefabs", new AnswerPanel[] { MultipleChoice() });
+            new GameObject("HUD Selector").AddComponent<HUDSelector>().Set("root", pads).Set("_padPrefabs", new AnswerPanel[]
+            {
+                MultipleChoice<MultipleChoiceAnswerPanel>("Multiple Choice", "MultipleChoice"), MultipleChoiceImage(), FindObject(),
+                CalculatorBasic(), CalculatorComplete(), CalculatorFractions(), CalculatorFractionsImages(), MathChoice(),
+                DragAndDropCards(), DragAndDropClassify(), DragAndDropClassifyImage()
+            });
 
             var hud = Ui.Add<CanvasGroup>("HUD", canvas);
             var lobby = RaceScene.Panel<LobbyPadPanel>("Lobby", canvas);
@@ -95,13 +100,13 @@ namespace Host.Scenes
             return title;
         }
 
-        /// <summary>The multiple choice pad: the question and four answer buttons.</summary>
-        static AnswerPanel MultipleChoice()
+        /// <summary>A multiple choice pad of the mechanic's panel class: the question and four answer buttons.</summary>
+        static T MultipleChoice<T>(string name, string mechanic) where T : MultipleChoiceAnswerPanel
         {
-            GameObject prefab = Engine.CreatePrefab("Multiple Choice");
+            GameObject prefab = Engine.CreatePrefab(name);
             prefab.AddComponent<RectTransform>();
-            var panel = prefab.AddComponent<MultipleChoiceAnswerPanel>();
-            panel.Set("_mechanic", "MultipleChoice");
+            var panel = prefab.AddComponent<T>();
+            panel.Set("_mechanic", mechanic);
             panel.sentence = Ui.Text("Question", prefab.transform, "");
             panel.answers = new MultipleChoiceAnswerPanel.Answer[4];
             for (int i = 0; i < panel.answers.Length; i++)

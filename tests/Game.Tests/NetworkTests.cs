@@ -109,6 +109,20 @@ public class LanSessionTests : EngineTest
         Run(0.5f);
         Tell("show");
         Assert.True(Until(() => StudentPrinted("Pad/Intro/Text")));
+
+        Assert.True(Until(() => GameManager.Instance.state == GameState.Start));
+        Assert.True(Until(() =>
+        {
+            lock (output) output.Clear();
+            Tell("show");
+            Thread.Sleep(200);
+            return StudentPrinted("Pad/Pads/");
+        }));
+        Thread.Sleep(500);
+        lock (output) output.Clear();
+        Tell("show");
+        Assert.True(Until(() => StudentPrinted("Pad/Pads/")));
+        Assert.False(StudentPrinted("Pad/Countdown"));
     }
 
     public override void Dispose()

@@ -89,6 +89,8 @@ namespace Framework.UI
             StartCoroutine(transition);
         }
 
+        // The tween runs as a coroutine of its own, started after the begin callback, so a panel that
+        // stops its coroutines when it begins to hide or show still finishes the transition.
         private IEnumerator ShowCoroutine(float delay)
         {
             yield return new WaitForSecondsRealtime(delay);
@@ -105,8 +107,11 @@ namespace Framework.UI
             if (onBeginShow != null)
                 onBeginShow();
 
-            yield return TweenUtils.TweenFloat(0, 1, duration, 0, ETweenType.EaseOut, TweenUpdate);
+            Play(TweenUtils.TweenFloat(0, 1, duration, 0, ETweenType.EaseOut, TweenUpdate, EndShow));
+        }
 
+        private void EndShow()
+        {
             cachedCanvasGroup.interactable = true;
             if (onEndShow != null)
                 onEndShow();
@@ -120,8 +125,11 @@ namespace Framework.UI
             if (onBeginHide != null)
                 onBeginHide();
 
-            yield return TweenUtils.TweenFloat(1, 0, duration, 0, ETweenType.EaseOut, TweenUpdate);
+            Play(TweenUtils.TweenFloat(1, 0, duration, 0, ETweenType.EaseOut, TweenUpdate, EndHide));
+        }
 
+        private void EndHide()
+        {
             cachedCanvasGroup.interactable = true;
             if (onEndHide != null)
                 onEndHide();
