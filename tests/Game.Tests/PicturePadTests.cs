@@ -39,6 +39,11 @@ public class PicturePadTests : PadTest
         Exercise next = PadManager.Instance.currentExercise;
         Assert.NotSame(exercise, next);
         Assert.Equal(next.image, Find(ChoicePad + "/Picture").GetComponent<Image>().sprite.name);
+        Commands.Execute("click " + Choice(next.answer[0]));
+        Run(0.5f);
+        // The second right answer in a row is worth its base points times 1.5 + 0.25 × 2: 10 + 20.
+        Assert.Equal(2, PadManager.Instance.combo);
+        Assert.Equal(30, PadManager.Instance.bonus);
     }
 
     [Fact]
