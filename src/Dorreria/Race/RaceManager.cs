@@ -57,10 +57,11 @@ namespace Dorreria.Race
         }
 
         /// <summary>
-        /// The ships take their teams at the intro, before the countdown.
+        /// The ships take their teams at the intro, before the countdown; a new race starts with no winner.
         /// </summary>
         protected override void Intro()
         {
+            GameManager.Instance.SetWinner(null);
             shipsPool.DespawnAll();
             ships.Clear();
             energy.Clear();
