@@ -747,6 +747,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                     if (ConnectionDelegate.Instance != null) {
                         ConnectionDelegate.Instance.SaveTeacherSuccessful ();
                     }
+                    // Kept after the handlers, which may start a new UserInfo: a later save updates this teacher.
+                    PlayerData.Instance.data.id = registrationResponse.user.id;
                 } else if (!string.IsNullOrEmpty (registrationResponse.type)) {
                     DialogManager.ShowDialog (MessageToCode (registrationResponse.type, false));
                 }
