@@ -48,7 +48,7 @@ public class TeacherChooseGroupPanel : PanelBase
     {
 		groupsDropdown.ClearOptions();
 
-        if (groups != null)
+        if (groups != null && groups.Length > 0)
         {
 			System.Collections.Generic.List<string> option = new System.Collections.Generic.List<string>();
 			for (int i = 0; i < groups.Length; i++)
