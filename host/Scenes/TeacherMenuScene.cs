@@ -23,6 +23,7 @@ namespace Host.Scenes
             var login = RaceScene.Panel<PanelBase>("Login", canvas);
             menu.Set("emailInput", Menus.Input("Email", login.transform)).Set("passwordInput", Menus.Input("Password", login.transform));
             Ui.Button("Enter", login.transform, "Entrar", menu, nameof(TeacherMenu.Login));
+            Ui.Button("Register", login.transform, "Registrarse", menu, nameof(TeacherMenu.ShowOtherPanel), Registration(canvas, menu, login));
 
             var level = RaceScene.Panel<ChooseLevelPanel>("Level", canvas);
             var lessons = LessonsPanel(canvas, menu, level);
@@ -45,6 +46,35 @@ namespace Host.Scenes
 
             menu.Set("game", Assets.Race).Set("firstPanel", login).Set("groupsPanel", groups);
             Menus.Dialog(canvas);
+        }
+
+        /// <summary>
+        /// The teacher's registration: name and e-mail, then a code and a password, whose Continue saves the teacher; the save
+        /// leads on to the login.
+        /// </summary>
+        static PanelBase Registration(Transform canvas, TeacherMenu menu, PanelBase login)
+        {
+            var code = RaceScene.Panel<TeacherRegistrationCodePanel>("RegistrationCode", canvas);
+            InputField codeInput = Field("Code", code), password = Field("Password", code);
+            code.Set("codeInputField", codeInput).Set("passwordInputField", password).Set("nextPanel", login)
+                .Set("inputfieldsOutline", new[] { codeInput.GetComponent<Outline>(), password.GetComponent<Outline>() })
+                .Set("continueButton", Ui.Button("Continue", code.transform, "Continuar", RequestsManager.Instance, nameof(RequestsManager.SaveTeacher)));
+
+            var user = RaceScene.Panel<TeacherRegistrationUsernamePanel>("Registration", canvas);
+            InputField name = Field("Name", user), email = Field("Email", user);
+            user.Set("nameInputField", name).Set("emailInputField", email)
+                .Set("inputfieldsOutline", new[] { name.GetComponent<Outline>(), email.GetComponent<Outline>() })
+                .Set("continueButton", Ui.Button("Continue", user.transform, "Continuar", menu, nameof(TeacherMenu.ShowOtherPanel), code));
+            return user;
+        }
+
+        /// <summary>A registration input, outlined while it has the focus; each change calls its panel's InputFieldChanged.</summary>
+        static InputField Field(string name, PanelBase panel)
+        {
+            InputField input = Menus.Input(name, panel.transform);
+            input.gameObject.AddComponent<Outline>();
+            input.onValueChanged.Wire(panel, "InputFieldChanged");
+            return input;
         }
 
         /// <summary>The lesson panel: three columns of tiles, each column filtering the next, and the lesson's information.</summary>
