@@ -42,7 +42,8 @@ public class FileBrowserPanel : PopupPanel
 		this.confirmationRequestDelegate = confirmationRequestDelegate;
 
 		titleLabel.text = this.mode.ToString(); 
-		actionButton.GetComponentInChildren<Text>().text = this.mode.ToString(); 
+		// The panel may still be hidden (inactive) here, so the label is looked up among inactive children too.
+		actionButton.GetComponentInChildren<Text>(true).text = this.mode.ToString(); 
 		// The action button is enabled only when a filename is entered.
 		actionButton.interactable = !string.IsNullOrEmpty( filenameInputField.text );
 

@@ -44,6 +44,7 @@ namespace Host.Scenes
             Ui.Button("Start", level.transform, "Comenzar", lessons, nameof(ChooseLessonPanel.StartGame));
 
             menu.Set("game", Assets.Race).Set("firstPanel", login).Set("groupsPanel", groups);
+            Settings(canvas);
             Menus.Dialog(canvas);
         }
 
@@ -61,6 +62,44 @@ namespace Host.Scenes
                 .Set("second", Column(panel, "Grades", 2, Lesson.Param.GRADE, Lesson.Param.GRADE, Lesson.Param.NONE))
                 .Set("third", Column(panel, "Titles", 3, Lesson.Param.KEY, Lesson.Param.TITLE, Lesson.Param.AXIS));
             return panel;
+        }
+
+        /// <summary>
+        /// The settings button and its popup: a field per settings variable, Save, Load and Delete through the file browser,
+        /// which asks the confirmation panel before an overwrite or a delete.
+        /// </summary>
+        static void Settings(Transform canvas)
+        {
+            GameObject field = Engine.CreatePrefab("VariableField");
+            field.AddComponent<RectTransform>();
+            field.AddComponent<VariableField>().Set("nameLabel", Ui.Text("Name", field.transform, ""))
+                .Set("valueInput", Menus.Input("Value", field.transform)).Set("valueToggle", Ui.Add<Toggle>("Toggle", field.transform));
+
+            var settings = RaceScene.Panel<GameSettingsPanel>("GameSettings", canvas);
+            Ui.Button("Settings", canvas, "Ajustes", settings, nameof(PanelBase.Show), 0f);
+            Ui.Button("Save", settings.transform, "Guardar", settings, nameof(GameSettingsPanel.Save));
+            Ui.Button("Load", settings.transform, "Cargar", settings, nameof(GameSettingsPanel.Load));
+            Ui.Button("Delete", settings.transform, "Borrar", settings, nameof(GameSettingsPanel.Delete));
+            Ui.Button("Close", settings.transform, "Cerrar", settings, nameof(PanelBase.Hide), 0f);
+
+            var browser = RaceScene.Panel<FileBrowserPanel>("FileBrowser", canvas);
+            browser.titleLabel = Ui.Text("Title", browser.transform, "");
+            browser.contentRoot = Ui.Node("Files", browser.transform).transform;
+            browser.fileButtonPrefab = Engine.CreatePrefab("FileButton");
+            browser.fileButtonPrefab.AddComponent<RectTransform>();
+            Ui.Button("Button", browser.fileButtonPrefab.transform, "", null, null);
+            browser.filenameInputField = Menus.Input("FileName", browser.transform);
+            browser.filenameInputField.onEndEdit.Wire(browser, nameof(FileBrowserPanel.OnEndEdit));
+            browser.actionButton = Ui.Button("Action", browser.transform, "", browser, nameof(FileBrowserPanel.ConfirmAction));
+            Ui.Button("Close", browser.transform, "Cerrar", browser, nameof(PanelBase.Hide), 0f);
+            settings.Set("variableFieldPrefab", field).Set("contentRoot", Ui.Node("Variables", settings.transform).transform)
+                .Set("fileBrowserPanel", browser);
+
+            var confirmation = RaceScene.Panel<ConfirmationPanel>("Confirmation", canvas);
+            confirmation.title = Ui.Text("Title", confirmation.transform, "");
+            browser.confirmationPanel = confirmation;
+            Ui.Button("Yes", confirmation.transform, "Sí", browser, nameof(FileBrowserPanel.ExecuteAction));
+            Ui.Button("No", confirmation.transform, "No", confirmation, nameof(PanelBase.Hide), 0f);
         }
 
         /// <summary>One column: its tiles' prefab (a button that chooses the tile, another that shows the lesson's information).</summary>

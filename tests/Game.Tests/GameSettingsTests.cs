@@ -1,77 +1,63 @@
 using System.IO;
-using Framework.Data;
-using Framework.UI;
 using Host;
+using Host.Scenes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class GameSettingsTests : EngineTest
 {
-    readonly GameSettingsPanel settings;
+    const string Duration = "Canvas/GameSettings/Variables/VariableField(Clone)/Value";
 
-    /// <summary>The settings popup with its file browser and confirmation prompt, wired as their scene would be.</summary>
+    /// <summary>The teacher menu with its settings popup open.</summary>
     public GameSettingsTests()
     {
-        Transform canvas = Ui.Canvas("Canvas").transform;
-
-        GameObject field = Engine.CreatePrefab("VariableField");
-        field.AddComponent<RectTransform>();
-        var variableField = field.AddComponent<VariableField>();
-        variableField.Set("nameLabel", Ui.Text("Name", field.transform, ""))
-            .Set("valueInput", Ui.Add<InputField>("Value", field.transform))
-            .Set("valueToggle", Ui.Add<Toggle>("Toggle", field.transform));
-
-        var confirmation = Ui.Add<ConfirmationPanel>("Confirmation", canvas);
-        confirmation.title = Ui.Text("Title", confirmation.transform, "");
-        confirmation.startsHidden = true;
-
-        var browser = Ui.Add<FileBrowserPanel>("FileBrowser", canvas);
-        browser.startsHidden = true;
-        browser.titleLabel = Ui.Text("Title", browser.transform, "");
-        browser.contentRoot = Ui.Node("Files", browser.transform).transform;
-        browser.fileButtonPrefab = Engine.CreatePrefab("FileButton");
-        Ui.Button("Button", browser.fileButtonPrefab.transform, "", null, null);
-        browser.filenameInputField = Ui.Add<InputField>("FileName", browser.transform);
-        browser.filenameInputField.onEndEdit.Wire(browser, nameof(FileBrowserPanel.OnEndEdit));
-        browser.actionButton = Ui.Button("Action", browser.transform, "", browser, nameof(FileBrowserPanel.ConfirmAction));
-        browser.confirmationPanel = confirmation;
-        Ui.Button("Yes", confirmation.transform, "Sí", browser, nameof(FileBrowserPanel.ExecuteAction));
-
-        settings = Ui.Add<GameSettingsPanel>("Settings", canvas);
-        settings.Set("variableFieldPrefab", field).Set("contentRoot", Ui.Node("Content", settings.transform).transform)
-            .Set("fileBrowserPanel", browser);
-        Run(0.1f);
+        Scenes.RegisterAll();
+        Engine.LoadScene(Scenes.TeacherMenu);
+        Run(0.5f);
+        Assert.Equal("clicked Canvas/Settings", Commands.Execute("click Canvas/Settings"));
+        Run(0.5f);
     }
 
-    static string File(string name) { return Path.Combine(Application.persistentDataPath, name + ".txt"); }
+    static string Saved() { return System.IO.File.ReadAllText(Path.Combine(Application.persistentDataPath, "clase1.txt")); }
 
-    void Choose(string name)
+    static void Do(string line)
     {
+        Assert.Matches("^(clicked|typed into) ", Commands.Execute(line));
         Run(0.5f);
-        Assert.Equal("typed into Canvas/FileBrowser/FileName", Commands.Execute("type Canvas/FileBrowser/FileName " + name));
-        Assert.Equal("clicked Canvas/FileBrowser/Action", Commands.Execute("click Canvas/FileBrowser/Action"));
-        Run(0.5f);
+    }
+
+    static void Choose(string button)
+    {
+        Do("click Canvas/GameSettings/" + button);
+        Do("type Canvas/FileBrowser/FileName clase1");
+        Do("click Canvas/FileBrowser/Action");
     }
 
     [Fact]
-    public void SettingsAreSavedLoadedBackAndDeletedAfterConfirmation()
+    public void SettingsAreSavedOverwrittenAfterConfirmationLoadedBackAndDeletedAfterConfirmation()
     {
-        GameSettings.Variable duration = GameSettings.Instance.VariableDict["Race duration"];
-        settings.Save();
-        Choose("clase");
-        Assert.Contains("\"Race duration\"", System.IO.File.ReadAllText(File("clase")));
+        Do("type " + Duration + " 200");
+        Choose("Save");
+        Assert.Contains("{\"Name\":\"Race duration\",\"type\":2,\"value\":\"200\"}", Saved());
 
-        duration.value = "120";
-        settings.Load();
-        Assert.True(Commands.Find("Canvas/FileBrowser/Files/FileButton(Clone)").activeInHierarchy);
-        Choose("clase");
-        Assert.Equal("300", duration.value);
+        Do("type " + Duration + " 240");
+        Choose("Save");
+        Assert.Contains("overwrite\nclase1?", Commands.Find("Canvas/Confirmation/Title").GetComponent<Text>().text);
+        Assert.Contains("\"200\"", Saved());
+        Do("click Canvas/Confirmation/Yes");
+        Assert.Contains("\"240\"", Saved());
 
-        settings.Delete();
-        Choose("clase");
-        Assert.True(System.IO.File.Exists(File("clase")));
-        Commands.Execute("click Canvas/Confirmation/Yes");
-        Assert.False(System.IO.File.Exists(File("clase")));
+        Do("type " + Duration + " 120");
+        Do("click Canvas/GameSettings/Load");
+        Do("click Canvas/FileBrowser/Files/FileButton(Clone)/Button");
+        Assert.Equal("240", Commands.Find(Duration).GetComponent<InputField>().text);
+
+        Choose("Delete");
+        Assert.True(Commands.Find("Canvas/Confirmation").activeSelf);
+        Do("click Canvas/Confirmation/Yes");
+        Assert.False(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "clase1.txt")));
+        Do("click Canvas/GameSettings/Load");
+        Assert.Equal("no object at Canvas/FileBrowser/Files/FileButton(Clone)", Commands.Execute("click Canvas/FileBrowser/Files/FileButton(Clone)"));
     }
 }
