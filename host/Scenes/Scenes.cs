@@ -17,6 +17,7 @@ namespace Host.Scenes
             Engine.RegisterScene(TeacherMenu, TeacherMenuScene.Build);
             Engine.RegisterScene(StudentMenu, StudentMenuScene.Build);
             Engine.RegisterScene(PadScene.Name, PadScene.Build);
+            Engine.RegisterScene(FlexTestScene.Name, FlexTestScene.Build);
         }
     }
 }

@@ -10,6 +10,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         /// <summary>Host-facing: the size of the player's screen.</summary>
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
     }
 
     public sealed class SleepTimeout
