@@ -201,15 +201,18 @@ namespace Host
             }
         }
 
-        /// <summary>A press and release on the object: its pointer handlers and the mouse as the game polls it.</summary>
+        /// <summary>A press and release on the object, as a touch: its pointer handlers (enter, down, up, click, exit) and the mouse
+        /// as the game polls it.</summary>
         static string Tap(GameObject go)
         {
             PointerEventData pointer = Pointer(go);
             Input.PressMouse(pointer.position);
             Input.ReleaseMouse(pointer.position);
+            ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerEnterHandler);
             ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerExitHandler);
             return "tapped " + PathOf(go);
         }
 
