@@ -99,6 +99,7 @@ namespace Host
         public static AvatarRenderer AvatarRenderer()
         {
             var go = new GameObject("Avatar Renderer");
+            go.layer = LayerMask.NameToLayer("3D UI");
             Transform targets = Child("Targets", go.transform, Vector3.zero);
             Child("Full", targets, new Vector3(0, 1, 0)).localScale = new Vector3(1, 1, 3);
             var cameraObject = new GameObject("Avatar Camera", typeof(Camera), typeof(Framework.Gameplay.CineCam));

@@ -78,6 +78,8 @@ namespace Host.Scenes
 
             var simulation = RaceScene.Panel<SimulationPadPanel>("Simulation", canvas);
             simulation.Set("dropdown", Ui.Add<Dropdown>("States", simulation.transform));
+            ArView(lobby);
+            WifiLabel(canvas);
 
             pad.Set("fadePanel", LandingScene.Fade(canvas)).Set("lobbyPanel", lobby).Set("customizationPanel", closet)
                 .Set("introPanel", Screen("Intro", canvas, "¡Prepárate para zarpar!")).Set("countdownPanel", countdown).Set("hudPanel", hudPanel)

@@ -14,6 +14,7 @@ namespace Host.Scenes
             Menus.Starter();
             Transform canvas = Ui.Canvas("Canvas").transform;
             var menu = canvas.gameObject.AddComponent<StudentMenu>();
+            PadScene.WifiLabel(canvas);
 
             var login = RaceScene.Panel<PanelBase>("Login", canvas);
             menu.Set("userInput", Menus.Input("User", login.transform)).Set("passwordInput", Menus.Input("Password", login.transform))
