@@ -44,6 +44,7 @@ namespace Host.Scenes
             Ui.Button("Start", level.transform, "Comenzar", lessons, nameof(ChooseLessonPanel.StartGame));
 
             menu.Set("game", Assets.Race).Set("firstPanel", login).Set("groupsPanel", groups);
+            Pressed(canvas, "Login/Enter", "Groups/Continue", "Lessons/Continue", "Level/Start");
             Menus.Dialog(canvas);
         }
 
@@ -60,7 +61,41 @@ namespace Host.Scenes
             panel.Set("first", Column(panel, "Subjects", 1, Lesson.Param.SUBJECT, Lesson.Param.SUBJECT, Lesson.Param.NONE))
                 .Set("second", Column(panel, "Grades", 2, Lesson.Param.GRADE, Lesson.Param.GRADE, Lesson.Param.NONE))
                 .Set("third", Column(panel, "Titles", 3, Lesson.Param.KEY, Lesson.Param.TITLE, Lesson.Param.AXIS));
+            Collapsible(panel, "Titles");
             return panel;
+        }
+
+        /// <summary>A column as a collapsible group: its header toggle folds the group's height to zero and back, turning the arrow.</summary>
+        static void Collapsible(ChooseLessonPanel panel, string column)
+        {
+            var group = (RectTransform)panel.transform.Find(column);
+            group.anchorMin = group.anchorMax = new Vector2(0.5f, 0.5f);
+            group.sizeDelta = new Vector2(320, 480);
+            GameObject header = Ui.Box(column + " Toggle", panel.transform, 0, 280, 320, 60, typeof(Image), typeof(Toggle));
+            header.SetActive(false);
+            var toggle = header.GetComponent<Toggle>();
+            toggle.isOn = true;
+            var mini = header.AddComponent<MiniGameToggle>();
+            mini.toggle = toggle;
+            mini.batchGroup = group;
+            mini.icon = Ui.Image("Arrow", header.transform).rectTransform;
+            mini.backgroundImage = header.GetComponent<Image>();
+            mini.activeColor = Color.white;
+            mini.inactiveColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+            toggle.onValueChanged.Wire(mini, nameof(MiniGameToggle.ToggleGroup));
+            header.SetActive(true);
+        }
+
+        /// <summary>The main buttons: the label moves down while the button is pressed.</summary>
+        static void Pressed(Transform canvas, params string[] buttons)
+        {
+            foreach (string path in buttons)
+            {
+                Transform button = canvas.Find(path);
+                var effect = button.gameObject.AddComponent<PressedEffect>();
+                effect.targetTransform = (RectTransform)button.Find(button.name + "Label");
+                effect.to = new Vector3(0, -6, 0);
+            }
         }
 
         /// <summary>One column: its tiles' prefab (a button that chooses the tile, another that shows the lesson's information).</summary>
