@@ -26,7 +26,10 @@ namespace Host.Scenes
             Ui.Button("Teacher", panel.transform, "Profesor", landing, nameof(Landing.SelectTeacherMenu));
             Ui.Button("Student", panel.transform, "Estudiante", landing, nameof(Landing.SelectStudentMenu));
             Ui.Button("Conditions", panel.transform, "Términos y condiciones", landing, nameof(Landing.ShowConditions));
-            Ui.Button("Quit", panel.transform, "Salir", landing, nameof(Landing.QuitApplication));
+            GameObject quit = Ui.Button("Quit", panel.transform, "Salir", landing, nameof(Landing.QuitApplication)).gameObject;
+            quit.SetActive(false);
+            quit.AddComponent<ShowPerPlatform>().disableFor = new System.Collections.Generic.List<ShowPerPlatform.Platform> { ShowPerPlatform.Platform.iOS };
+            quit.SetActive(true);
             Ui.Node("BuildVersion", panel.transform, typeof(BuildVersion));
 
             var conditions = Ui.Add<PanelBase>("ConditionsPanel", canvas);
