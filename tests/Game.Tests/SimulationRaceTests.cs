@@ -56,6 +56,11 @@ public class SimulationRaceTests : EngineTest
     static void AzulWins()
     {
         StartRace();
+        AzulSailsHome();
+    }
+
+    static void AzulSailsHome()
+    {
         for (int move = 0; move < 3; move++)
         {
             Answer("Azul", 5);
@@ -149,6 +154,45 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void RestartKeepsThePlayersInTheirTeamsAndPlaysTheRaceAgain()
+    {
+        StartRace();
+        Answer("Azul", 5);
+        Run(8f);
+        var teams = Object.FindObjectsOfType<BotItem>().ToDictionary(b => b.player, b => b.player.team);
+        Commands.Execute("click Canvas/HUD/Pause");
+        Run(1f);
+        Commands.Execute("click Canvas/Pause/Window/Restart");
+        Run(9f);
+        Assert.Equal(GameState.Start, GameManager.Instance.state);
+        Assert.Equal(4, GameManager.Instance.playersList.Count);
+        Assert.All(teams, entry => Assert.Equal(entry.Value, entry.Key.team));
+        Assert.Equal(2, Ship("Azul").list.Count);
+        Assert.Equal(0f, Ship("Azul").transform.localPosition.z);
+
+        AzulSailsHome();
+        Assert.Equal("Azul", GameManager.Instance.winner.alias);
+    }
+
+    [Fact]
+    public void ARaceAfterAWonRaceEndedWithNoAnswersIsATie()
+    {
+        AzulWins();
+        Run(6f);
+        Next("Winner", "Podium", "MVP");
+        Run(4f);
+        Commands.Execute("click Canvas/Loot/Buttons/Again");
+        Run(1f);
+        StartRace();
+        Commands.Execute("click Canvas/HUD/Pause");
+        Run(1f);
+        Commands.Execute("click Canvas/Pause/Window/End");
+        Run(6f);
+        Assert.Null(GameManager.Instance.winner);
+        Assert.Equal("Empate", Text("Canvas/Winner/Team"));
+    }
+
+    [Fact]
     public void PodiumShowsThePlayersByRightAnswers()
     {
         AzulWins();
@@ -186,3 +230,4 @@ public class SimulationRaceTests : EngineTest
         Assert.True(Active("Canvas/Lessons/MAT-3-NUM-01"));
     }
 }
+

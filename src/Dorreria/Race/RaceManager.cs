@@ -58,10 +58,18 @@ namespace Dorreria.Race
 
         /// <summary>
         /// The ships take their teams at the intro, before the countdown; a new race starts with no winner.
+        /// A restart finds the crews still seated: they leave the ships first, since a player disabled with
+        /// its ship leaves the game.
         /// </summary>
         protected override void Intro()
         {
             GameManager.Instance.SetWinner(null);
+            foreach (Ship old in ships.Values)
+            {
+                foreach (PlayerController player in old.list)
+                    player.transform.SetParent(null);
+                old.list.Clear();
+            }
             shipsPool.DespawnAll();
             ships.Clear();
             energy.Clear();
