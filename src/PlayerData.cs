@@ -98,6 +98,7 @@ public class PlayerData : MonoSingleton<PlayerData> {
         UserInfo _userInfo = new UserInfo() { kind = kind}; 
         
         _userInfo.name = isGirl? PredefinedPlayerData.RandomGirlName() : PredefinedPlayerData.RandomBoyName();
+        _userInfo.user_name = _userInfo.name;
         _userInfo.email = _userInfo.name + "@dorreria.io";
         _userInfo.password = "";
         _userInfo.SetHexCode();

@@ -79,6 +79,14 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void ABotsNameShowsInItsTeamList()
+    {
+        Transform list = Commands.Find("Canvas/Lobby/Azul/Team Item(Clone)/Players").transform;
+        var shown = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Name").GetComponent<Text>().text);
+        Assert.Equal(Team("Azul").Select(b => b.player.data.name).OrderBy(n => n), shown.OrderBy(n => n));
+    }
+
+    [Fact]
     public void IntroAndCountdownLeadToTheRace()
     {
         Commands.Execute("click Canvas/Lobby/Start");
