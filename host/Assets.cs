@@ -7,7 +7,7 @@ namespace Host
     /// <summary>The assets the game loads by name or that scenes refer to, made as the project's asset files would hold them.</summary>
     public static class Assets
     {
-        /// <summary>The boat race: two teams, a timer and the team progress bars.</summary>
+        /// <summary>The boat race: two teams (a third when the teacher adds one), a timer and the team progress bars.</summary>
         public static GameInfo Race { get; private set; }
 
         public static void RegisterAll()
@@ -30,8 +30,10 @@ namespace Host
             Race.playerPrefab = Prefabs.Player;
             Race.maximumPlayers = 10;
             Race.minimumTeams = Race.maximumTeams = 2;
+            // A team takes the last entry that no team holds: Rojo and Azul first, then Verde for a team the teacher adds.
             Race.teamsInfo = new List<GameInfo.TeamInfo>
             {
+                new GameInfo.TeamInfo { name = "Verde", color = new Color(0.3f, 0.8f, 0.3f) },
                 new GameInfo.TeamInfo { name = "Azul", color = new Color(0.2f, 0.5f, 1f) },
                 new GameInfo.TeamInfo { name = "Rojo", color = new Color(1f, 0.25f, 0.25f) }
             };

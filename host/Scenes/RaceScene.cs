@@ -80,7 +80,8 @@ namespace Host.Scenes
             // The ships carry their crews, so they stay out of the stages that the podium hides.
             var race = new GameObject("Race").AddComponent<RaceManager>();
             race.cineCam = cineCam;
-            var starts = new[] { Prefabs.Child("Start 1", race.transform, new Vector3(-8, 0, 0)), Prefabs.Child("Start 2", race.transform, new Vector3(8, 0, 0)) };
+            var starts = new[] { Prefabs.Child("Start 1", race.transform, new Vector3(-8, 0, 0)), Prefabs.Child("Start 2", race.transform, new Vector3(8, 0, 0)),
+                Prefabs.Child("Start 3", race.transform, Vector3.zero) };
             race.Set("shipPrefab", Prefabs.Ship).Set("startPoints", starts);
             new GameObject("Camera Target", typeof(CameraTarget));
             var goal = new GameObject("Goal", typeof(BoxCollider)) { tag = "Goal" };
@@ -128,6 +129,7 @@ namespace Host.Scenes
             GameObject teamItem = Engine.CreatePrefab("Team Item");
             teamItem.AddComponent<RectTransform>();
             teamItem.AddComponent<TeamItem>().Set("container", Ui.Node("Players", teamItem.transform).transform).Set("itemPrefab", playerItem);
+            Ui.Button("Delete", teamItem.transform, "Eliminar equipo", teamItem.GetComponent<TeamItem>(), nameof(TeamItem.DeleteThisTeam));
             lobby.Set("lessonLabel", Ui.Text("Lesson", lobby.transform, "")).Set("userLabel", Ui.Text("Group", lobby.transform, ""))
                 .Set("codeLabel", Ui.Text("Code", lobby.transform, "")).Set("lessonScoreLabel", Ui.Text("Score", lobby.transform, ""))
                 .Set("startButton", Ui.Button("Start", lobby.transform, "Comenzar", gameCanvas, nameof(GameCanvas.InvokeIntro)))
@@ -135,6 +137,11 @@ namespace Host.Scenes
                 .Set("containerBlue", Ui.Node("Azul", lobby.transform).transform).Set("containerRed", Ui.Node("Rojo", lobby.transform).transform)
                 .Set("teamItemPrefab", teamItem);
             Ui.Button("Mute", lobby.transform, "Sonido", lobby, nameof(LobbyPanel.MuteAudio));
+            Ui.Button("Add Team", lobby.transform, "Agregar equipo", game, nameof(GameManager.AddTeam));
+            var teams = game.GetComponent<TeamsManager>();
+            Ui.Button("Sort Name", lobby.transform, "Por nombre", teams, nameof(TeamsManager.ChangeSortToName));
+            Ui.Button("Sort Level", lobby.transform, "Por nivel", teams, nameof(TeamsManager.ChangeSortToLevel));
+            Ui.Button("Sort Score", lobby.transform, "Por puntaje", teams, nameof(TeamsManager.ChangeSortToScore));
 
             var instructions = Panel<PanelBase>("Instructions", root);
             instructions.gameObject.AddComponent<InstructionsPanel>().Set("title", Ui.Text("Title", instructions.transform, ""));

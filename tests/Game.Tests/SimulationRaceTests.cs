@@ -87,6 +87,22 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void AddingATeamSpreadsThePlayersAndDeletingItGathersThemAgain()
+    {
+        Commands.Execute("click Canvas/Lobby/Add Team");
+        Run(0.5f);
+        Assert.Equal(new[] { "Rojo", "Azul", "Verde" }, GameManager.Instance.teamsList.Select(t => t.alias));
+        Assert.Equal(new[] { 2, 1, 1 }, GameManager.Instance.teamsList.Select(t => t.playersList.Count));
+        Assert.Equal("1", Text("Canvas/Lobby/Azul Count"));
+        Assert.Equal(1, Commands.Find("Canvas/Lobby/Team Item(Clone)/Players").transform.childCount);
+
+        Commands.Execute("click Canvas/Lobby/Team Item(Clone)/Delete");
+        Run(0.5f);
+        Assert.Equal(new[] { 2, 2 }, GameManager.Instance.teamsList.Select(t => t.playersList.Count));
+        Assert.Equal(new[] { "Azul", "Rojo" }, Object.FindObjectsOfType<TeamItem>().Select(t => t.transform.parent.name).OrderBy(n => n));
+    }
+
+    [Fact]
     public void IntroAndCountdownLeadToTheRace()
     {
         Commands.Execute("click Canvas/Lobby/Start");

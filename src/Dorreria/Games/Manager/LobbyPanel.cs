@@ -126,6 +126,9 @@ namespace Dorreria.Games.Manager
       // Si la lista fue llena, entonces limpiala y construyela de nuevo.
       containerRed.DestroyChildren();
       containerBlue.DestroyChildren();
+      // The item of a team with another alias sits on this panel (below), so it goes too.
+      foreach (TeamItem stray in GetComponentsInChildren<TeamItem>(true))
+        DestroyImmediate(stray.gameObject);
       GameManager manager = GameManager.Instance;
       // RandomizeTeams runs before every redraw, so team membership may change each time the lobby
       // refreshes.
