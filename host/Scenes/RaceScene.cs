@@ -220,9 +220,18 @@ namespace Host.Scenes
             Ui.Button("Next", podium.transform, "Mejor jugador", gameCanvas, nameof(GameCanvas.Show), mvp);
             Ui.Button("Next", mvp.transform, "Cofre", gameCanvas, nameof(GameCanvas.Show), loot);
 
-            var leaderboard = Ui.Add<LessonLeaderboardPanel>("Leaderboard", root);
-            leaderboard.gameObject.SetActive(false);
-            leaderboard.Set("_loading", Ui.Button("Loading", leaderboard.transform, "", null, null)).Set("_raycastblocker", Panel<PanelBase>("Blocker", leaderboard.transform));
+            var leaderboard = Panel<LessonLeaderboardPanel>("Leaderboard", root);
+            var boards = new LearderboardsPanelDictionary();
+            foreach (LeaderboardType type in System.Enum.GetValues(typeof(LeaderboardType)))
+                boards[type] = Board(type.ToString(), leaderboard.transform);
+            leaderboard.Set("_loading", Ui.Button("Loading", leaderboard.transform, "", null, null)).Set("_raycastblocker", Panel<PanelBase>("Blocker", leaderboard.transform))
+                .Set("_panel", boards);
+            Ui.Add<Toggle>("School", leaderboard.transform).onValueChanged.Wire(leaderboard, nameof(LessonLeaderboardPanel.ShowSchool));
+            Ui.Add<Toggle>("All Lessons", leaderboard.transform).onValueChanged.Wire(leaderboard, nameof(LessonLeaderboardPanel.ShowAllLessons));
+            Ui.Button("Back", leaderboard.transform, "Volver", gameCanvas, nameof(GameCanvas.Show), lobby);
+            Ui.Button("Back", instructions.transform, "Volver", gameCanvas, nameof(GameCanvas.Show), lobby);
+            Ui.Button("Instructions", lobby.transform, "Instrucciones", gameCanvas, nameof(GameCanvas.Show), instructions);
+            Ui.Button("Leaderboard", lobby.transform, "Posiciones", gameCanvas, nameof(GameCanvas.Show), leaderboard);
 
             gameCanvas.Set("simulationPanel", simulation).Set("lobbyPanel", lobby).Set("instructionsPanel", instructions).Set("noPlayersPanel", noPlayers)
                 .Set("introPanel", intro).Set("countdownPanel", countdown).Set("_HUDPanel", hud).Set("pausePanel", pause).Set("gameOverPanel", gameOver)
@@ -232,6 +241,21 @@ namespace Host.Scenes
             // The game manager shows the teacher's canvas; a student's pad never does.
             canvas.SetActive(false);
             return canvas;
+        }
+
+        /// <summary>One of the leaderboard's boards: a list with a row per result, each row reading the board's result at its index.</summary>
+        static LeaderboardPanel Board(string name, Transform parent)
+        {
+            var board = Ui.Add<LeaderboardPanel>(name, parent);
+            GameObject row = Engine.CreatePrefab("Result");
+            row.AddComponent<RectTransform>();
+            row.AddComponent<LeaderboardItem>().Set("_panel", board).Set("_dateLabel", Ui.Text("Date", row.transform, "")).Set("_scoreLabel", Ui.Text("Score", row.transform, ""))
+                .Set("_lessonTitleLabel", Ui.Text("Lesson", row.transform, "")).Set("_deltaLabel", Ui.Text("Delta", row.transform, ""))
+                .Set("_highScoreIcon", Ui.Image("High Score", row.transform).gameObject);
+            var list = Ui.Add<ScrollList>("Results", board.transform);
+            board.Set("scrollList", list.Set("itemTemplate", row.GetComponent<LeaderboardItem>()).Set("content", list.transform));
+            board.gameObject.SetActive(false);
+            return board;
         }
 
         /// <summary>A panel filling its parent, shown unless it starts hidden.</summary>

@@ -103,6 +103,18 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void InstructionsShowTheLessonTitleAndBackLeadsToTheLobby()
+    {
+        Commands.Execute("click Canvas/Lobby/Instructions");
+        Run(1f);
+        Assert.False(Active("Canvas/Lobby"));
+        Assert.Equal(LessonsManager.GetLesson("MAT-3-NUM-01").title, Text("Canvas/Instructions/Title"));
+        Commands.Execute("click Canvas/Instructions/Back");
+        Run(1f);
+        Assert.True(Active("Canvas/Lobby"));
+    }
+
+    [Fact]
     public void IntroAndCountdownLeadToTheRace()
     {
         Commands.Execute("click Canvas/Lobby/Start");
@@ -255,3 +267,55 @@ public class SimulationRaceTests : EngineTest
     }
 }
 
+/// <summary>The lobby's leaderboard against the web API stand-in, which builds it from the progress the pads uploaded.</summary>
+[Collection("Backend")]
+public class LobbyLeaderboardTests : EngineTest
+{
+    public LobbyLeaderboardTests(Backend backend)
+    {
+        Scenes.RegisterAll();
+        Engine.LoadScene(SimulationMenuScene.Name);
+        Run(0.5f);
+        Commands.Execute("click MAT-4-GEO-01");
+        Commands.Execute("click Start");
+        Run(2f);
+    }
+
+    /// <summary>A student's answers of one race, as the pad uploads them for the class.</summary>
+    static void Upload(string student, string lesson, int loot)
+    {
+        RequestsManager.Instance.SaveProgress("4A7K2Q", "{\"username\":\"" + student + "\",\"key\":\"" + lesson + "\",\"lesson\":\"" + lesson
+            + "\",\"session_hash\":\"" + System.Guid.NewGuid() + "\",\"answers\":[{\"loot\":" + loot + "}]}");
+        Backend.Await();
+    }
+
+    /// <summary>The lesson and points of each row the board lists, once the board's request is answered.</summary>
+    static string[] Rows(string board)
+    {
+        Run(1.2f);
+        Backend.Await();
+        Transform list = Commands.Find("Canvas/Leaderboard/" + board + "/Results").transform;
+        Assert.True(list.gameObject.activeInHierarchy);
+        return Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(row => row.gameObject.activeSelf)
+            .Select(row => row.Find("Lesson").GetComponent<Text>().text + " " + row.Find("Score").GetComponent<Text>().text).ToArray();
+    }
+
+    [Fact]
+    public void LeaderboardListsTheGroupsResultsOfThisLessonOrOfAll()
+    {
+        Upload("ana", "MAT-4-GEO-01", 70);
+        Upload("beto", "MAT-4-NUM-01", 40);
+        // The teacher's class and the lesson last chosen in the lesson menu.
+        PlayerData.Instance.data.code = "4A7K2Q";
+        PlayerPrefs.SetString("LastLesson", "MAT-4-GEO-01");
+
+        Commands.Execute("click Canvas/Lobby/Leaderboard");
+        Assert.Equal(new[] { "MAT-4-GEO-01 70" }, Rows("GroupLeaderboardByContent"));
+
+        Commands.Execute("toggle Canvas/Leaderboard/All Lessons on");
+        string[] all = Rows("GroupLeaderboard");
+        Assert.Contains("MAT-4-GEO-01 70", all);
+        Assert.Contains("MAT-4-NUM-01 40", all);
+        Assert.False(Commands.Find("Canvas/Leaderboard/GroupLeaderboardByContent").activeSelf);
+    }
+}

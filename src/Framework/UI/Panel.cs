@@ -1,20 +1,9 @@
-using UnityEngine;
-
 namespace Framework.UI
 {
     /// <summary>
-    /// A panel without animation: showing and hiding activate and deactivate it.
+    /// A panel of a canvas's own: the game canvas shows and hides it as any other (GameCanvas.Show takes a PanelBase).
     /// </summary>
-    public class Panel : MonoBehaviour
+    public class Panel : PanelBase
     {
-        public void Show()
-        {
-            gameObject.SetActive(true);
-        }
-
-        public void Hide()
-        {
-            gameObject.SetActive(false);
-        }
     }
 }
