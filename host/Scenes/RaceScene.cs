@@ -80,7 +80,8 @@ namespace Host.Scenes
             // The ships carry their crews, so they stay out of the stages that the podium hides.
             var race = new GameObject("Race").AddComponent<RaceManager>();
             race.cineCam = cineCam;
-            var starts = new[] { Prefabs.Child("Start 1", race.transform, new Vector3(-8, 0, 0)), Prefabs.Child("Start 2", race.transform, new Vector3(8, 0, 0)) };
+            var starts = new[] { Prefabs.Child("Start 1", race.transform, new Vector3(-8, 0, 0)), Prefabs.Child("Start 2", race.transform, new Vector3(8, 0, 0)),
+                Prefabs.Child("Start 3", race.transform, Vector3.zero) };
             race.Set("shipPrefab", Prefabs.Ship).Set("startPoints", starts);
             new GameObject("Camera Target", typeof(CameraTarget));
             var goal = new GameObject("Goal", typeof(BoxCollider)) { tag = "Goal" };
@@ -128,6 +129,7 @@ namespace Host.Scenes
             GameObject teamItem = Engine.CreatePrefab("Team Item");
             teamItem.AddComponent<RectTransform>();
             teamItem.AddComponent<TeamItem>().Set("container", Ui.Node("Players", teamItem.transform).transform).Set("itemPrefab", playerItem);
+            Ui.Button("Delete", teamItem.transform, "Eliminar equipo", teamItem.GetComponent<TeamItem>(), nameof(TeamItem.DeleteThisTeam));
             lobby.Set("lessonLabel", Ui.Text("Lesson", lobby.transform, "")).Set("userLabel", Ui.Text("Group", lobby.transform, ""))
                 .Set("codeLabel", Ui.Text("Code", lobby.transform, "")).Set("lessonScoreLabel", Ui.Text("Score", lobby.transform, ""))
                 .Set("startButton", Ui.Button("Start", lobby.transform, "Comenzar", gameCanvas, nameof(GameCanvas.InvokeIntro)))
@@ -135,6 +137,11 @@ namespace Host.Scenes
                 .Set("containerBlue", Ui.Node("Azul", lobby.transform).transform).Set("containerRed", Ui.Node("Rojo", lobby.transform).transform)
                 .Set("teamItemPrefab", teamItem);
             Ui.Button("Mute", lobby.transform, "Sonido", lobby, nameof(LobbyPanel.MuteAudio));
+            Ui.Button("Add Team", lobby.transform, "Agregar equipo", game, nameof(GameManager.AddTeam));
+            var teams = game.GetComponent<TeamsManager>();
+            Ui.Button("Sort Name", lobby.transform, "Por nombre", teams, nameof(TeamsManager.ChangeSortToName));
+            Ui.Button("Sort Level", lobby.transform, "Por nivel", teams, nameof(TeamsManager.ChangeSortToLevel));
+            Ui.Button("Sort Score", lobby.transform, "Por puntaje", teams, nameof(TeamsManager.ChangeSortToScore));
 
             var instructions = Panel<PanelBase>("Instructions", root);
             instructions.gameObject.AddComponent<InstructionsPanel>().Set("title", Ui.Text("Title", instructions.transform, ""));
@@ -213,9 +220,18 @@ namespace Host.Scenes
             Ui.Button("Next", podium.transform, "Mejor jugador", gameCanvas, nameof(GameCanvas.Show), mvp);
             Ui.Button("Next", mvp.transform, "Cofre", gameCanvas, nameof(GameCanvas.Show), loot);
 
-            var leaderboard = Ui.Add<LessonLeaderboardPanel>("Leaderboard", root);
-            leaderboard.gameObject.SetActive(false);
-            leaderboard.Set("_loading", Ui.Button("Loading", leaderboard.transform, "", null, null)).Set("_raycastblocker", Panel<PanelBase>("Blocker", leaderboard.transform));
+            var leaderboard = Panel<LessonLeaderboardPanel>("Leaderboard", root);
+            var boards = new LearderboardsPanelDictionary();
+            foreach (LeaderboardType type in System.Enum.GetValues(typeof(LeaderboardType)))
+                boards[type] = Board(type.ToString(), leaderboard.transform);
+            leaderboard.Set("_loading", Ui.Button("Loading", leaderboard.transform, "", null, null)).Set("_raycastblocker", Panel<PanelBase>("Blocker", leaderboard.transform))
+                .Set("_panel", boards);
+            Ui.Add<Toggle>("School", leaderboard.transform).onValueChanged.Wire(leaderboard, nameof(LessonLeaderboardPanel.ShowSchool));
+            Ui.Add<Toggle>("All Lessons", leaderboard.transform).onValueChanged.Wire(leaderboard, nameof(LessonLeaderboardPanel.ShowAllLessons));
+            Ui.Button("Back", leaderboard.transform, "Volver", gameCanvas, nameof(GameCanvas.Show), lobby);
+            Ui.Button("Back", instructions.transform, "Volver", gameCanvas, nameof(GameCanvas.Show), lobby);
+            Ui.Button("Instructions", lobby.transform, "Instrucciones", gameCanvas, nameof(GameCanvas.Show), instructions);
+            Ui.Button("Leaderboard", lobby.transform, "Posiciones", gameCanvas, nameof(GameCanvas.Show), leaderboard);
 
             gameCanvas.Set("simulationPanel", simulation).Set("lobbyPanel", lobby).Set("instructionsPanel", instructions).Set("noPlayersPanel", noPlayers)
                 .Set("introPanel", intro).Set("countdownPanel", countdown).Set("_HUDPanel", hud).Set("pausePanel", pause).Set("gameOverPanel", gameOver)
@@ -225,6 +241,21 @@ namespace Host.Scenes
             // The game manager shows the teacher's canvas; a student's pad never does.
             canvas.SetActive(false);
             return canvas;
+        }
+
+        /// <summary>One of the leaderboard's boards: a list with a row per result, each row reading the board's result at its index.</summary>
+        static LeaderboardPanel Board(string name, Transform parent)
+        {
+            var board = Ui.Add<LeaderboardPanel>(name, parent);
+            GameObject row = Engine.CreatePrefab("Result");
+            row.AddComponent<RectTransform>();
+            row.AddComponent<LeaderboardItem>().Set("_panel", board).Set("_dateLabel", Ui.Text("Date", row.transform, "")).Set("_scoreLabel", Ui.Text("Score", row.transform, ""))
+                .Set("_lessonTitleLabel", Ui.Text("Lesson", row.transform, "")).Set("_deltaLabel", Ui.Text("Delta", row.transform, ""))
+                .Set("_highScoreIcon", Ui.Image("High Score", row.transform).gameObject);
+            var list = Ui.Add<ScrollList>("Results", board.transform);
+            board.Set("scrollList", list.Set("itemTemplate", row.GetComponent<LeaderboardItem>()).Set("content", list.transform));
+            board.gameObject.SetActive(false);
+            return board;
         }
 
         /// <summary>A panel filling its parent, shown unless it starts hidden.</summary>

@@ -56,6 +56,11 @@ public class SimulationRaceTests : EngineTest
     static void AzulWins()
     {
         StartRace();
+        AzulSailsHome();
+    }
+
+    static void AzulSailsHome()
+    {
         for (int move = 0; move < 3; move++)
         {
             Answer("Azul", 5);
@@ -71,6 +76,42 @@ public class SimulationRaceTests : EngineTest
         Assert.Equal("2", Text("Canvas/Lobby/Rojo Count"));
         Assert.Equal(4, Object.FindObjectsOfType<BotItem>().Length);
         Assert.Equal(LessonsManager.GetLesson("MAT-3-NUM-01").title, Text("Canvas/Lobby/Lesson"));
+    }
+
+    [Fact]
+    public void ABotsNameShowsInItsTeamList()
+    {
+        Transform list = Commands.Find("Canvas/Lobby/Azul/Team Item(Clone)/Players").transform;
+        var shown = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Name").GetComponent<Text>().text);
+        Assert.Equal(Team("Azul").Select(b => b.player.data.name).OrderBy(n => n), shown.OrderBy(n => n));
+    }
+
+    [Fact]
+    public void AddingATeamSpreadsThePlayersAndDeletingItGathersThemAgain()
+    {
+        Commands.Execute("click Canvas/Lobby/Add Team");
+        Run(0.5f);
+        Assert.Equal(new[] { "Rojo", "Azul", "Verde" }, GameManager.Instance.teamsList.Select(t => t.alias));
+        Assert.Equal(new[] { 2, 1, 1 }, GameManager.Instance.teamsList.Select(t => t.playersList.Count));
+        Assert.Equal("1", Text("Canvas/Lobby/Azul Count"));
+        Assert.Equal(1, Commands.Find("Canvas/Lobby/Team Item(Clone)/Players").transform.childCount);
+
+        Commands.Execute("click Canvas/Lobby/Team Item(Clone)/Delete");
+        Run(0.5f);
+        Assert.Equal(new[] { 2, 2 }, GameManager.Instance.teamsList.Select(t => t.playersList.Count));
+        Assert.Equal(new[] { "Azul", "Rojo" }, Object.FindObjectsOfType<TeamItem>().Select(t => t.transform.parent.name).OrderBy(n => n));
+    }
+
+    [Fact]
+    public void InstructionsShowTheLessonTitleAndBackLeadsToTheLobby()
+    {
+        Commands.Execute("click Canvas/Lobby/Instructions");
+        Run(1f);
+        Assert.False(Active("Canvas/Lobby"));
+        Assert.Equal(LessonsManager.GetLesson("MAT-3-NUM-01").title, Text("Canvas/Instructions/Title"));
+        Commands.Execute("click Canvas/Instructions/Back");
+        Run(1f);
+        Assert.True(Active("Canvas/Lobby"));
     }
 
     [Fact]
@@ -149,6 +190,45 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void RestartKeepsThePlayersInTheirTeamsAndPlaysTheRaceAgain()
+    {
+        StartRace();
+        Answer("Azul", 5);
+        Run(8f);
+        var teams = Object.FindObjectsOfType<BotItem>().ToDictionary(b => b.player, b => b.player.team);
+        Commands.Execute("click Canvas/HUD/Pause");
+        Run(1f);
+        Commands.Execute("click Canvas/Pause/Window/Restart");
+        Run(9f);
+        Assert.Equal(GameState.Start, GameManager.Instance.state);
+        Assert.Equal(4, GameManager.Instance.playersList.Count);
+        Assert.All(teams, entry => Assert.Equal(entry.Value, entry.Key.team));
+        Assert.Equal(2, Ship("Azul").list.Count);
+        Assert.Equal(0f, Ship("Azul").transform.localPosition.z);
+
+        AzulSailsHome();
+        Assert.Equal("Azul", GameManager.Instance.winner.alias);
+    }
+
+    [Fact]
+    public void ARaceAfterAWonRaceEndedWithNoAnswersIsATie()
+    {
+        AzulWins();
+        Run(6f);
+        Next("Winner", "Podium", "MVP");
+        Run(4f);
+        Commands.Execute("click Canvas/Loot/Buttons/Again");
+        Run(1f);
+        StartRace();
+        Commands.Execute("click Canvas/HUD/Pause");
+        Run(1f);
+        Commands.Execute("click Canvas/Pause/Window/End");
+        Run(6f);
+        Assert.Null(GameManager.Instance.winner);
+        Assert.Equal("Empate", Text("Canvas/Winner/Team"));
+    }
+
+    [Fact]
     public void PodiumShowsThePlayersByRightAnswers()
     {
         AzulWins();
@@ -184,5 +264,58 @@ public class SimulationRaceTests : EngineTest
         Commands.Execute("click Canvas/Loot/Buttons/Return");
         Run(0.5f);
         Assert.True(Active("Canvas/Lessons/MAT-3-NUM-01"));
+    }
+}
+
+/// <summary>The lobby's leaderboard against the web API stand-in, which builds it from the progress the pads uploaded.</summary>
+[Collection("Backend")]
+public class LobbyLeaderboardTests : EngineTest
+{
+    public LobbyLeaderboardTests(Backend backend)
+    {
+        Scenes.RegisterAll();
+        Engine.LoadScene(SimulationMenuScene.Name);
+        Run(0.5f);
+        Commands.Execute("click MAT-4-GEO-01");
+        Commands.Execute("click Start");
+        Run(2f);
+    }
+
+    /// <summary>A student's answers of one race, as the pad uploads them for the class.</summary>
+    static void Upload(string student, string lesson, int loot)
+    {
+        RequestsManager.Instance.SaveProgress("4A7K2Q", "{\"username\":\"" + student + "\",\"key\":\"" + lesson + "\",\"lesson\":\"" + lesson
+            + "\",\"session_hash\":\"" + System.Guid.NewGuid() + "\",\"answers\":[{\"loot\":" + loot + "}]}");
+        Backend.Await();
+    }
+
+    /// <summary>The lesson and points of each row the board lists, once the board's request is answered.</summary>
+    static string[] Rows(string board)
+    {
+        Run(1.2f);
+        Backend.Await();
+        Transform list = Commands.Find("Canvas/Leaderboard/" + board + "/Results").transform;
+        Assert.True(list.gameObject.activeInHierarchy);
+        return Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(row => row.gameObject.activeSelf)
+            .Select(row => row.Find("Lesson").GetComponent<Text>().text + " " + row.Find("Score").GetComponent<Text>().text).ToArray();
+    }
+
+    [Fact]
+    public void LeaderboardListsTheGroupsResultsOfThisLessonOrOfAll()
+    {
+        Upload("ana", "MAT-4-GEO-01", 70);
+        Upload("beto", "MAT-4-NUM-01", 40);
+        // The teacher's class and the lesson last chosen in the lesson menu.
+        PlayerData.Instance.data.code = "4A7K2Q";
+        PlayerPrefs.SetString("LastLesson", "MAT-4-GEO-01");
+
+        Commands.Execute("click Canvas/Lobby/Leaderboard");
+        Assert.Equal(new[] { "MAT-4-GEO-01 70" }, Rows("GroupLeaderboardByContent"));
+
+        Commands.Execute("toggle Canvas/Leaderboard/All Lessons on");
+        string[] all = Rows("GroupLeaderboard");
+        Assert.Contains("MAT-4-GEO-01 70", all);
+        Assert.Contains("MAT-4-NUM-01 40", all);
+        Assert.False(Commands.Find("Canvas/Leaderboard/GroupLeaderboardByContent").activeSelf);
     }
 }
