@@ -164,14 +164,12 @@ public class DragAndDropCardsMechanic : DragAndDropMechanic
     {
         Sprite[] sprites = CurrentAnswer;
 
-        bool hasNull = true;
+        bool hasNull = false;
 
         //Verifica se as cartar estão nos seus lugares
         for (int i = 0; i < sprites.Length; i++)
         {
-            // Starts true and ANDs in each slot, so it stays true only when every slot is empty.
-            // Placing one card is enough to enable the button.
-            hasNull &= sprites[i] == null;
+            hasNull |= sprites[i] == null;
         }
 
         //Caso as cartas nao estejam em seus lugares e seleção desativada

@@ -45,6 +45,8 @@ public class DragPadTests : PadTest
         Drop(1, "tarjeta_a");
         Drop(2, "tarjeta_b");
         Drop(3, "tarjeta_c");
+        // Select waits until every card is in a slot.
+        Assert.EndsWith("can't be pressed now", Commands.Execute("click Select"));
         Drop(4, "tarjeta_d");
         Assert.Equal("tarjeta_c", Group(3).GetDraggable(0).Sprite.name);
         Assert.Equal("clicked " + Commands.PathOf(Commands.Find("Select")), Commands.Execute("click Select"));
@@ -60,6 +62,8 @@ public class DragPadTests : PadTest
         Ask("MAT-3-GEO-01-E06");
         Drop(1, "cuadrado");
         Drop(2, "triangulo");
+        Drop(3, "pentagono");
+        Drop(4, "hexagono");
         Commands.Execute("click Select");
         Run(0.5f);
         Assert.Equal(0, PadManager.Instance.combo);
