@@ -208,7 +208,7 @@ public class DragAndDropCardsMechanic : DragAndDropMechanic
         else
         {
             StartCoroutine(ShowFeedback());
-            delay = ShowNegativeFeedback();
+            delay = ShowNegativeFeedback(string.Empty);
         }
 
         SendAnswer(exercise, spriteAnswer, result);

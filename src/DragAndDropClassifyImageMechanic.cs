@@ -287,7 +287,7 @@ public class DragAndDropClassifyImageMechanic : DragAndDropMechanic
         else
         {
             StartCoroutine(ShowFeedback());
-            delay = ShowNegativeFeedback();
+            delay = ShowNegativeFeedback(string.Empty);
         }
 
         SendAnswer(exercise, text, result);

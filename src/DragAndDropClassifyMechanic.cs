@@ -265,7 +265,7 @@ public class DragAndDropClassifyMechanic : DragAndDropMechanic
         else
         {
             StartCoroutine(ShowFeedback());
-            delay = ShowNegativeFeedback();
+            delay = ShowNegativeFeedback(string.Empty);
         }
 
         SendAnswer(exercise, text, result);

@@ -59,6 +59,13 @@ public class DragPadTests : PadTest
     [Fact]
     public void CardsOutOfOrderAreWrongAndThenShownInTheirSlots()
     {
+        // A wrong multiple choice answer first leaves its right answer on the feedback panel.
+        Serve(e => e.mechanic == "MultipleChoice");
+        string lure = PadManager.Instance.currentExercise.lure[0];
+        Commands.Execute("click " + Commands.PathOf(Commands.Find("Pad/Pads/Multiple Choice(Clone)").GetComponentsInChildren<Text>().Single(t => t.text == lure).transform.parent.gameObject));
+        Run(0.5f);
+        Assert.StartsWith("La respuesta correcta es: ", Text("Pad/Feedback/Right Answer"));
+
         Ask("MAT-3-GEO-01-E06");
         Drop(1, "cuadrado");
         Drop(2, "triangulo");
@@ -68,6 +75,7 @@ public class DragPadTests : PadTest
         Run(0.5f);
         Assert.Equal(0, PadManager.Instance.combo);
         Assert.Equal("¡Casi!", Text("Pad/Feedback/Title"));
+        Assert.Equal("", Text("Pad/Feedback/Right Answer"));
         Run(3.5f);
         string[] order = { "triangulo", "cuadrado", "pentagono", "hexagono" };
         for (int i = 0; i < order.Length; i++)
