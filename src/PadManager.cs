@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using Dorreria;
 using Dorreria.Games.Pad;
@@ -110,9 +111,12 @@ public class PadManager : MonoSingleton<PadManager>
             Player.SendAnswer(sent);
     }
 
+    /// <summary>
+    /// Called when a pad is made: the pads made before are hidden by then, so they are kept too.
+    /// </summary>
     public void FindSubscribers()
     {
-        subscribers = FindObjectsOfType<AnswerPanel>();
+        subscribers = subscribers.Union(FindObjectsOfType<AnswerPanel>()).ToArray();
     }
 
     /// <summary>
