@@ -135,6 +135,22 @@ public class SimulationRaceTests : EngineTest
     }
 
     [Fact]
+    public void APadShowsVictoryOnlyWhenItsPlayersTeamWins()
+    {
+        // The pad of a Rojo player, loaded as a student's game loads it for its local player.
+        GameManager.Instance.localPlayer = GameManager.Instance.playersList.First(p => p.team == "Rojo");
+        Run(1f);
+        GameManager.Instance.SetWinner("Rojo");
+        GameManager.Instance.ChangeState(GameState.GameOver);
+        Run(0.5f);
+        Assert.True(Active("Pad/End/Victory"));
+        GameManager.Instance.SetWinner("Azul");
+        GameManager.Instance.ChangeState(GameState.GameOver);
+        Run(0.5f);
+        Assert.True(Active("Pad/End/Defeat"));
+    }
+
+    [Fact]
     public void WhenTimeRunsOutWithShipsLevelTheRaceIsATie()
     {
         Assets.Race.duration = 20;

@@ -120,8 +120,7 @@ namespace Dorreria.Games.Pad
         }
 
 
-        // Only the team aliased "Azul" counts as a win for this pad; any other winner is a loss.
-        if (team.alias == "Azul")
+        if (team.alias == GameManager.Instance.localPlayer.team)
         {
           Victory();
           return;
