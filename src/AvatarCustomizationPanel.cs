@@ -26,6 +26,7 @@ public class AvatarCustomizationPanel : PanelBase
 	[SerializeField] private GameObject buttonPrefab;
 	[SerializeField] private Transform buttonsRoot;
 	[SerializeField] private ColorPickerPanel colorPicker;
+	[SerializeField] private PanelBase lobbyPanel;
 
 	private List<CustomizationButton> buttons = new List<CustomizationButton>();
 	private int feature;
@@ -50,8 +51,10 @@ public class AvatarCustomizationPanel : PanelBase
 			if (item.feature != feature)
 				continue;
 			CustomizationButton button = Instantiate(buttonPrefab, buttonsRoot, false).GetComponent<CustomizationButton>();
+			button.name = item.icon.name;
 			button.SetInfo(item.feature, item.variation, item.price, item.icon, item.mask);
-			button.CheckItemPrice(PlayerData.Instance.data.coins);
+			if (!button.HasBeenBought())
+				button.CheckItemPrice(PlayerData.Instance.data.coins);
 			button.GetComponent<Button>().onClick.AddListener(() => Choose(button));
 			if (item.variation == worn)
 				button.Equip();
@@ -86,7 +89,8 @@ public class AvatarCustomizationPanel : PanelBase
 		Avatar.skin.features[feature].variation = button.GetVariation();
 		Avatar.UpdateSkin();
 		foreach (CustomizationButton other in buttons)
-			other.CheckItemPrice(PlayerData.Instance.data.coins);
+			if (!other.HasBeenBought())
+				other.CheckItemPrice(PlayerData.Instance.data.coins);
 	}
 
 	private void ColorPicked(Color color)
@@ -96,7 +100,7 @@ public class AvatarCustomizationPanel : PanelBase
 	}
 
 	/// <summary>
-	/// Saves the avatar and closes the closet.
+	/// Saves the avatar and closes the closet, back to the pad's lobby.
 	/// </summary>
 	public void Close()
 	{
@@ -106,5 +110,6 @@ public class AvatarCustomizationPanel : PanelBase
 			GameManager.Instance.localPlayer.SetAvatar(skin);
 		RequestsManager.Instance.SaveStudent();
 		Hide();
+		lobbyPanel.Show();
 	}
 }

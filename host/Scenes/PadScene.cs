@@ -30,12 +30,16 @@ namespace Host.Scenes
 
             var hud = Ui.Add<CanvasGroup>("HUD", canvas);
             var lobby = RaceScene.Panel<LobbyPadPanel>("Lobby", canvas);
-            var closet = Closet(canvas);
+            var closet = Closet(canvas).Set("lobbyPanel", lobby);
+            Text coins = Ui.Text("Coins", lobby.transform, "");
+            coins.gameObject.AddComponent<CoinsLabel>().coinsLabel = coins;
             lobby.Set("avatarRawImage", Ui.Add<RawImage>("Avatar", lobby.transform)).Set("userLabel", Ui.Text("User", lobby.transform, ""))
                 .Set("themeLabel", Ui.Text("Lesson", lobby.transform, "")).Set("portraitBackground", Ui.Image("Portrait", lobby.transform))
-                .Set("codeLabel", Ui.Text("Code", lobby.transform, "")).Set("coinCountLabel", Ui.Text("Coins", lobby.transform, ""))
+                .Set("codeLabel", Ui.Text("Code", lobby.transform, "")).Set("coinCountLabel", coins)
                 .Set("customizationPanel", closet);
             Ui.Button("Closet", lobby.transform, "Vestuario", lobby, nameof(LobbyPadPanel.ShowCustomizationPanel));
+            // The avatar that the pad shows (the game scene's renderer) takes the account's skin at each login.
+            AvatarRenderer.Instance.Avatar.gameObject.AddComponent<LoadAvatarSkin>();
 
             var countdown = RaceScene.Panel<CountdownPadPanel>("Countdown", canvas);
             var numbers = new PanelBase[3];
@@ -129,9 +133,8 @@ namespace Host.Scenes
             button.AddComponent<Image>();
             button.AddComponent<Button>();
             var item = button.AddComponent<CustomizationButton>();
-            item.priceText = Ui.Text("Price", button.transform, "");
             item.lockedObject = Ui.Node("Locked", button.transform);
-            Ui.Text("Price", item.lockedObject.transform, "");
+            item.priceText = Ui.Text("Price", item.lockedObject.transform, "");
             item.hightlightObject = Ui.Node("Highlight", button.transform);
             item.icon = Ui.Image("Icon", button.transform);
             item.icon.material = new Material((Shader)null);
@@ -150,9 +153,10 @@ namespace Host.Scenes
             picker.hueButtonsRoot = Ui.Node("Hues", picker.transform).transform;
             picker.satLightButtonsRoot = Ui.Node("Shades", picker.transform).transform;
 
+            // Variation 1 of each feature, which the default avatar wears, is free.
             var items = new AvatarCustomizationPanel.Item[6];
             for (int i = 0; i < items.Length; i++)
-                items[i] = new AvatarCustomizationPanel.Item { feature = i / 3, variation = i % 3, price = i % 3 * 50, icon = Sprite.Create("Item " + i), mask = Sprite.Create("Mask " + i) };
+                items[i] = new AvatarCustomizationPanel.Item { feature = i / 3, variation = i % 3, price = new[] { 50, 0, 100 }[i % 3], icon = Sprite.Create("Item " + i), mask = Sprite.Create("Mask " + i) };
             closet.Set("items", items).Set("buttonPrefab", button).Set("buttonsRoot", Ui.Node("Items", closet.transform).transform).Set("colorPicker", picker);
             Ui.Button("Hair", closet.transform, "Pelo", closet, nameof(AvatarCustomizationPanel.SelectFeature), 0);
             Ui.Button("Clothes", closet.transform, "Ropa", closet, nameof(AvatarCustomizationPanel.SelectFeature), 1);

@@ -29,6 +29,14 @@ public class PadSessionTests : PadTest
             return http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + request, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
     }
 
+    static void State(GameState state)
+    {
+        UnityEngine.Object.FindObjectOfType<PadCanvas>().SimulateChangeState(state);
+        Run(0.5f);
+    }
+
+    static bool Active(string path) { return Commands.Find(path).activeInHierarchy; }
+
     static string AnswerPath(string answer)
     {
         return Commands.PathOf(Commands.Find("Pad/Pads/Multiple Choice(Clone)").GetComponentsInChildren<Text>(true).Single(t => t.text == answer).transform.parent.gameObject);
@@ -45,5 +53,31 @@ public class PadSessionTests : PadTest
         Run(0.5f);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<AnswerPanel>());
         Assert.EndsWith("can't be pressed now", Commands.Execute("click " + AnswerPath(PadManager.Instance.currentExercise.answer[0])));
+    }
+
+    [Fact]
+    public void TheClosetEquipsAFreeItemBuysOneTheCoinsCoverAndMarksOneTheyDont()
+    {
+        ShopManager.Instance.ModifyCurrency(60);
+        State(GameState.Lobby);
+        Commands.Execute("click Pad/Lobby/Closet");
+        Run(0.5f);
+        Assert.Equal(3, Commands.Find("Pad/Closet/Items").transform.childCount);
+        Assert.Equal(Color.black, Commands.Find("Pad/Closet/Items/Item 0/Locked/Price").GetComponent<Text>().color);
+        Assert.Equal(Color.red, Commands.Find("Pad/Closet/Items/Item 2/Locked/Price").GetComponent<Text>().color);
+
+        Commands.Execute("click Pad/Closet/Items/Item 0");
+        Backend.Await();
+        Assert.True(Active("Pad/Closet/Items/Item 0/Equipped"));
+        Assert.Equal("10", Text("Pad/Lobby/Coins"));
+        Assert.Contains("{\"feature_index\":0,\"variation_index\":0}", Http("student/in", "password=1234&group_code=4A7K2Q"));
+        Commands.Execute("click Pad/Closet/Items/Item 1");
+        Assert.True(Active("Pad/Closet/Items/Item 1/Equipped"));
+        Commands.Execute("click Pad/Closet/Items/Item 2");
+        Assert.False(Active("Pad/Closet/Items/Item 2/Equipped"));
+        Commands.Execute("click Pad/Closet/Close");
+        Run(0.5f);
+        Assert.True(Active("Pad/Lobby"));
+        Assert.False(Active("Pad/Closet"));
     }
 }
