@@ -125,9 +125,13 @@ namespace Host
             foreach (Transform child in t) Describe(child, text);
         }
 
+        /// <summary>A pointer on the object: a UI object's own position, a 3D object's where a camera that sees it shows it.</summary>
         static PointerEventData Pointer(GameObject go)
         {
             Vector3 centre = go.transform.position;
+            if (!(go.transform is RectTransform))
+                centre = UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled).Select(c => c.WorldToScreenPoint(centre))
+                    .FirstOrDefault(p => p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height, centre);
             return new PointerEventData(EventSystem.current) { position = new Vector2(centre.x, centre.y), pointerPress = go };
         }
 

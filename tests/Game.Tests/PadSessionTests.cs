@@ -80,4 +80,29 @@ public class PadSessionTests : PadTest
         Assert.True(Active("Pad/Lobby"));
         Assert.False(Active("Pad/Closet"));
     }
+
+    [Fact]
+    public void TappingTheChestOpensItAndEachGemPickedIsWorthTenCoins()
+    {
+        Serve(e => e.mechanic == "MultipleChoice");
+        Commands.Execute("click " + AnswerPath(PadManager.Instance.currentExercise.answer[0]));
+        Run(0.5f);
+        int gems = PadManager.Instance.bonus / 10;
+        State(GameState.Loot);
+        Backend.Await();
+        for (int i = 0; i < 3; i++)
+        {
+            Commands.Execute("tap Loot Scene/Chest");
+            Run(0.2f);
+        }
+        Run(2.5f);
+        for (int i = 0; i < gems; i++)
+        {
+            Commands.Execute("tap Pad/Loot/Gem");
+            Run(0.2f);
+        }
+        Assert.Equal((gems * 10).ToString(), Text("Pad/Loot/Gems"));
+        Backend.Await();
+        Assert.Contains("\"coins\":" + gems * 10 + ",", Http("student/in", "password=1234&group_code=4A7K2Q"));
+    }
 }
