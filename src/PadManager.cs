@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Dorreria;
 using Dorreria.Games.Pad;
+using Framework.Delegates;
 using Framework.Localization;
 using Framework.UI;
 using Framework.Utils;
@@ -17,6 +18,7 @@ public class PadManager : MonoSingleton<PadManager>
 {
     [SerializeField] private FeedbackPanel feedbackPanel;
     [SerializeField] private HUDPadPanel hudPanel;
+    [SerializeField] private CanvasGroup hud;
     public PanelBase freezePanel;
 
     [Header("Points")]
@@ -171,8 +173,25 @@ public class PadManager : MonoSingleton<PadManager>
     #endregion
 
     #region Feedback
+    /// <summary>
+    /// The bubble is the race HUD's: out of the race (the MVP's reward) the HUD shows again over the
+    /// pad's screen, and the bubble once it is up.
+    /// </summary>
     public void ShowNotification(string text, float duration)
     {
+        if (!hudPanel.gameObject.activeInHierarchy)
+        {
+            SimpleDelegate notify = null;
+            notify = () =>
+            {
+                hudPanel.onEndShow -= notify;
+                hudPanel.ShowNotification(text, duration);
+            };
+            hudPanel.onEndShow += notify;
+            hud.alpha = 1;
+            hudPanel.Show();
+            return;
+        }
         hudPanel.ShowNotification(text, duration);
     }
 

@@ -71,7 +71,7 @@ namespace Host.Scenes
                 .Set("panel", RaceScene.Panel<PanelBase>("Window", feedback.transform));
             var freeze = RaceScene.Panel<PanelBase>("Freeze", canvas);
             Ui.Text("Text", freeze.transform, "¡Más despacio! Lee con calma cada pregunta.");
-            manager.Set("feedbackPanel", feedback).Set("hudPanel", hudPanel).freezePanel = freeze;
+            manager.Set("feedbackPanel", feedback).Set("hudPanel", hudPanel).Set("hud", hud).freezePanel = freeze;
 
             var end = RaceScene.Panel<GameEndPanel>("End", canvas);
             end.Set("avatarRawImage", Ui.Add<RawImage>("Avatar", end.transform)).Set("panel", RaceScene.Panel<PanelBase>("Window", end.transform, false))
