@@ -31,6 +31,8 @@ namespace Host.Scenes
             Stages(camera.GetComponent<CineCam>());
             Podium();
             Prefabs.AvatarRenderer();
+            // The effect that each lobby avatar appears with, spawned from its pool by name.
+            Framework.Pooling.PoolManager.CreatePoolForPrefab(Engine.CreatePrefab("PlayerSpawnFX").AddComponent<Framework.Pooling.PoolManaged>());
 
             game.Set("simulationMenu", SimulationMenuScene.Name).Set("canvas", Canvas(game, collector))
                 .Set("winMusic", AudioClip.Create("Win", 4)).Set("drawMusic", AudioClip.Create("Draw", 4));
