@@ -45,6 +45,8 @@ public class DragPadTests : PadTest
         Drop(1, "tarjeta_a");
         Drop(2, "tarjeta_b");
         Drop(3, "tarjeta_c");
+        // Select waits until every card is in a slot.
+        Assert.EndsWith("can't be pressed now", Commands.Execute("click Select"));
         Drop(4, "tarjeta_d");
         Assert.Equal("tarjeta_c", Group(3).GetDraggable(0).Sprite.name);
         Assert.Equal("clicked " + Commands.PathOf(Commands.Find("Select")), Commands.Execute("click Select"));
@@ -57,13 +59,23 @@ public class DragPadTests : PadTest
     [Fact]
     public void CardsOutOfOrderAreWrongAndThenShownInTheirSlots()
     {
+        // A wrong multiple choice answer first leaves its right answer on the feedback panel.
+        Serve(e => e.mechanic == "MultipleChoice");
+        string lure = PadManager.Instance.currentExercise.lure[0];
+        Commands.Execute("click " + Commands.PathOf(Commands.Find("Pad/Pads/Multiple Choice(Clone)").GetComponentsInChildren<Text>().Single(t => t.text == lure).transform.parent.gameObject));
+        Run(0.5f);
+        Assert.StartsWith("La respuesta correcta es: ", Text("Pad/Feedback/Right Answer"));
+
         Ask("MAT-3-GEO-01-E06");
         Drop(1, "cuadrado");
         Drop(2, "triangulo");
+        Drop(3, "pentagono");
+        Drop(4, "hexagono");
         Commands.Execute("click Select");
         Run(0.5f);
         Assert.Equal(0, PadManager.Instance.combo);
         Assert.Equal("¡Casi!", Text("Pad/Feedback/Title"));
+        Assert.Equal("", Text("Pad/Feedback/Right Answer"));
         Run(3.5f);
         string[] order = { "triangulo", "cuadrado", "pentagono", "hexagono" };
         for (int i = 0; i < order.Length; i++)
