@@ -22,6 +22,7 @@ public class QueueManager : MonoSingleton<QueueManager>
 {
 
     public bool connectionAvailable = true;
+    public string checkConnectionUrl = "http://google.com";
 
     public List<OfflineCall> calls = new List<OfflineCall>();
 
@@ -39,9 +40,9 @@ public class QueueManager : MonoSingleton<QueueManager>
 
     public IEnumerator CheckInternetConnection()
     {
-        // Reachability is tested by fetching a public page. Any error marks the connection as
+        // Reachability is tested by fetching checkConnectionUrl. Any error marks the connection as
         // unavailable.
-        WWW www = new WWW("http://google.com");
+        WWW www = new WWW(checkConnectionUrl);
         yield return www;
         if (www.error != null)
         {
@@ -52,8 +53,9 @@ public class QueueManager : MonoSingleton<QueueManager>
         {
             connectionAvailable = true;
 
-            // Log in again before replaying the queue. Calls are sent only if this login succeeds.
-            MonoSingleton<RequestsManager>.Instance.StudentLogin(MonoSingleton<PlayerData>.Instance.data.name, MonoSingleton<PlayerData>.Instance.data.password, MonoSingleton<PlayerData>.Instance.data.code);
+            // Log in again before replaying the queue. Calls are sent once the web API answers this
+            // login, even a refused one: a queued registration makes the student it asks for.
+            MonoSingleton<RequestsManager>.Instance.StudentLogin(MonoSingleton<PlayerData>.Instance.data.user_name, MonoSingleton<PlayerData>.Instance.data.password, MonoSingleton<PlayerData>.Instance.data.code);
 
             // The login runs elsewhere, so poll busy once per frame until it finishes.
             while (RequestsManager.Instance.busy)
@@ -61,7 +63,7 @@ public class QueueManager : MonoSingleton<QueueManager>
                 yield return null;
             }
 
-            if (RequestsManager.Instance.success)
+            if (RequestsManager.Instance.online)
             {
                 foreach (OfflineCall call in calls)
                 {

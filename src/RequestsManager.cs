@@ -119,6 +119,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             
         } else if (!string.IsNullOrEmpty (loginResponse.type)) {
             DialogManager.ShowDialog (MessageToCode (loginResponse.type));
+            ConnectionDelegate.Instance.OnLoginFailed (loginResponse.type);
         }
     }
 
@@ -602,6 +603,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 param4.value = PlayerData.Instance.data.avatarSkin;
                 call.parameters.Add (param4);
                 QueueManager.Instance.AddOfflineCall (call);
+                ConnectionDelegate.Instance.SaveStudentSuccessful ();
 
                 if (id == 0) {
                     if (StudentMenu.Instance != null) {
@@ -619,6 +621,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 if (!string.IsNullOrEmpty (registrationResponse.status) && registrationResponse.status.Equals ("success")) {
                     success = true;
                     if (id == 0) {
+                        PlayerData.Instance.data.id = registrationResponse.student.id;
                         if (StudentMenu.Instance != null) {
                             DialogManager.ShowDialog ("106", null, HidePasswordPanel);
                             Debug.Log (registrationResponse.student.id);
@@ -626,8 +629,10 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                             AddCoins (600, "Welcome Gift", registrationResponse.student.id);
                         }
                     }
+                    ConnectionDelegate.Instance.SaveStudentSuccessful ();
                 } else if (!string.IsNullOrEmpty (registrationResponse.type)) {
                     DialogManager.ShowDialog (MessageToCode (registrationResponse.type));
+                    ConnectionDelegate.Instance.OnRegistrationFailed (registrationResponse.type);
                 }
             } catch (System.Exception e) {
                 success = false;
@@ -873,7 +878,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         WWWForm form = new WWWForm ();
         foreach (OfflineCallParam param in call.parameters) {
             int i;
-            if (int.TryParse (param.value, out i)) {
+            // A value the number would change (a password's leading zero) is sent as it was queued.
+            if (int.TryParse (param.value, out i) && i.ToString () == param.value) {
                 form.AddField (param.key, i);
             } else {
                 form.AddField (param.key, param.value);

@@ -25,12 +25,12 @@ public class SubscribeToRegistrationDelegate : MonoBehaviour
 
     /// <summary>
     /// Login and registration failures both show the same modal, together with the gel panel behind
-    /// it.
+    /// it. The modal is shown before its text is set, as SetText finds only an active Text.
     /// </summary>
     void ShowModal(string message)
     {
-        panel.SetText(message);
         panel.Show();
+        panel.SetText(message);
         gelPanel.Show();
     }
 }

@@ -88,6 +88,8 @@ api.MapPost("/studentprogress/retrieveSchoolLeaderboardByContent", async (HttpRe
     return store.Leaderboard(form["group_code"], true, form["app_game_id"].ToString());
 });
 api.MapPost("/settings", () => Results.Json(new { status = "success" }));
+// QueueManager's reachability check fetches the API's own address.
+api.MapGet("/", () => Results.Json(new { status = "success" }));
 
 app.Run();
 

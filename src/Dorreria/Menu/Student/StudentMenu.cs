@@ -23,9 +23,12 @@ namespace Dorreria.Menu.Student
 
         PanelBase current;
 
+        /// <summary>Shows the first panel and replays the web calls queued while the web API was down.</summary>
         void Start()
         {
             ShowPanel(firstPanel);
+            if (QueueManager.Instance.calls.Count > 0)
+                StartCoroutine(QueueManager.Instance.CheckInternetConnection());
         }
 
         public void ShowPanel(PanelBase panel)
