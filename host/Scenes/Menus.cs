@@ -22,13 +22,14 @@ namespace Host.Scenes
             new GameObject("Game Starter").AddComponent<GameStarter>().Set("_gameInfo", Assets.Race);
         }
 
-        /// <summary>The dialog that shows the texts by code, with its accept button.</summary>
+        /// <summary>The dialog that shows the texts by code, with its accept and close buttons.</summary>
         public static void Dialog(Transform canvas)
         {
             var panel = RaceScene.Panel<PanelBase>("Dialog", canvas);
             var dialog = new GameObject("Dialog Manager").AddComponent<DialogManager>();
             dialog.Set("panel", panel).Set("message", Ui.Text("Message", panel.transform, ""));
             Ui.Button("Accept", panel.transform, "Aceptar", dialog, nameof(DialogManager.Accept));
+            Ui.Button("Close", panel.transform, "Cerrar", dialog, nameof(DialogManager.Close));
         }
 
         public static InputField Input(string name, Transform parent)
