@@ -75,6 +75,12 @@ public class RegistrationTests : EngineTest
     {
         RegisterUpToTheParentEmail();
         Request("click Canvas/Password/Parent Email/No Email");
+        // The welcome gift is a request of its own, which may still be on its way when the save ends.
+        for (int i = 0; i < 500 && !RequestsManager.Instance.success; i++)
+        {
+            Thread.Sleep(10);
+            Engine.Step(0.02f);
+        }
         int id = PlayerData.Instance.data.id;
         Assert.True(id > 0);
         Assert.Equal("¡Te registraste! Ahora inicia sesión.", TextOf("Canvas/Dialog/Message"));
