@@ -281,11 +281,11 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 OfflineCall call = new OfflineCall ();
                 call.service = "student/coins";
                 OfflineCallParam param1 = new OfflineCallParam ();
-                param1.key = "player_id";
+                param1.key = "student_id";
                 param1.value = id.ToString ();
                 call.parameters.Add (param1);
                 OfflineCallParam param2 = new OfflineCallParam ();
-                param2.key = "coins";
+                param2.key = "amount";
                 param2.value = coins.ToString ();
                 call.parameters.Add (param2);
                 OfflineCallParam param3 = new OfflineCallParam ();

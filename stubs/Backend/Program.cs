@@ -45,11 +45,10 @@ api.MapPost("/student/nocodein", async (HttpRequest request) =>
 });
 api.MapPost("/student/{id:int}", async (int id, HttpRequest request) => store.SaveStudent(id, await Form(request)));
 api.MapGet("/student/username", (HttpRequest request) => store.CheckUsername(request.Query["user_name"]));
-// The offline queue (RequestsManager.AddCoinsRequest) replays this call with player_id and coins.
 api.MapPost("/student/coins", async (HttpRequest request) =>
 {
     var form = await Form(request);
-    return store.AddCoins(form.ContainsKey("student_id") ? form["student_id"] : form["player_id"], form.ContainsKey("amount") ? form["amount"] : form["coins"]);
+    return store.AddCoins(form["student_id"], form["amount"]);
 });
 api.MapPost("/student/purchase", async (HttpRequest request) =>
 {

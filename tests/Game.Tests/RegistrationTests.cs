@@ -146,18 +146,18 @@ public class RegistrationTests : EngineTest
         Assert.Equal("Nombre de usuario duplicado", TextOf("Canvas/Error Modal/Window/Message"));
     }
 
-    [Fact]
-    public void SaveQueuedWhileTheApiIsDownIsReplayedAfterARestart()
+    /// <summary>Points the web API's calls at a closed port of this machine.</summary>
+    static void ApiDown()
     {
-        RegisterUpToTheParentEmail();
         var closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();
         RequestsManager.Instance.hostname = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/public/";
         closed.Stop();
-        Request("click Canvas/Password/Parent Email/No Email");
-        Assert.Contains("student/0", PlayerPrefs.GetString("offlineCalls"));
-        Assert.Equal("¡Te registraste! Ahora inicia sesión.", TextOf("Canvas/Dialog/Message"));
+    }
 
+    /// <summary>Starts the student menu again, with the web API back, and runs frames until the queue is sent.</summary>
+    static void Restart()
+    {
         Engine.Reset();
         Engine.LoadScene(Scenes.StudentMenu);
         Run(0.02f);
@@ -167,7 +167,27 @@ public class RegistrationTests : EngineTest
             Engine.Step(0.02f);
         }
         Assert.Empty(QueueManager.Instance.calls);
+    }
+
+    [Fact]
+    public void SaveAndCoinsQueuedWhileTheApiIsDownAreReplayedAfterARestart()
+    {
+        RegisterUpToTheParentEmail();
+        ApiDown();
+        Request("click Canvas/Password/Parent Email/No Email");
+        Assert.Contains("student/0", PlayerPrefs.GetString("offlineCalls"));
+        Assert.Equal("¡Te registraste! Ahora inicia sesión.", TextOf("Canvas/Dialog/Message"));
+
+        Restart();
         Assert.DoesNotContain("student/0", PlayerPrefs.GetString("offlineCalls"));
         LogsIn(name, "0314");
+
+        ApiDown();
+        RequestsManager.Instance.AddCoins(10, "Game Bonus");
+        Backend.Await();
+        Assert.Contains("student/coins", PlayerPrefs.GetString("offlineCalls"));
+        Restart();
+        LogsIn(name, "0314");
+        Assert.Equal(10, PlayerData.Instance.data.coins);
     }
 }
