@@ -71,7 +71,10 @@ namespace UnityEngine.Events
         {
             var methods = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == call.methodName);
             int wanted = call.hasArgument ? 1 : eventArgs.Length;
-            return methods.FirstOrDefault(m => m.GetParameters().Length == wanted) ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0);
+            // Without a fixed argument a method's parameters take the event's own, so they must fit its types.
+            return methods.FirstOrDefault(m => m.GetParameters().Length == wanted
+                    && (call.hasArgument || m.GetParameters().Zip(eventArgs, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a)).All(fits => fits)))
+                ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0);
         }
 
         static object Argument(PersistentCall call, Type type)
