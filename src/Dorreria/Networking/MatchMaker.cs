@@ -443,11 +443,11 @@ namespace Dorreria.Networking
             if (string.IsNullOrEmpty(ip))
                 Debug.LogError("No IP detected.");
 
-            // The broadcast data is expected to be MatchGameInfo JSON; the code match here is case
-            // sensitive, unlike the online path.
+            // The broadcast data is expected to be MatchGameInfo JSON; the code matches ignoring case,
+            // as on the online path.
             MatchGameInfo net = JsonUtility.FromJson<MatchGameInfo>(data);
 
-            if (net.code == PlayerData.Instance.data.code)
+            if (net.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
             {
                 int index = -1;
 
