@@ -529,7 +529,7 @@ public class GameManager : MonoBehaviour
 
             case UserKind.TEACHER:
                 //Eventos en el server
-                if (cause == DisconnectionCause.ClientLeft)
+                if (cause == DisconnectionCause.ServerLeft)
                 {
                     foreach (PlayerController player in playersList)
                         player.Disconnect(cause);
@@ -537,6 +537,8 @@ public class GameManager : MonoBehaviour
                 }
                 break;
         }
+        // Back to the user's menu; the network object, now under this one, goes with this scene.
+        SceneManager.LoadScene(PlayerData.Instance.data.kind == UserKind.TEACHER ? teachersMenu : studentsMenu);
     }
 
     #region AUDIOS & TIME SCALE

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 using Dorreria;
 using Dorreria.Games.Pad;
 using Framework.Localization;
@@ -17,6 +18,8 @@ public class PadManager : MonoSingleton<PadManager>
     [SerializeField] private FeedbackPanel feedbackPanel;
     [SerializeField] private HUDPadPanel hudPanel;
     public PanelBase freezePanel;
+    [SerializeField] private PanelBase returnPanel;
+    [SerializeField] private Text returnLabel;
 
     [Header("Points")]
     [SerializeField] private int[] basePoints = { 10, 20, 30 };
@@ -36,6 +39,7 @@ public class PadManager : MonoSingleton<PadManager>
     private float exerciseStart;
     private int fastAnswers;
     private bool uploaded;
+    private Coroutine returning;
 
     public Exercise currentExercise { get; private set; }
     public int combo { get; private set; }
@@ -151,11 +155,16 @@ public class PadManager : MonoSingleton<PadManager>
     }
 
     /// <summary>
-    /// Returns to the menu after the given seconds.
+    /// Tells the student why the game ends for them, and returns to the menu after the given seconds
+    /// (once: a later call while returning changes nothing).
     /// </summary>
     public void InvokeReturn(DisconnectionCause cause, int seconds)
     {
-        StartCoroutine(ReturnCoroutine(cause, seconds));
+        if (returning != null)
+            return;
+        returnLabel.text = Localization.GetLocalizedString(cause.ToString().ToUpper() + "_TEXT", "STUDENT_GAME");
+        returnPanel.Show();
+        returning = StartCoroutine(ReturnCoroutine(cause, seconds));
     }
 
     private IEnumerator ReturnCoroutine(DisconnectionCause cause, int seconds)

@@ -68,6 +68,8 @@ namespace Host.Scenes
             var freeze = RaceScene.Panel<PanelBase>("Freeze", canvas);
             Ui.Text("Text", freeze.transform, "¡Más despacio! Lee con calma cada pregunta.");
             manager.Set("feedbackPanel", feedback).Set("hudPanel", hudPanel).freezePanel = freeze;
+            var left = Screen("Return", canvas, "");
+            manager.Set("returnPanel", left).Set("returnLabel", left.GetComponentInChildren<Text>(true));
 
             var end = RaceScene.Panel<GameEndPanel>("End", canvas);
             end.Set("avatarRawImage", Ui.Add<RawImage>("Avatar", end.transform)).Set("panel", RaceScene.Panel<PanelBase>("Window", end.transform, false))

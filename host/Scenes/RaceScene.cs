@@ -34,6 +34,7 @@ namespace Host.Scenes
 
             game.Set("simulationMenu", SimulationMenuScene.Name).Set("canvas", Canvas(game, collector))
                 .Set("winMusic", AudioClip.Create("Win", 4)).Set("drawMusic", AudioClip.Create("Draw", 4));
+            game.Set("studentsMenu", Scenes.StudentMenu).Set("teachersMenu", Scenes.TeacherMenu);
 
             if (!Dorreria.PlayerNetwork.Instance)
                 for (int i = 0; i < Bots; i++)

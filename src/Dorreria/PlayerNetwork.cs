@@ -12,5 +12,17 @@ namespace Dorreria
         {
             get { return singleton as PlayerNetwork; }
         }
+
+        /// <summary>
+        /// The server has gone (the teacher ended the session or quit): a pad in the game says so
+        /// and goes back to the menu.
+        /// </summary>
+        public override void OnClientDisconnect(NetworkConnection conn)
+        {
+            if (PadManager.Instance)
+                PadManager.Instance.InvokeReturn(DisconnectionCause.ServerLeft, 10);
+            else
+                base.OnClientDisconnect(conn);
+        }
     }
 }

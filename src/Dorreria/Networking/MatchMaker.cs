@@ -502,9 +502,13 @@ namespace Dorreria.Networking
 
         public void DestroyMatch()
         {
-            // Uses NetworkManager.singleton.matchInfo, which is only set on the hosting side in
+            // Without a matchmaker (LAN) the host stops at once. Online it uses
+            // NetworkManager.singleton.matchInfo, which is only set on the hosting side in
             // OnInternetMatchCreate.
-            NetworkManager.singleton.matchMaker.DestroyMatch(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.domain, HandleDestroyMatch);
+            if (mode == EMode.LAN)
+                HandleDestroyMatch(true, "");
+            else
+                NetworkManager.singleton.matchMaker.DestroyMatch(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.domain, HandleDestroyMatch);
         }
 
         private void HandleDestroyMatch(bool success, string extendedInfo)
@@ -515,7 +519,10 @@ namespace Dorreria.Networking
 
         public void DropConnection()
         {
-            NetworkManager.singleton.matchMaker.DropConnection(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.nodeId, NetworkManager.singleton.matchInfo.domain, HandleDropConnection);
+            if (mode == EMode.LAN)
+                HandleDropConnection(true, "");
+            else
+                NetworkManager.singleton.matchMaker.DropConnection(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.nodeId, NetworkManager.singleton.matchInfo.domain, HandleDropConnection);
         }
 
         private void HandleDropConnection(bool success, string extendedInfo)

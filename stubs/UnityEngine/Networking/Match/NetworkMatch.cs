@@ -129,25 +129,20 @@ namespace UnityEngine.Networking.Match
             });
         }
 
+        /// <summary>The match ends when asked (the request has reached the service even if its caller is gone before the answer).</summary>
         public Coroutine DestroyMatch(NetworkID netId, int requestDomain, BasicResponseDelegate callback)
         {
-            return Answer(() =>
-            {
-                MatchRecord record = Find(netId, requestDomain);
-                if (record != null) File.Delete(PathOf(record.networkId));
-                callback(record != null, record != null ? "" : "Match not found");
-            });
+            MatchRecord record = Find(netId, requestDomain);
+            if (record != null) File.Delete(PathOf(record.networkId));
+            return Answer(() => callback(record != null, record != null ? "" : "Match not found"));
         }
 
-        /// <summary>A node leaves its match; the host's leaving ends the match.</summary>
+        /// <summary>A node leaves its match when it asks; the host's leaving ends the match.</summary>
         public Coroutine DropConnection(NetworkID netId, NodeID dropNodeId, int requestDomain, BasicResponseDelegate callback)
         {
-            return Answer(() =>
-            {
-                MatchRecord record = Find(netId, requestDomain);
-                if (record != null && dropNodeId == HostNode) File.Delete(PathOf(record.networkId));
-                callback(record != null, record != null ? "" : "Match not found");
-            });
+            MatchRecord record = Find(netId, requestDomain);
+            if (record != null && dropNodeId == HostNode) File.Delete(PathOf(record.networkId));
+            return Answer(() => callback(record != null, record != null ? "" : "Match not found"));
         }
 
         Coroutine Answer(Action answer) { return StartCoroutine(Later(answer)); }
