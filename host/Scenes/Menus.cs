@@ -10,11 +10,16 @@ namespace Host.Scenes
     /// <summary>What the two menu scenes share: the network object (kept across scenes), the game starter and the dialog.</summary>
     public static class Menus
     {
-        /// <summary>The network manager with its match maker (LAN), which finds or announces the class session.</summary>
+        /// <summary>
+        /// The network manager with its match maker, which finds or announces the class session over the LAN or, when
+        /// GAME_NETWORK_MODE is Internet, through the matchmaker.
+        /// </summary>
         public static void Network()
         {
             var network = new GameObject("Network", typeof(PlayerNetwork), typeof(MatchMaker));
-            network.GetComponent<MatchMaker>().Set("games", new System.Collections.Generic.List<GameInfo> { Assets.Race });
+            var matchMaker = network.GetComponent<MatchMaker>().Set("games", new System.Collections.Generic.List<GameInfo> { Assets.Race });
+            if (System.Enum.TryParse(System.Environment.GetEnvironmentVariable("GAME_NETWORK_MODE"), true, out MatchMaker.EMode mode))
+                matchMaker.mode = mode;
         }
 
         public static void Starter()

@@ -296,6 +296,8 @@ namespace Dorreria.Networking
                     {
                         version = info.version;
                         selectedmatch = match;
+                        // The match's game, found by name as on the LAN path.
+                        game = games.Find(g => g.gameName == info.gameName);
                         break;
 
                     }
@@ -406,6 +408,12 @@ namespace Dorreria.Networking
                 this.matchInfo = info;
                 // The token has to be set before StartClient so the relay accepts the connection.
                 Utility.SetAccessTokenForNetwork(info.networkId, info.accessToken);
+
+                // As on the LAN path, the game's prefabs are registered before StartClient.
+                PlayerNetwork.Instance.playerPrefab = game.playerPrefab;
+                foreach (var item in game.spawnPrefabs)
+                    if (item != null)
+                        ClientScene.RegisterPrefab(item);
 
                 PlayerNetwork.Instance.StartClient(this.matchInfo);
             }
