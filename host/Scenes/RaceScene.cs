@@ -143,6 +143,7 @@ namespace Host.Scenes
             var noPlayers = Panel<NoPlayersPanel>("No Players", root);
             noPlayers.Set("noPlayersMessage", Panel<PanelBase>("Message", noPlayers.transform)).Set("background", Ui.Image("Background", noPlayers.transform));
             Ui.Text("Text", noPlayers.transform.Find("Message"), "No hay jugadores conectados");
+            Ui.Button("Continue", noPlayers.transform.Find("Message"), "Continuar", noPlayers, nameof(NoPlayersPanel.HideMessage));
 
             var intro = Panel<GameIntroPanel>("Intro", root);
             intro.Set("panel", Panel<PanelBase>("Window", intro.transform, false)).Set("roundsNumber", Ui.Text("Rounds", intro.transform, ""));
