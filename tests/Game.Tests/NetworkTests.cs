@@ -132,3 +132,177 @@ public class LanSessionTests : EngineTest
         base.Dispose();
     }
 }
+
+/// <summary>
+/// A class session with the teacher's host in this process and students' hosts in others, each test opening its own: the
+/// level, the class code as the student types it, leaving and ending the session, the online (matchmaker) mode.
+/// </summary>
+[Collection("Backend")]
+public class ClassSessionTests : EngineTest
+{
+    readonly List<Process> students = new List<Process>();
+    readonly StringBuilder output = new StringBuilder();
+
+    public ClassSessionTests(Backend backend)
+    {
+        Environment.SetEnvironmentVariable("MATCHMAKER_DIR", dataDir + "-matches");
+        Scenes.RegisterAll();
+    }
+
+    /// <summary>The teacher logs in and opens the session of MAT-3-NUM-01, after the given commands on the level panel.</summary>
+    static void Teacher(params string[] levelCommands)
+    {
+        Engine.LoadScene(Scenes.TeacherMenu);
+        Run(1f);
+        Commands.Execute("type Canvas/Login/Email maestra@escuela.test");
+        Commands.Execute("type Canvas/Login/Password maestra123");
+        Commands.Execute("click Canvas/Login/Enter");
+        Backend.Await();
+        Run(1f);
+        Commands.Execute("click Canvas/Groups/Continue");
+        Run(1f);
+        Commands.Execute("click Canvas/Lessons/Titles/MAT-3-NUM-01/Choose");
+        Commands.Execute("click Canvas/Lessons/Continue");
+        Run(1f);
+        foreach (string command in levelCommands) Commands.Execute(command);
+        Commands.Execute("click Canvas/Level/Start");
+        Run(1f);
+    }
+
+    /// <summary>A student's host (of that app version) that logs in with the account and the class code; returns its input.</summary>
+    StreamWriter Student(string name, string code, string version = null)
+    {
+        using (var http = new HttpClient())
+            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
+                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
+        var student = Process.Start(new ProcessStartInfo("dotnet")
+        {
+            ArgumentList = { Path.Combine(AppContext.BaseDirectory, "host.dll"), Scenes.StudentMenu },
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            Environment = { ["GAME_DATA_DIR"] = dataDir + "-" + name, ["GAME_VERSION"] = version ?? Application.version }
+        });
+        students.Add(student);
+        student.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+        student.BeginOutputReadLine();
+        student.StandardInput.AutoFlush = true;
+        student.StandardInput.WriteLine("wait 1\ntype Canvas/Login/User " + name + "\ntype Canvas/Login/Password 1234\ntype Canvas/Login/Code " + code + "\nclick Canvas/Login/Enter");
+        return student.StandardInput;
+    }
+
+    static string NewName() { return "pedro" + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+    /// <summary>Runs the teacher's frames in real time until the condition holds (or 30 seconds pass).</summary>
+    static bool Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 1500 && !condition(); i++)
+        {
+            Thread.Sleep(20);
+            Engine.Step(0.02f);
+        }
+        return condition();
+    }
+
+    bool Printed(string text)
+    {
+        lock (output) return output.ToString().Contains(text);
+    }
+
+    /// <summary>Asks the student's host to show its screen until it prints the text.</summary>
+    bool Shows(StreamWriter student, string text)
+    {
+        return Until(() =>
+        {
+            student.WriteLine("show");
+            Thread.Sleep(200);
+            return Printed(text);
+        });
+    }
+
+    [Fact]
+    public void TheLevelSetOnTheSliderReachesThePad()
+    {
+        Teacher("slide Canvas/Level/Slider 2");
+        Assert.Equal(2, GameManager.Instance.levelSelected);
+        Student(NewName(), "4A7K2Q");
+        Assert.True(Until(() => Printed("Nivel Seleccionado: 2")));
+    }
+
+    [Fact]
+    public void AClassCodeTypedInLowerCaseJoinsTheSession()
+    {
+        Teacher();
+        Student(NewName(), "4a7k2q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+    }
+
+    [Theory]
+    [InlineData("LAN")]
+    [InlineData("Internet")]
+    public void TheTeachersReturnEndsTheSessionAndSendsThePadsBackToTheMenuWithTheCause(string mode)
+    {
+        Environment.SetEnvironmentVariable("GAME_NETWORK_MODE", mode);
+        Teacher();
+        StreamWriter student = Student(NewName(), "4A7K2Q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+        Commands.Execute("click Canvas/Lobby/Start");
+        Assert.True(Until(() => GameManager.Instance.state == GameState.Start));
+        Commands.Execute("click Canvas/HUD/Pause");
+        Commands.Execute("click Canvas/Pause/Window/End");
+        Run(6f);
+        foreach (string panel in new[] { "Winner", "Podium", "MVP" }) Commands.Execute("click Canvas/" + panel + "/Next");
+        Run(22f);
+        Assert.Equal("clicked Canvas/Loot/Buttons/Return", Commands.Execute("click Canvas/Loot/Buttons/Return"));
+        Run(0.1f);
+        Assert.Contains("Canvas/Login/Email", Commands.Execute("show"));
+        Assert.True(Shows(student, "Pad/Return/Text  \"El profesor terminó la partida.\""));
+        Assert.True(Shows(student, "Canvas/Login/Code  [input \"\"]"));
+        Teacher();
+        Assert.True(Until(() => NetworkServer.active));
+    }
+
+    [Fact]
+    public void WhenEveryoneLeavesTheRaceTheScreenSaysSoTimeStopsAndAStudentBackRejoinsTheTeam()
+    {
+        Teacher();
+        string name = NewName();
+        StreamWriter student = Student(name, "4A7K2Q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+        string team = GameManager.Instance.playersList[0].team;
+        Commands.Execute("click Canvas/Lobby/Start");
+        Assert.True(Until(() => GameManager.Instance.state == GameState.Start));
+        student.WriteLine("quit");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 0));
+        Assert.Contains("Canvas/No Players/Message/Text  \"No hay jugadores conectados\"", Commands.Execute("show"));
+        Assert.Equal(0, Time.timeScale);
+
+        Student(name, "4A7K2Q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+        Assert.Equal(team, GameManager.Instance.playersList[0].team);
+        Commands.Execute("click Canvas/No Players/Message/Continue");
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void OnlineAStudentJoinsThroughTheMatchmakerAndAnOlderAppIsToldToUpdate()
+    {
+        Environment.SetEnvironmentVariable("GAME_NETWORK_MODE", "Internet");
+        Teacher();
+        Student(NewName(), "4A7K2Q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+        Student(NewName(), "4A7K2Q", "1.181001");
+        Assert.True(Until(() => Printed("Dialog 804")));
+    }
+
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_NETWORK_MODE", null);
+        Environment.SetEnvironmentVariable("MATCHMAKER_DIR", null);
+        foreach (Process student in students)
+        {
+            student.Kill(true);
+            student.Dispose();
+        }
+        base.Dispose();
+    }
+}
