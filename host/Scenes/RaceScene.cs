@@ -36,6 +36,7 @@ namespace Host.Scenes
 
             game.Set("simulationMenu", SimulationMenuScene.Name).Set("canvas", Canvas(game, collector))
                 .Set("winMusic", AudioClip.Create("Win", 4)).Set("drawMusic", AudioClip.Create("Draw", 4));
+            game.Set("studentsMenu", Scenes.StudentMenu).Set("teachersMenu", Scenes.TeacherMenu);
 
             if (!Dorreria.PlayerNetwork.Instance)
                 for (int i = 0; i < Bots; i++)
@@ -151,6 +152,7 @@ namespace Host.Scenes
             var noPlayers = Panel<NoPlayersPanel>("No Players", root);
             noPlayers.Set("noPlayersMessage", Panel<PanelBase>("Message", noPlayers.transform)).Set("background", Ui.Image("Background", noPlayers.transform));
             Ui.Text("Text", noPlayers.transform.Find("Message"), "No hay jugadores conectados");
+            Ui.Button("Continue", noPlayers.transform.Find("Message"), "Continuar", noPlayers, nameof(NoPlayersPanel.HideMessage));
 
             var intro = Panel<GameIntroPanel>("Intro", root);
             intro.Set("panel", Panel<PanelBase>("Window", intro.transform, false)).Set("roundsNumber", Ui.Text("Rounds", intro.transform, ""));

@@ -296,6 +296,8 @@ namespace Dorreria.Networking
                     {
                         version = info.version;
                         selectedmatch = match;
+                        // The match's game, found by name as on the LAN path.
+                        game = games.Find(g => g.gameName == info.gameName);
                         break;
 
                     }
@@ -407,6 +409,12 @@ namespace Dorreria.Networking
                 // The token has to be set before StartClient so the relay accepts the connection.
                 Utility.SetAccessTokenForNetwork(info.networkId, info.accessToken);
 
+                // As on the LAN path, the game's prefabs are registered before StartClient.
+                PlayerNetwork.Instance.playerPrefab = game.playerPrefab;
+                foreach (var item in game.spawnPrefabs)
+                    if (item != null)
+                        ClientScene.RegisterPrefab(item);
+
                 PlayerNetwork.Instance.StartClient(this.matchInfo);
             }
             else
@@ -443,11 +451,11 @@ namespace Dorreria.Networking
             if (string.IsNullOrEmpty(ip))
                 Debug.LogError("No IP detected.");
 
-            // The broadcast data is expected to be MatchGameInfo JSON; the code match here is case
-            // sensitive, unlike the online path.
+            // The broadcast data is expected to be MatchGameInfo JSON; the code matches ignoring case,
+            // as on the online path.
             MatchGameInfo net = JsonUtility.FromJson<MatchGameInfo>(data);
 
-            if (net.code == PlayerData.Instance.data.code)
+            if (net.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
             {
                 int index = -1;
 
@@ -502,9 +510,13 @@ namespace Dorreria.Networking
 
         public void DestroyMatch()
         {
-            // Uses NetworkManager.singleton.matchInfo, which is only set on the hosting side in
+            // Without a matchmaker (LAN) the host stops at once. Online it uses
+            // NetworkManager.singleton.matchInfo, which is only set on the hosting side in
             // OnInternetMatchCreate.
-            NetworkManager.singleton.matchMaker.DestroyMatch(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.domain, HandleDestroyMatch);
+            if (mode == EMode.LAN)
+                HandleDestroyMatch(true, "");
+            else
+                NetworkManager.singleton.matchMaker.DestroyMatch(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.domain, HandleDestroyMatch);
         }
 
         private void HandleDestroyMatch(bool success, string extendedInfo)
@@ -515,7 +527,10 @@ namespace Dorreria.Networking
 
         public void DropConnection()
         {
-            NetworkManager.singleton.matchMaker.DropConnection(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.nodeId, NetworkManager.singleton.matchInfo.domain, HandleDropConnection);
+            if (mode == EMode.LAN)
+                HandleDropConnection(true, "");
+            else
+                NetworkManager.singleton.matchMaker.DropConnection(NetworkManager.singleton.matchInfo.networkId, NetworkManager.singleton.matchInfo.nodeId, NetworkManager.singleton.matchInfo.domain, HandleDropConnection);
         }
 
         private void HandleDropConnection(bool success, string extendedInfo)
