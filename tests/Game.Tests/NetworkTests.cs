@@ -32,110 +32,10 @@ public class DiscoveryTests : EngineTest
     }
 }
 
-/// <summary>A class session over the LAN: the teacher's host in this process, a student's host in another.</summary>
-[Collection("Backend")]
-public class LanSessionTests : EngineTest
-{
-    readonly Process student;
-    readonly StringBuilder output = new StringBuilder();
-
-    public LanSessionTests(Backend backend)
-    {
-        string name = "lucia" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        using (var http = new HttpClient())
-            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
-                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
-
-        Scenes.RegisterAll();
-        Engine.LoadScene(Scenes.TeacherMenu);
-        Run(1f);
-        Commands.Execute("type Canvas/Login/Email maestra@escuela.test");
-        Commands.Execute("type Canvas/Login/Password maestra123");
-        Commands.Execute("click Canvas/Login/Enter");
-        Backend.Await();
-        Run(1f);
-        Commands.Execute("click Canvas/Groups/Continue");
-        Run(1f);
-        Commands.Execute("click Canvas/Lessons/Titles/MAT-3-NUM-01/Choose");
-        Commands.Execute("click Canvas/Lessons/Continue");
-        Run(1f);
-        Commands.Execute("click Canvas/Level/Start");
-        Run(1f);
-
-        student = Process.Start(new ProcessStartInfo("dotnet")
-        {
-            ArgumentList = { Path.Combine(AppContext.BaseDirectory, "host.dll"), Scenes.StudentMenu },
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            Environment = { ["GAME_DATA_DIR"] = dataDir + "-student" }
-        });
-        student.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-        student.BeginOutputReadLine();
-        Tell("wait 1\ntype Canvas/Login/User " + name + "\ntype Canvas/Login/Password 1234\ntype Canvas/Login/Code 4A7K2Q\nclick Canvas/Login/Enter");
-    }
-
-    void Tell(string commands)
-    {
-        student.StandardInput.WriteLine(commands);
-        student.StandardInput.Flush();
-    }
-
-    /// <summary>Runs the teacher's frames in real time until the condition holds (or 30 seconds pass).</summary>
-    static bool Until(Func<bool> condition)
-    {
-        for (int i = 0; i < 1500 && !condition(); i++)
-        {
-            Thread.Sleep(20);
-            Engine.Step(0.02f);
-        }
-        return condition();
-    }
-
-    bool StudentPrinted(string text)
-    {
-        lock (output) return output.ToString().Contains(text);
-    }
-
-    [Fact]
-    public void StudentJoinsATeamAndThePadFollowsTheTeachersGame()
-    {
-        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
-        Dorreria.PlayerController player = GameManager.Instance.playersList[0];
-        Assert.StartsWith("lucia", player.data.user_name);
-        Assert.Contains(GameManager.Instance.teamsList, team => team.playersList.Contains(player) && team.alias == player.team);
-
-        Commands.Execute("click Canvas/Lobby/Start");
-        Assert.True(Until(() => GameManager.Instance.state == GameState.Intro));
-        Run(0.5f);
-        Tell("show");
-        Assert.True(Until(() => StudentPrinted("Pad/Intro/Text")));
-
-        Assert.True(Until(() => GameManager.Instance.state == GameState.Start));
-        Assert.True(Until(() =>
-        {
-            lock (output) output.Clear();
-            Tell("show");
-            Thread.Sleep(200);
-            return StudentPrinted("Pad/Pads/");
-        }));
-        Thread.Sleep(500);
-        lock (output) output.Clear();
-        Tell("show");
-        Assert.True(Until(() => StudentPrinted("Pad/Pads/")));
-        Assert.False(StudentPrinted("Pad/Countdown"));
-    }
-
-    public override void Dispose()
-    {
-        student.Kill(true);
-        student.Dispose();
-        base.Dispose();
-    }
-}
-
 /// <summary>
-/// A class session with the teacher's host in this process and students' hosts in others, each test opening its own: the
-/// level, the class code as the student types it, leaving and ending the session, the online (matchmaker) mode.
+/// A class session with the teacher's host in this process and students' hosts in others, each test opening its own: a
+/// student joining and following the game, the level, the class code as the student types it, leaving and ending the
+/// session, the online (matchmaker) mode.
 /// </summary>
 [Collection("Backend")]
 public class ClassSessionTests : EngineTest
@@ -217,6 +117,28 @@ public class ClassSessionTests : EngineTest
             Thread.Sleep(200);
             return Printed(text);
         });
+    }
+
+    [Fact]
+    public void StudentJoinsATeamAndThePadFollowsTheTeachersGame()
+    {
+        Teacher();
+        StreamWriter student = Student(NewName(), "4A7K2Q");
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+        Dorreria.PlayerController player = GameManager.Instance.playersList[0];
+        Assert.StartsWith("pedro", player.data.user_name);
+        Assert.Contains(GameManager.Instance.teamsList, team => team.playersList.Contains(player) && team.alias == player.team);
+
+        Commands.Execute("click Canvas/Lobby/Start");
+        Assert.True(Until(() => GameManager.Instance.state == GameState.Intro));
+        Run(0.5f);
+        Assert.True(Shows(student, "Pad/Intro/Text"));
+        Assert.True(Until(() => GameManager.Instance.state == GameState.Start));
+        Assert.True(Shows(student, "Pad/Pads/"));
+        Thread.Sleep(500);
+        lock (output) output.Clear();
+        Assert.True(Shows(student, "Pad/Pads/"));
+        Assert.False(Printed("Pad/Countdown"));
     }
 
     [Fact]
