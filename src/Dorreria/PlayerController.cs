@@ -276,7 +276,7 @@ namespace Dorreria {
         return;
       }
       if (PadManager.Instance) {
-        if (state == GameState.Lose || state == GameState.Tie || state == GameState.Win || state == GameState.GameOver) {
+        if (state == GameState.Lose || state == GameState.Tie || state == GameState.Win || state == GameState.GameOver || state == GameState.Loading) {
           PadManager.Instance.RewardTeam(state);
           PadManager.Instance.GameFinished(hash);
         }

@@ -120,8 +120,9 @@ public class ClassSessionTests : EngineTest
     }
 
     [Fact]
-    public void StudentJoinsATeamAndThePadFollowsTheTeachersGame()
+    public void StudentJoinsATeamAndThePadFollowsTheTeachersGameToItsEnd()
     {
+        Assets.Race.duration = 15;
         Teacher();
         StreamWriter student = Student(NewName(), "4A7K2Q");
         Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
@@ -139,6 +140,13 @@ public class ClassSessionTests : EngineTest
         lock (output) output.Clear();
         Assert.True(Shows(student, "Pad/Pads/"));
         Assert.False(Printed("Pad/Countdown"));
+
+        // The timer ends the race: from the game over on, the pad waits for the result with no exercise up.
+        Assert.True(Until(() => GameManager.Instance.state == GameState.GameOver));
+        Assert.True(Shows(student, "Pad/Waiting"));
+        lock (output) output.Clear();
+        Assert.True(Shows(student, "Pad/Waiting"));
+        Assert.False(Printed("Pad/Pads/"));
     }
 
     [Fact]
