@@ -41,5 +41,14 @@ namespace Host.Scenes
         {
             return Ui.Add<InputField>(name, parent);
         }
+
+        /// <summary>A registration input, outlined while it has the focus; each change calls its panel's InputFieldChanged.</summary>
+        public static InputField Field(string name, PanelBase panel)
+        {
+            InputField field = Input(name, panel.transform);
+            field.gameObject.AddComponent<Outline>();
+            field.onValueChanged.Wire(panel, "InputFieldChanged");
+            return field;
+        }
     }
 }

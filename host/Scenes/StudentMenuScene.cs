@@ -43,11 +43,11 @@ namespace Host.Scenes
             var parent = RaceScene.Panel<RegistrationParentEmailPanel>("Parent Email", password.transform);
             Next(menu.loginPanel, "Register", "Registrarse", user);
 
-            user.Set("usernameInputField", Field("User", user)).Set("nextPanel", name).Set("inputfieldsOutline", Outlines(user))
+            user.Set("usernameInputField", Menus.Field("User", user)).Set("nextPanel", name).Set("inputfieldsOutline", Outlines(user))
                 .Set("continueButton", Ui.Button("Continue", user.transform, "Continuar", user, nameof(RegistrationUserPanel.CheckUsername)));
-            name.Set("nameInputField", Field("Name", name)).Set("lastnameInputField", Field("Lastname", name))
+            name.Set("nameInputField", Menus.Field("Name", name)).Set("lastnameInputField", Menus.Field("Lastname", name))
                 .Set("inputfieldsOutline", Outlines(name)).Set("continueButton", Next(name, "Continue", "Continuar", email));
-            email.Set("emailInputField", Field("Email", email)).Set("inputfieldsOutline", Outlines(email))
+            email.Set("emailInputField", Menus.Field("Email", email)).Set("inputfieldsOutline", Outlines(email))
                 .Set("continueButton", Next(email, "Continue", "Continuar", password));
 
             // The picture keyboard: each key's image stands for its index, and four slots show the keys tapped.
@@ -67,7 +67,7 @@ namespace Host.Scenes
                 .Set("continueButton", Ui.Button("Continue", password.transform, "Continuar", parent, nameof(PanelBase.Show), 0f));
             menu.registrationPasswordPanel = password;
 
-            parent.Set("parentEmailInputField", Field("Email", parent))
+            parent.Set("parentEmailInputField", Menus.Field("Email", parent))
                 .Set("continueButton", Ui.Button("Save", parent.transform, "Guardar", parent, nameof(RegistrationParentEmailPanel.SaveStudent)));
             Ui.Button("No Email", parent.transform, "Sin correo", parent, nameof(RegistrationParentEmailPanel.NoEmail));
 
@@ -75,7 +75,7 @@ namespace Host.Scenes
             var saved = Ui.Node("Saved Modal", canvas).AddComponent<SavedModal>();
             var gel = RaceScene.Panel<PanelBase>("Gel", saved.transform);
             var code = RaceScene.Panel<RegistrationCodePanel>("Class", gel.transform, false);
-            code.Set("codeInputField", Field("Code", code)).Set("inputfieldsOutline", Outlines(code))
+            code.Set("codeInputField", Menus.Field("Code", code)).Set("inputfieldsOutline", Outlines(code))
                 .Set("continueButton", Ui.Button("Continue", code.transform, "Continuar", gel, nameof(PanelBase.Hide), 0f));
             saved.panel = Modal<PanelBounced>("Window", saved.transform, "¡Te registraste!");
             saved.Set("gelPanel", gel);
@@ -93,15 +93,6 @@ namespace Host.Scenes
         static Button Next(PanelBase panel, string name, string label, PanelBase next)
         {
             return Ui.Button(name, panel.transform, label, panel, nameof(PanelBase.Hide), 0f).OnClick(next, nameof(PanelBase.Show), 0f);
-        }
-
-        /// <summary>An input field with its focus outline, wired to the panel's InputFieldChanged on every change.</summary>
-        static InputField Field(string name, PanelBase panel)
-        {
-            InputField field = Menus.Input(name, panel.transform);
-            field.gameObject.AddComponent<Outline>();
-            field.onValueChanged.Wire(panel, "InputFieldChanged");
-            return field;
         }
 
         static Outline[] Outlines(PanelBase panel)

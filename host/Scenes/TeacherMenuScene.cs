@@ -57,26 +57,17 @@ namespace Host.Scenes
         static PanelBase Registration(Transform canvas, TeacherMenu menu, PanelBase login)
         {
             var code = RaceScene.Panel<TeacherRegistrationCodePanel>("RegistrationCode", canvas);
-            InputField codeInput = Field("Code", code), password = Field("Password", code);
+            InputField codeInput = Menus.Field("Code", code), password = Menus.Field("Password", code);
             code.Set("codeInputField", codeInput).Set("passwordInputField", password).Set("nextPanel", login)
                 .Set("inputfieldsOutline", new[] { codeInput.GetComponent<Outline>(), password.GetComponent<Outline>() })
                 .Set("continueButton", Ui.Button("Continue", code.transform, "Continuar", RequestsManager.Instance, nameof(RequestsManager.SaveTeacher)));
 
             var user = RaceScene.Panel<TeacherRegistrationUsernamePanel>("Registration", canvas);
-            InputField name = Field("Name", user), email = Field("Email", user);
+            InputField name = Menus.Field("Name", user), email = Menus.Field("Email", user);
             user.Set("nameInputField", name).Set("emailInputField", email)
                 .Set("inputfieldsOutline", new[] { name.GetComponent<Outline>(), email.GetComponent<Outline>() })
                 .Set("continueButton", Ui.Button("Continue", user.transform, "Continuar", menu, nameof(TeacherMenu.ShowOtherPanel), code));
             return user;
-        }
-
-        /// <summary>A registration input, outlined while it has the focus; each change calls its panel's InputFieldChanged.</summary>
-        static InputField Field(string name, PanelBase panel)
-        {
-            InputField input = Menus.Input(name, panel.transform);
-            input.gameObject.AddComponent<Outline>();
-            input.onValueChanged.Wire(panel, "InputFieldChanged");
-            return input;
         }
 
         /// <summary>The lesson panel: three columns of tiles, each column filtering the next, and the lesson's information.</summary>
