@@ -79,6 +79,7 @@ public class AvatarCustomizationPanel : PanelBase
 		{
 			if (PlayerData.Instance.data.coins < button.GetPrice())
 				return;
+			RequestsManager.Instance.AddCoins(-button.GetPrice(), "Purchase");
 			ShopManager.Instance.ModifyCurrency(-button.GetPrice());
 			ShopManager.Instance.OnClothesBought(button.GetIndex(), button.GetVariation());
 			RequestsManager.Instance.SavePurchase(button.GetIndex(), button.GetVariation());

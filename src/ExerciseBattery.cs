@@ -52,25 +52,22 @@ public class ExerciseBattery
         {
             if (random)
             {
-                for (int i = 0; i < size; i++)
+                // Level 0 means any level. For any other level, only that level's exercises are
+                // drawn, so the battery holds at most as many as the level has.
+                List<Exercise> pool = level == 0 ? exercises : exercises.FindAll(e => e.level == level);
+                for (int i = 0; i < size && i < pool.Count; i++)
                 {
                     bool isInvalid = true;
                     Exercise exercise = null;
-                    // Draws until it finds an exercise not yet taken; this ends only because size
-                    // is at most the exercise count.
+                    // Draws until it finds an exercise not yet taken; this ends only because the
+                    // draws are at most the pool's count.
                     while (isInvalid)
                     {
-                        exercise = exercises[Random.Range(0, exercises.Count)];
+                        exercise = pool[Random.Range(0, pool.Count)];
                         isInvalid = battery.Contains(exercise);
                     }
                     
-                    // Level 0 means any level. For any other level, draws that don't match are
-                    // dropped, so the battery can hold fewer than size entries.
-                    if(exercise.level == level)
-                        battery.Add(exercise);
-
-                    if (level == 0)
-                        battery.Add(exercise);
+                    battery.Add(exercise);
                 }
             }
             else

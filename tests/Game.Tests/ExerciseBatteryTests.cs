@@ -1,9 +1,12 @@
 using System.Linq;
+using Host.Scenes;
 using UnityEngine;
 using Xunit;
 
 public class ExerciseBatteryTests : EngineTest
 {
+    public ExerciseBatteryTests() { Scenes.RegisterAll(); }
+
     static Lesson LoadLesson()
     {
         var lesson = (Lesson)ScriptableObject.CreateInstance(typeof(Lesson));
@@ -13,17 +16,17 @@ public class ExerciseBatteryTests : EngineTest
     }
 
     [Fact]
-    public void BatteryOfALevelServesItsExercisesUntilAllAreAnswered()
+    public void BatteryOfALevelHoldsEachOfItsExercisesOnceAndServesThemUntilAllAreAnswered()
     {
-        Lesson lesson = LoadLesson();
-        Random.InitState(7);
+        Lesson lesson = LessonsManager.GetLesson("MAT-4-NUM-01");
+        string[] levelTwo = lesson.exercise.Where(e => e.level == 2).Select(e => e.id).OrderBy(id => id).ToArray();
         // As GameManager.GetBattery builds it: every exercise of the lesson, the chosen level, shuffled.
-        var battery = new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 2, true);
+        for (int i = 0; i < 200; i++)
+            Assert.Equal(levelTwo, new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 2, true).battery.Select(e => e.id).OrderBy(id => id));
 
-        Assert.NotEmpty(battery.battery);
-        Assert.All(battery.battery, e => Assert.Equal(2, e.level));
+        var battery = new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 2, true);
         var served = battery.battery.Select(_ => { Exercise e = battery.GetExercise(); battery.AnsweredExercise(); return e.id; });
-        Assert.Equal(battery.battery.Select(e => e.id).OrderBy(id => id), served.ToList().OrderBy(id => id));
+        Assert.Equal(levelTwo, served.ToList().OrderBy(id => id));
         Assert.True(battery.isAnswered);
         Assert.Null(battery.GetExercise());
     }

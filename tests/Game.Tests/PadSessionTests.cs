@@ -58,7 +58,9 @@ public class PadSessionTests : PadTest
     [Fact]
     public void TheClosetEquipsAFreeItemBuysOneTheCoinsCoverAndMarksOneTheyDont()
     {
+        RequestsManager.Instance.AddCoins(60, "Test");
         ShopManager.Instance.ModifyCurrency(60);
+        Backend.Await();
         State(GameState.Lobby);
         Commands.Execute("click Pad/Lobby/Closet");
         Run(0.5f);
@@ -70,7 +72,9 @@ public class PadSessionTests : PadTest
         Backend.Await();
         Assert.True(Active("Pad/Closet/Items/Item 0/Equipped"));
         Assert.Equal("10", Text("Pad/Lobby/Coins"));
-        Assert.Contains("{\"feature_index\":0,\"variation_index\":0}", Http("student/in", "password=1234&group_code=4A7K2Q"));
+        string login = Http("student/in", "password=1234&group_code=4A7K2Q");
+        Assert.Contains("{\"feature_index\":0,\"variation_index\":0}", login);
+        Assert.Contains("\"coins\":10,", login);
         Commands.Execute("click Pad/Closet/Items/Item 1");
         Assert.True(Active("Pad/Closet/Items/Item 1/Equipped"));
         Commands.Execute("click Pad/Closet/Items/Item 2");
