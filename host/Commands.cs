@@ -112,6 +112,9 @@ namespace Host
             var parts = new List<string>();
             Text label = go.GetComponent<Text>();
             if (label != null && label.enabled && label.text.Length > 0) parts.Add("\"" + label.text.Replace("\n", " ") + "\"");
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null)
+                parts.Add("[image " + image.sprite.name + (image is SpriteMultiplier copies ? " x" + copies.multiplier : "") + "]");
             foreach (Selectable s in go.GetComponents<Selectable>())
             {
                 string state = s.IsActive() && s.IsInteractable() ? "" : " (can't press)";

@@ -55,14 +55,12 @@ public class FlexTestSceneTests : EngineTest
         Do("type Name Manzanas");
         Do("type Count 3");
         Do("click Set");
-        Assert.Equal("Manzana", picture.sprite.name);
-        Assert.Equal(3, picture.multiplier);
+        Assert.Contains("Canvas/TestPanel/Grid/Picture  [image Manzana x3]", Commands.Execute("show"));
         Assert.Equal(new[] { new Vector2(-120, 0), Vector2.zero, new Vector2(120, 0) }, (Vector2[])positions.GetValue(picture));
 
         Do("type Count 12");
         Do("click Set");
-        Assert.Equal("Cesta", picture.sprite.name);
-        Assert.Equal(2, picture.multiplier);
+        Assert.Contains("Canvas/TestPanel/Grid/Picture  [image Cesta x2]", Commands.Execute("show"));
         Assert.Equal(new[] { new Vector2(-60, 0), new Vector2(60, 0) }, (Vector2[])positions.GetValue(picture));
     }
 

@@ -124,7 +124,8 @@ public class ClassSessionTests : EngineTest
     {
         Assets.Race.duration = 15;
         Teacher();
-        StreamWriter student = Student(NewName(), "4A7K2Q");
+        // The class code typed in lower case joins the session too.
+        StreamWriter student = Student(NewName(), "4a7k2q");
         Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
         Dorreria.PlayerController player = GameManager.Instance.playersList[0];
         Assert.StartsWith("pedro", player.data.user_name);
@@ -156,14 +157,6 @@ public class ClassSessionTests : EngineTest
         Assert.Equal(2, GameManager.Instance.levelSelected);
         Student(NewName(), "4A7K2Q");
         Assert.True(Until(() => Printed("Nivel Seleccionado: 2")));
-    }
-
-    [Fact]
-    public void AClassCodeTypedInLowerCaseJoinsTheSession()
-    {
-        Teacher();
-        Student(NewName(), "4a7k2q");
-        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
     }
 
     [Theory]

@@ -63,6 +63,14 @@ public class RegistrationTests : EngineTest
             "click Canvas/Password/Keys/Key 4", "click Canvas/Password/Continue");
     }
 
+    /// <summary>The student made by the registration request alone, with the password 1234.</summary>
+    void Registered()
+    {
+        using (var http = new HttpClient())
+            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
+                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
+    }
+
     static void LogsIn(string user, string password)
     {
         RequestsManager.Instance.StudentLogin(user, password, "4A7K2Q");
@@ -75,6 +83,7 @@ public class RegistrationTests : EngineTest
     {
         RegisterUpToTheParentEmail();
         Request("click Canvas/Password/Parent Email/No Email");
+        Assert.True(Shown("Canvas/Saved Modal/Window") && Shown("Canvas/Saved Modal/Gel/Class"));
         // The welcome gift is a request of its own, which may still be on its way when the save ends.
         for (int i = 0; i < 500 && !RequestsManager.Instance.success; i++)
         {
@@ -101,9 +110,7 @@ public class RegistrationTests : EngineTest
     [Fact]
     public void TakenNameIsClearedAndTheRegistrationStaysOnIt()
     {
-        using (var http = new HttpClient())
-            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
-                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
+        Registered();
         Do("click Canvas/Login/Register", "type Canvas/User/User " + name);
         Request("click Canvas/User/Continue");
         Assert.Equal("", InputOf("Canvas/User/User"));
@@ -128,19 +135,17 @@ public class RegistrationTests : EngineTest
     }
 
     [Fact]
-    public void SaveAndRefusalsShowTheirModals()
+    public void RefusedLoginAndSaveShowTheirModals()
     {
-        RegisterUpToTheParentEmail();
-        Request("click Canvas/Password/Parent Email/No Email");
-        Assert.True(Shown("Canvas/Saved Modal/Window") && Shown("Canvas/Saved Modal/Gel/Class"));
-
-        Do("click Canvas/Dialog/Close", "type Canvas/Login/User " + name, "type Canvas/Login/Password 9999", "type Canvas/Login/Code 4A7K2Q");
+        Registered();
+        Do("type Canvas/Login/User " + name, "type Canvas/Login/Password 9999", "type Canvas/Login/Code 4A7K2Q");
         Request("click Canvas/Login/Enter");
         Assert.Equal("Contraseña errónea", TextOf("Canvas/Error Modal/Window/Message"));
         Do("click Canvas/Error Modal/Window/Close");
         Assert.False(Shown("Canvas/Error Modal/Window"));
 
         PlayerData.Instance.data.id = 0;
+        PlayerData.Instance.data.user_name = name;
         RequestsManager.Instance.SaveStudent();
         Backend.Await();
         Assert.Equal("Nombre de usuario duplicado", TextOf("Canvas/Error Modal/Window/Message"));

@@ -76,11 +76,6 @@ public class SimulationRaceTests : EngineTest
         Assert.Equal("2", Text("Canvas/Lobby/Rojo Count"));
         Assert.Equal(4, Object.FindObjectsOfType<BotItem>().Length);
         Assert.Equal(LessonsManager.GetLesson("MAT-3-NUM-01").title, Text("Canvas/Lobby/Lesson"));
-    }
-
-    [Fact]
-    public void ABotsNameShowsInItsTeamList()
-    {
         Transform list = Commands.Find("Canvas/Lobby/Azul/Team Item(Clone)/Players").transform;
         var shown = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Name").GetComponent<Text>().text);
         Assert.Equal(Team("Azul").Select(b => b.player.data.name).OrderBy(n => n), shown.OrderBy(n => n));

@@ -15,8 +15,8 @@ public class TeacherRegistrationTests : EngineTest
         Run(1f);
     }
 
-    /// <summary>From the login: name and e-mail, then the password and a code, whose Continue opens at six characters.</summary>
-    static void Register(string email)
+    /// <summary>From the login: name and e-mail, then the password on the code panel.</summary>
+    static void UpToTheCode(string email)
     {
         Assert.Equal("clicked Canvas/Login/Register", Commands.Execute("click Canvas/Login/Register"));
         Run(1f);
@@ -25,8 +25,11 @@ public class TeacherRegistrationTests : EngineTest
         Assert.Equal("clicked Canvas/Registration/Continue", Commands.Execute("click Canvas/Registration/Continue"));
         Run(1f);
         Commands.Execute("type Canvas/RegistrationCode/Password secreto");
-        Commands.Execute("type Canvas/RegistrationCode/Code PROF1");
-        Assert.EndsWith("can't be pressed now", Commands.Execute("click Canvas/RegistrationCode/Continue"));
+    }
+
+    /// <summary>A six-character code and Continue, answered by the web API.</summary>
+    static void Register()
+    {
         Commands.Execute("type Canvas/RegistrationCode/Code PROFE1");
         Assert.Equal("clicked Canvas/RegistrationCode/Continue", Commands.Execute("click Canvas/RegistrationCode/Continue"));
         Backend.Await();
@@ -37,7 +40,10 @@ public class TeacherRegistrationTests : EngineTest
     public void NewTeacherRegistersKeepsTheirIdAndLogsInWithNoGroup()
     {
         string email = "marta" + Guid.NewGuid().ToString("N").Substring(0, 6) + "@escuela.test";
-        Register(email);
+        UpToTheCode(email);
+        Commands.Execute("type Canvas/RegistrationCode/Code PROF1");
+        Assert.EndsWith("can't be pressed now", Commands.Execute("click Canvas/RegistrationCode/Continue"));
+        Register();
         int id = PlayerData.Instance.data.id;
         Assert.True(id > 0);
         Assert.True(Commands.Find("Canvas/Login").activeInHierarchy);
@@ -59,7 +65,8 @@ public class TeacherRegistrationTests : EngineTest
         string logged = null;
         Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("Dialog")) logged = text; };
         Application.logMessageReceived += log;
-        Register("maestra@escuela.test");
+        UpToTheCode("maestra@escuela.test");
+        Register();
         Application.logMessageReceived -= log;
         Assert.False(RequestsManager.Instance.success);
         Assert.StartsWith("Dialog 104", logged);

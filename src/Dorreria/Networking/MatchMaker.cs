@@ -412,8 +412,10 @@ namespace Dorreria.Networking
                 // As on the LAN path, the game's prefabs are registered before StartClient.
                 PlayerNetwork.Instance.playerPrefab = game.playerPrefab;
                 foreach (var item in game.spawnPrefabs)
+                {
                     if (item != null)
                         ClientScene.RegisterPrefab(item);
+                }
 
                 PlayerNetwork.Instance.StartClient(this.matchInfo);
             }

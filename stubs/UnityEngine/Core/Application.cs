@@ -18,7 +18,7 @@ namespace UnityEngine
             {
                 string root = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
                 if (string.IsNullOrEmpty(root))
-                    root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", "Dorreria");
+                    root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", "ClassroomRace");
                 Directory.CreateDirectory(root);
                 return root;
             }
