@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -63,6 +64,14 @@ public sealed class Backend : IDisposable
             Engine.Step(0.02f);
         }
         Assert.False(RequestsManager.Instance.busy);
+    }
+
+    /// <summary>A student made by the web API's registration request alone, with the password 1234.</summary>
+    public static void Register(string userName)
+    {
+        using (var http = new HttpClient())
+            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
+                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = userName, ["password"] = "1234" })).Wait();
     }
 
     public void Dispose()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Http;
 using System.Text;
 using System.Threading;
 using Host;
@@ -72,9 +71,7 @@ public class ClassSessionTests : EngineTest
     /// <summary>A student's host (of that app version) that logs in with the account and the class code; returns its input.</summary>
     StreamWriter Student(string name, string code, string version = null)
     {
-        using (var http = new HttpClient())
-            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
-                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
+        Backend.Register(name);
         var student = Process.Start(new ProcessStartInfo("dotnet")
         {
             ArgumentList = { Path.Combine(AppContext.BaseDirectory, "host.dll"), Scenes.StudentMenu },

@@ -15,7 +15,7 @@ public class PadSessionTests : PadTest
 
     public PadSessionTests(Backend backend)
     {
-        Http("student/0", "password=1234");
+        Backend.Register(name);
         RequestsManager.Instance.StudentLogin(name, "1234", "4A7K2Q");
         Backend.Await();
     }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using Host;
@@ -63,14 +61,6 @@ public class RegistrationTests : EngineTest
             "click Canvas/Password/Keys/Key 4", "click Canvas/Password/Continue");
     }
 
-    /// <summary>The student made by the registration request alone, with the password 1234.</summary>
-    void Registered()
-    {
-        using (var http = new HttpClient())
-            http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "student/0",
-                new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = name, ["password"] = "1234" })).Wait();
-    }
-
     static void LogsIn(string user, string password)
     {
         RequestsManager.Instance.StudentLogin(user, password, "4A7K2Q");
@@ -110,7 +100,7 @@ public class RegistrationTests : EngineTest
     [Fact]
     public void TakenNameIsClearedAndTheRegistrationStaysOnIt()
     {
-        Registered();
+        Backend.Register(name);
         Do("click Canvas/Login/Register", "type Canvas/User/User " + name);
         Request("click Canvas/User/Continue");
         Assert.Equal("", InputOf("Canvas/User/User"));
@@ -137,7 +127,7 @@ public class RegistrationTests : EngineTest
     [Fact]
     public void RefusedLoginAndSaveShowTheirModals()
     {
-        Registered();
+        Backend.Register(name);
         Do("type Canvas/Login/User " + name, "type Canvas/Login/Password 9999", "type Canvas/Login/Code 4A7K2Q");
         Request("click Canvas/Login/Enter");
         Assert.Equal("Contraseña errónea", TextOf("Canvas/Error Modal/Window/Message"));
