@@ -389,6 +389,8 @@ public class UIFade : MonoBehaviour
             	StopCoroutine(ActiveRoutine);
 			if (ActiveAnimation != null)
 				StopCoroutine(ActiveAnimation);
+			if (showHideCoroutine != null)
+				StopCoroutine(showHideCoroutine);
 			ActiveRoutine = StartCoroutine(CloseCoroutine(anim));
         }
 

@@ -70,4 +70,20 @@ public class LandingTests : EngineTest
         Assert.True(loaded);
         Assert.Null(Engine.Objects.FirstOrDefault(o => o.name == "Landing"));
     }
+
+    [Fact]
+    public void ChoosingTeacherWhileTheFadeStillComesInLoadsTheTeacherMenu()
+    {
+        bool loaded = false;
+        Engine.RegisterScene(Scenes.TeacherMenu, () => loaded = true);
+        Engine.LoadScene(LandingScene.Name);
+        Run(0.3f);
+        Commands.Execute("click Canvas/Splash/Continue");
+        Run(0.4f);
+
+        Assert.Equal("clicked Canvas/LandingPanel/Teacher", Commands.Execute("click Canvas/LandingPanel/Teacher"));
+        Run(2.5f);
+
+        Assert.True(loaded);
+    }
 }
