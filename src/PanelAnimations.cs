@@ -25,6 +25,8 @@ public class PanelAnimations : OptimizedGameObject
 
 	// Recorded timescale when the panel is first shown
 	private static Stack<float> timeScaleStack = new Stack<float>();
+	// Set while this panel's push waits for its pop
+	private bool frozen = false;
 
 	public SimpleDelegate onBeginShow;
 	public SimpleDelegate onEndShow;
@@ -78,11 +80,12 @@ public class PanelAnimations : OptimizedGameObject
 		yield return new WaitForSecondsRealtime( delay );
 
 		// Freeze game time
-		if ( freezeTime && sequence == 0 )
+		if ( freezeTime && sequence == 0 && !frozen )
 		{
-			// Only stage 0 pushes, because ShowCoroutine runs again for each later stage. Each
-			// push is popped once when a freezeTime panel finishes hiding, so nested panels
-			// restore time in reverse order.
+			// Only stage 0 of a panel not yet frozen pushes, because ShowCoroutine runs again for
+			// each later stage and for a Show on a shown or hiding panel. Each push is popped once
+			// when that panel finishes hiding, so nested panels restore time in reverse order.
+			frozen = true;
 			timeScaleStack.Push( Time.timeScale );
 			Time.timeScale = 0;
 		}
@@ -90,7 +93,7 @@ public class PanelAnimations : OptimizedGameObject
 		// Block interactions while showing or hiding the panel
 		cachedCanvasGroup.interactable = false;
 
-		if ( onBeginShow != null )
+		if ( onBeginShow != null && sequence == 0 )
 			onBeginShow();
 
 		// Stops any running tween so show and hide don't both drive the scale.
@@ -170,8 +173,8 @@ public class PanelAnimations : OptimizedGameObject
 		if ( showHideCoroutine != null )
 			StopCoroutine( showHideCoroutine );
 
-		// Starts at 0.66, about unit scale, rather than at 1.
-		showHideCoroutine = TweenUtils.TweenFloat( 0.66f, 0, duration, 0, ETweenType.EaseOut, TweenUpdate, EndHideTweenDelegate );
+		// Starts where the show tween ends: 0.66, about unit scale, after a stretch and squash, else 1.
+		showHideCoroutine = TweenUtils.TweenFloat( stretchAndSquash ? 0.66f : 1, 0, duration, 0, ETweenType.EaseOut, TweenUpdate, EndHideTweenDelegate );
 		StartCoroutine( showHideCoroutine );
 	}
 
@@ -197,8 +200,11 @@ public class PanelAnimations : OptimizedGameObject
 			onEndHide();
 
 		// Restore game time
-		if ( freezeTime )
+		if ( frozen )
+		{
+			frozen = false;
 			Time.timeScale = timeScaleStack.Pop();
+		}
 
 		gameObject.SetActive( false );
 	}
