@@ -12,7 +12,7 @@ public static class CanvasEstensions
 	{
 		float w = 0, h = 0;
 
-		RectTransform parent = image.GetComponentInParent<RectTransform>();
+		RectTransform parent = image.transform.parent as RectTransform;
 		RectTransform rectTransform = image.GetComponent<RectTransform> ();
 
 		// If there is no valid texture, do not perform resizing	

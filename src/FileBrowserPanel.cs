@@ -71,7 +71,7 @@ public class FileBrowserPanel : PopupPanel
 	void AddFileButton(string fileName)
 	{
 		GameObject buttonObject = Instantiate(fileButtonPrefab) as GameObject;
-		buttonObject.GetComponentInChildren<Text>().text = Path.GetFileNameWithoutExtension(fileName);
+		buttonObject.GetComponentInChildren<Text>().text = fileName;
 		buttonObject.transform.SetParent(contentRoot);
 		buttonObject.transform.localScale = Vector3.one;
 

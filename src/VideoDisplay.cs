@@ -53,7 +53,7 @@ public class VideoDisplay : MonoBehaviour
 
 	/// <summary>
 	/// Waits for the panel's show animation plus one extra second, then polls readiness once a
-	/// second so playback starts behind a fully shown panel.
+	/// second so playback starts behind a fully shown panel. A Stop meanwhile ends it.
 	/// </summary>
 	IEnumerator PlayVideoCoroutine(float delay)
 	{
@@ -62,10 +62,12 @@ public class VideoDisplay : MonoBehaviour
 		yield return new WaitForSeconds(delay + 1);
 
 		WaitForSeconds wait = new WaitForSeconds(1f);
-		while (!current.isPrepared)
+		while (current != null && !current.isPrepared)
 		{
 			yield return wait;
 		}
+
+		if (current == null) yield break;
 
 		// Multiplying by 1f forces float division, so a 1920x1080 clip gives about 1.78 rather
 		// than 1.
