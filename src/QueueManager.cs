@@ -109,7 +109,8 @@ public class QueueManager : MonoSingleton<QueueManager>
         if (!callsString.Equals(""))
         {
             // Objects stored as quoted string values are unquoted here so they parse as JSON
-            // objects. This is why value is read with ToString.
+            // objects. ConvertToJsonString escapes every brace of a value, so none of its values is
+            // unquoted: each comes back as the string it was.
             callsString = callsString.Replace("\"{", "{").Replace("}\"", "}");
             Debug.Log(callsString);
             Dictionary<string, object> json = (Dictionary<string, object>)Json.Deserialize(callsString);
@@ -154,7 +155,9 @@ public class QueueManager : MonoSingleton<QueueManager>
             foreach (OfflineCallParam parameter in call.parameters)
             {
                 jsonString += "{\"key\":\"" + parameter.key + "\",";
-                jsonString += "\"value\":\"" + parameter.value + "\"},";
+                // A value is written as a JSON string: backslashes and quotes escaped, and braces as
+                // \u007b and \u007d so that ReadJsonString unquotes none of it. Null is written empty.
+                jsonString += "\"value\":\"" + (parameter.value ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("{", "\\u007b").Replace("}", "\\u007d") + "\"},";
             }
             // This drops the comma after the last parameter. With no parameters the string ends in
             // "[" and nothing is removed.

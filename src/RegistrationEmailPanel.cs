@@ -27,8 +27,7 @@ public class RegistrationEmailPanel : PanelBase
     }
 
 	/// <summary>
-	/// The text is stored as typed; the button is enabled on the first non-empty value and is not
-	/// locked again when the field is emptied.
+	/// The text is stored as typed; the button is enabled while the value is non-empty.
 	/// </summary>
 	public void InputFieldChanged()
     {
@@ -37,6 +36,7 @@ public class RegistrationEmailPanel : PanelBase
             PlayerData.Instance.data.parent_email = emailInputField.text;
         }
 
+        continueButton.interactable = false;
         if(!string.IsNullOrEmpty(emailInputField.text)){
             continueButton.interactable = true;
         }

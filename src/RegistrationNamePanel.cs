@@ -40,6 +40,7 @@ public class RegistrationNamePanel : PanelBase
             PlayerData.Instance.data.lastname = lastnameInputField.text;
         }
 
+        continueButton.interactable = false;
         if(!string.IsNullOrEmpty(nameInputField.text) && !string.IsNullOrEmpty(lastnameInputField.text)){
             if (!BadWordsChecker.IsBadWord(nameInputField.text + lastnameInputField.text))
             {

@@ -46,6 +46,7 @@ public class RegistrationUserPanel : PanelBase
             PlayerData.Instance.data.user_name = usernameInputField.text;
         }
 
+        continueButton.interactable = false;
         if(!string.IsNullOrEmpty(usernameInputField.text))
         {
             if (!BadWordsChecker.IsBadWord(usernameInputField.text))

@@ -44,8 +44,8 @@ public class TeacherRegistrationCodePanel : PanelBase
     }
 
 	/// <summary>
-	/// Continue needs a password and a code of at least six characters; it is not locked again if
-	/// the fields change later.
+	/// Continue needs a password and a code of at least six characters, and locks again when the
+	/// fields no longer have them.
 	/// </summary>
 	public void InputFieldChanged()
     {
@@ -54,6 +54,7 @@ public class TeacherRegistrationCodePanel : PanelBase
             PlayerData.Instance.data.code = codeInputField.text;
             PlayerData.Instance.data.password = passwordInputField.text;
         }
+        continueButton.interactable = false;
         if(!string.IsNullOrEmpty(codeInputField.text) && !string.IsNullOrEmpty(passwordInputField.text) && codeInputField.text.Length >= 6)
         {
             continueButton.interactable = true;

@@ -27,7 +27,7 @@ public class TeacherRegistrationUsernamePanel : PanelBase
     }
 
 	/// <summary>
-	/// Name and email are stored as typed, and Continue opens once both are non-empty.
+	/// Name and email are stored as typed, and Continue is open while both are non-empty.
 	/// </summary>
 	public void InputFieldChanged()
     {
@@ -37,6 +37,7 @@ public class TeacherRegistrationUsernamePanel : PanelBase
             PlayerData.Instance.data.email = emailInputField.text;
         }
 
+        continueButton.interactable = false;
         if(!string.IsNullOrEmpty(nameInputField.text) && !string.IsNullOrEmpty(emailInputField.text)){
             continueButton.interactable = true;
         }

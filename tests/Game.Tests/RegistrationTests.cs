@@ -111,7 +111,7 @@ public class RegistrationTests : EngineTest
     [Fact]
     public void BadWordsInTheNameOrSurnameAreRefusedWithTheirDialog()
     {
-        Do("click Canvas/Login/Register", "type Canvas/User/User sofiaidiota");
+        Do("click Canvas/Login/Register", "type Canvas/User/User " + name, "type Canvas/User/User sofiaidiota");
         Assert.Equal("", InputOf("Canvas/User/User"));
         Assert.False(CanPress("Canvas/User/Continue"));
         Assert.Equal("Ese texto no está permitido.", TextOf("Canvas/Dialog/Message"));
@@ -184,5 +184,21 @@ public class RegistrationTests : EngineTest
         Restart();
         LogsIn(name, "0314");
         Assert.Equal(10, PlayerData.Instance.data.coins);
+    }
+
+    [Fact]
+    public void ProgressQueuedWhileTheApiIsDownIsReplayedWithItsAnswersAfterARestart()
+    {
+        ApiDown();
+        RequestsManager.Instance.SaveProgress("4A7K2Q", "{\"key\":\"" + name + "\",\"answers\":[{\"loot\":7}]}");
+        Backend.Await();
+        Restart();
+        Leaderboard board = null;
+        ConnectionDelegate.VoidLeaderboardTemplate handler = b => board = b;
+        ConnectionDelegate.onGroupLeaderboardByContentSuccededHandler += handler;
+        RequestsManager.Instance.GroupLeaderboardByContent("4A7K2Q", name);
+        Backend.Await();
+        ConnectionDelegate.onGroupLeaderboardByContentSuccededHandler -= handler;
+        Assert.Equal(7, Assert.Single(board.results).points);
     }
 }
