@@ -66,7 +66,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                     success = true;
                     ReadPlayerInfo (PlayerPrefs.GetString ("PlayerInfo"));
                     PlayerPrefs.SetString ("user_name", BadWordsChecker.RemoveTags (username));
-                    PlayerPrefs.SetString ("password", BadWordsChecker.RemoveTags (password));
+                    PlayerPrefs.SetString ("password", SaltedHash (BadWordsChecker.RemoveTags (password)));
                     PlayerPrefs.SetString ("group_code", BadWordsChecker.RemoveTags (group_code));
                 } else {
                     success = false;
@@ -77,7 +77,14 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
                 jsonBook = www.downloadHandler.text;
-                ReadPlayerInfo (jsonBook);
+                try {
+                    ReadPlayerInfo (jsonBook);
+                } catch (System.Exception e) {
+                    online = false;
+                    success = false;
+                    Debug.Log (e.Message);
+                    DialogManager.ShowDialog ("902");
+                }
             }
         }
         busy = false;
@@ -149,7 +156,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                     success = true;
                     ReadPlayerInfo (PlayerPrefs.GetString ("PlayerInfo"));
                     PlayerPrefs.SetString ("user_name", BadWordsChecker.RemoveTags (name));
-                    PlayerPrefs.SetString ("password", BadWordsChecker.RemoveTags (pass));
+                    PlayerPrefs.SetString ("password", SaltedHash (BadWordsChecker.RemoveTags (pass)));
                 } else {
                     success = false;
                     Debug.Log (www.error);
@@ -159,13 +166,20 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
 
-                LoginServerResponse loginResponse = JsonUtility.FromJson<LoginServerResponse> (www.downloadHandler.text);
+                try {
+                    LoginServerResponse loginResponse = JsonUtility.FromJson<LoginServerResponse> (www.downloadHandler.text);
 
-                if (!string.IsNullOrEmpty (loginResponse.status) && loginResponse.status.Equals ("success")) {
-                    success = true;
-                    isUserCorrect = true;
-                } else if (!string.IsNullOrEmpty (loginResponse.type)) {
-                    DialogManager.ShowDialog (MessageToCode (loginResponse.type));
+                    if (!string.IsNullOrEmpty (loginResponse.status) && loginResponse.status.Equals ("success")) {
+                        success = true;
+                        isUserCorrect = true;
+                    } else if (!string.IsNullOrEmpty (loginResponse.type)) {
+                        DialogManager.ShowDialog (MessageToCode (loginResponse.type));
+                    }
+                } catch (System.Exception e) {
+                    online = false;
+                    success = false;
+                    Debug.Log (e.Message);
+                    DialogManager.ShowDialog ("902");
                 }
             }
         }
@@ -199,7 +213,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                     success = true;
                     ReadTeacherInfo (PlayerPrefs.GetString ("TeacherInfo"));
                     PlayerPrefs.SetString ("email", BadWordsChecker.RemoveTags (email));
-                    PlayerPrefs.SetString ("password", BadWordsChecker.RemoveTags (password));
+                    PlayerPrefs.SetString ("password", SaltedHash (BadWordsChecker.RemoveTags (password)));
                 } else {
                     success = false;
                     Debug.Log (www.error);
@@ -290,7 +304,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
                 call.parameters.Add (param2);
                 OfflineCallParam param3 = new OfflineCallParam ();
                 param3.key = "reason";
-                param3.value = "";
+                param3.value = reason;
                 call.parameters.Add (param3);
                 QueueManager.Instance.AddOfflineCall (call);
             } else {
@@ -745,8 +759,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         } else {
             online = true;
             Debug.Log (www.downloadHandler.text);
-            TeacherServerRequest registrationResponse = JsonUtility.FromJson<TeacherServerRequest> (www.downloadHandler.text);
             try {
+                TeacherServerRequest registrationResponse = JsonUtility.FromJson<TeacherServerRequest> (www.downloadHandler.text);
                 if (!string.IsNullOrEmpty (registrationResponse.status) && registrationResponse.status.Equals ("success")) {
                     success = true;
                     if (ConnectionDelegate.Instance != null) {
@@ -927,6 +941,14 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             str.Append (result[i].ToString ("x2"));
         }
         return str.ToString ();
+    }
+
+    // What the device keeps of a password: a random salt and the password's PBKDF2 hash with it, as "salt:hash" in base 64.
+    string SaltedHash (string text) {
+        byte[] salt = new byte[16];
+        RandomNumberGenerator.Create ().GetBytes (salt);
+        byte[] hash = new Rfc2898DeriveBytes (text, salt, 10000, HashAlgorithmName.SHA256).GetBytes (32);
+        return System.Convert.ToBase64String (salt) + ":" + System.Convert.ToBase64String (hash);
     }
 
     public string GetPlatform () {

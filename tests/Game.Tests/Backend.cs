@@ -74,6 +74,27 @@ public sealed class Backend : IDisposable
                 new FormUrlEncodedContent(new Dictionary<string, string> { ["user_name"] = userName, ["password"] = "1234" })).Wait();
     }
 
+    /// <summary>Points the game's web API calls at a web server of this machine that answers the next request with an HTML error page.</summary>
+    public static void ErrorPage()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+        free.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        server.GetContextAsync().ContinueWith(request =>
+        {
+            byte[] page = System.Text.Encoding.UTF8.GetBytes("<html><body><h1>500 Internal Server Error</h1></body></html>");
+            request.Result.Response.StatusCode = 500;
+            request.Result.Response.OutputStream.Write(page, 0, page.Length);
+            request.Result.Response.Close();
+            server.Stop();
+        });
+        RequestsManager.Instance.hostname = url + "public/";
+    }
+
     public void Dispose()
     {
         process.Kill(true);

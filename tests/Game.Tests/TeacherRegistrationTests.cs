@@ -72,4 +72,19 @@ public class TeacherRegistrationTests : EngineTest
         Assert.StartsWith("Dialog 104", logged);
         Assert.True(Commands.Find("Canvas/RegistrationCode").activeInHierarchy);
     }
+
+    [Fact]
+    public void AnErrorPageForTheSaveShowsItsDialogAndStaysOnTheCode()
+    {
+        string logged = null;
+        Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("Dialog")) logged = text; };
+        Application.logMessageReceived += log;
+        UpToTheCode("marta" + Guid.NewGuid().ToString("N").Substring(0, 6) + "@escuela.test");
+        Backend.ErrorPage();
+        Register();
+        Application.logMessageReceived -= log;
+        Assert.False(RequestsManager.Instance.success);
+        Assert.StartsWith("Dialog 902", logged);
+        Assert.True(Commands.Find("Canvas/RegistrationCode").activeInHierarchy);
+    }
 }

@@ -59,6 +59,20 @@ public class WebTests : EngineTest
     }
 
     [Fact]
+    public void AnErrorPageForTheLoginEndsItWithItsDialog()
+    {
+        string logged = null;
+        Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("Dialog")) logged = text; };
+        Application.logMessageReceived += log;
+        Backend.ErrorPage();
+        Requests.StudentLogin("lucia", "1234", "4A7K2Q");
+        Backend.Await();
+        Application.logMessageReceived -= log;
+        Assert.False(Requests.success);
+        Assert.StartsWith("Dialog 902", logged);
+    }
+
+    [Fact]
     public void TeacherLogsInAndGetsTheirGroups()
     {
         Group[] groups = null;
