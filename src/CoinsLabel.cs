@@ -18,6 +18,12 @@ public class CoinsLabel : MonoBehaviour
 		ShopManager.onCoinChangeHandler += OnCoinChange;
 	}
 
+	// Remove callback, so the static event no longer reaches a destroyed label
+	private void OnDestroy()
+	{
+		ShopManager.onCoinChangeHandler -= OnCoinChange;
+	}
+
 	// Update coin label when we receive coins
 	private void OnCoinChange( int coins )
 	{

@@ -97,7 +97,8 @@ public class CustomizationButton : MonoBehaviour
 	public void UnEquip()
 	{
 		equipedObject.SetActive(value: false);
-		if (bought)
+		// A free item shows no bought marker, as SetInfo leaves it.
+		if (bought && price != 0)
 		{
 			boughtObject.SetActive(value: true);
 		}

@@ -144,6 +144,8 @@ namespace Dorreria.Menu.Teacher
             secondKeyValue = key;
             SetItem(second, key);
             LocateItems(third, LessonsManager.GetLessons(new Lesson.Filter(first.key, firstKeyValue), new Lesson.Filter(second.key, secondKeyValue)));
+            // The rebuilt third column has no lesson chosen yet.
+            SetThirdColumn();
         }
 
         public void SetThirdColumn(string key = "")
