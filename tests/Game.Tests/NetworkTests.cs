@@ -148,6 +148,18 @@ public class ClassSessionTests : EngineTest
     }
 
     [Fact]
+    public void AStudentPassesOverAnotherClasssBroadcastAndJoinsItsOwn()
+    {
+        var other = new GameObject("Other Class").AddComponent<NetworkDiscovery>();
+        other.broadcastData = "{\"code\":\"9Z9Z9Z\",\"gameName\":\"" + Assets.Race.gameName + "\"}";
+        other.StartAsServer();
+        Student(NewName(), "4A7K2Q");
+        Assert.True(Until(() => Printed("The Game was not found.")));
+        Teacher();
+        Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));
+    }
+
+    [Fact]
     public void TheLevelSetOnTheSliderReachesThePad()
     {
         Teacher("slide Canvas/Level/Slider 2");
@@ -207,6 +219,9 @@ public class ClassSessionTests : EngineTest
     public void OnlineAStudentJoinsThroughTheMatchmakerAndAnOlderAppIsToldToUpdate()
     {
         Environment.SetEnvironmentVariable("GAME_NETWORK_MODE", "Internet");
+        // Another game's match, listed first, is passed over by the teacher and the student.
+        new GameObject("Other Game").AddComponent<UnityEngine.Networking.Match.NetworkMatch>().CreateMatch("Partida de ajedrez", 4, true, "", "", "", 0, 0, (s, e, i) => { });
+        Run(0.1f);
         Teacher();
         Student(NewName(), "4A7K2Q");
         Assert.True(Until(() => GameManager.Instance.playersList.Count == 1));

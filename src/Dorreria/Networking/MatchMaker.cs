@@ -142,7 +142,7 @@ namespace Dorreria.Networking
                 {
                     // Names that are not valid JSON can come back null or half filled; only a
                     // non-null result with a matching user name blocks creation.
-                    MatchGameInfo info = JsonUtility.FromJson<MatchGameInfo>(matches[i].name);
+                    MatchGameInfo info = ReadMatchGameInfo(matches[i].name);
 
                     if (info != null && info.user_name == PlayerData.Instance.data.user_name)
                         canCreateMatch = false;
@@ -158,6 +158,7 @@ namespace Dorreria.Networking
             else
             {
                 Debug.LogWarning("Not success: " + extendedInfo);
+                DialogManager.ShowDialog("802");
             }
         }
 
@@ -288,11 +289,10 @@ namespace Dorreria.Networking
                 foreach (MatchInfoSnapshot match in matches)
                 {
                     Debug.Log(match.name);
-                    MatchGameInfo info = JsonUtility.FromJson<MatchGameInfo>(match.name);
+                    MatchGameInfo info = ReadMatchGameInfo(match.name);
 
-                    // Throws if a match name is not this JSON or lacks a code, which ends the
-                    // whole callback.
-                    if (info.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
+                    // A match whose name is not this JSON or lacks a code is passed over.
+                    if (info != null && info.code != null && info.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
                     {
                         version = info.version;
                         selectedmatch = match;
@@ -430,6 +430,8 @@ namespace Dorreria.Networking
 
         IEnumerator DiscoveryCoroutine(float interval)
         {
+            // StopBroadcast releases what Initialize set up, so each search initializes again.
+            networkDiscovery.Initialize();
             networkDiscovery.StartAsClient();
 
             // Waits totalAttemptsToConnect + 1 intervals; a matching broadcast stops this
@@ -454,10 +456,11 @@ namespace Dorreria.Networking
                 Debug.LogError("No IP detected.");
 
             // The broadcast data is expected to be MatchGameInfo JSON; the code matches ignoring case,
-            // as on the online path.
-            MatchGameInfo net = JsonUtility.FromJson<MatchGameInfo>(data);
+            // as on the online path. Other data, or another class's session, is passed over and the
+            // search goes on.
+            MatchGameInfo net = ReadMatchGameInfo(data);
 
-            if (net.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
+            if (net != null && net.code != null && net.code.ToUpper() == PlayerData.Instance.data.code.ToUpper())
             {
                 int index = -1;
 
@@ -502,9 +505,6 @@ namespace Dorreria.Networking
             else
             {
                 Debug.Log("The Game was not found.");
-                StopSearchForMatch();
-                if (onGameNoFound != null)
-                    onGameNoFound();
             }
         }
 
@@ -568,6 +568,20 @@ namespace Dorreria.Networking
 
         #region Tools
 
+        /// <summary>
+        /// The MatchGameInfo a match name or broadcast carries, or null when it is not JSON.
+        /// </summary>
+        MatchGameInfo ReadMatchGameInfo(string json)
+        {
+            try
+            {
+                return JsonUtility.FromJson<MatchGameInfo>(json);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
 
         /// <summary>
         /// Evaluate if it is possible to obtani a date time as a float in version
