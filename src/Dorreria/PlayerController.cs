@@ -169,7 +169,8 @@ namespace Dorreria {
       if (GameManager.Instance) {
         GameManager.Instance.ExerciseAnswered(answer, this);
       }
-      if (isLocalPlayer) {
+      // On a host the server's copy has already taken the answer above.
+      if (isLocalPlayer && !isServer) {
         CmdSendExerciseAnswered(answer);
       }
     }
