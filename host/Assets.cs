@@ -29,7 +29,8 @@ namespace Host
             Race.duration = 300;
             Race.playerPrefab = Prefabs.Player;
             Race.maximumPlayers = 10;
-            Race.minimumTeams = Race.maximumTeams = 2;
+            Race.minimumTeams = 2;
+            Race.maximumTeams = 3;
             // A team takes the last entry that no team holds: Rojo and Azul first, then Verde for a team the teacher adds.
             Race.teamsInfo = new List<GameInfo.TeamInfo>
             {

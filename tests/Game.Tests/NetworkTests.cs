@@ -168,6 +168,18 @@ public class ClassSessionTests : EngineTest
         Assert.True(Until(() => Printed("Nivel Seleccionado: 2")));
     }
 
+    [Fact]
+    public void TheTeacherDeletesEveryTeamOfTheLobbyBeforeAnyStudentJoins()
+    {
+        Teacher();
+        Commands.Execute("click Canvas/Lobby/Azul/Team Item(Clone)/Delete");
+        Run(0.5f);
+        Commands.Execute("click Canvas/Lobby/Rojo/Team Item(Clone)/Delete");
+        Run(0.5f);
+        Assert.Empty(GameManager.Instance.teamsList);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Dorreria.Games.Manager.TeamItem>());
+    }
+
     [Theory]
     [InlineData("LAN")]
     [InlineData("Internet")]

@@ -129,6 +129,9 @@ namespace Dorreria.Games.Manager
       // The item of a team with another alias sits on this panel (below), so it goes too.
       foreach (TeamItem stray in GetComponentsInChildren<TeamItem>(true))
         DestroyImmediate(stray.gameObject);
+      // A deleted team's counter shows no players.
+      userCounterRed.text = "0";
+      userCounterBlue.text = "0";
       GameManager manager = GameManager.Instance;
       // RandomizeTeams runs before every redraw, so team membership may change each time the lobby
       // refreshes.
@@ -153,7 +156,7 @@ namespace Dorreria.Games.Manager
         if (team.alias == "Rojo")
         {
           // Counters update only for the two known aliases; a team that is missing from the list
-          // leaves its counter at the old value.
+          // keeps the zero set above.
           userCounterRed.text = team.playersList.Count.ToString();
         }
         else if (team.alias == "Azul")

@@ -125,9 +125,8 @@ namespace Dorreria.Games.Manager
         Team newTeam = new Team(dataInfo.name, dataInfo.color );
         teamsList.Add(newTeam);
 
-        // Compares with >, so a team can still be added when Count equals maximumTeams, allowing
-        // maximumTeams + 1 teams.
-        isFull = teamsList.Count > info.maximumTeams;
+        // Full once Count reaches maximumTeams.
+        isFull = teamsList.Count >= info.maximumTeams;
 
         // Each new team triggers a full reshuffle of every player into teams.
         DistributePlayers();
@@ -148,7 +147,7 @@ namespace Dorreria.Games.Manager
       team.RemoveAllPlayers();
       teamsList.Remove(team);
 
-      isFull = teamsList.Count > info.maximumTeams;
+      isFull = teamsList.Count >= info.maximumTeams;
       DistributePlayers();
 
       if (GameManager.Instance)
@@ -318,7 +317,9 @@ namespace Dorreria.Games.Manager
           var playersToDistribute = playersList.Count - maxAmountPlayers;
           int requiredTeams = (int)Mathf.Ceil((float)playersToDistribute / (float)info.maximumPlayers);
 
-          for (int i = 0; i < requiredTeams; i++)
+          // Each AddTeam distributes again and may add the missing teams itself, so the capacity is
+          // checked before every one.
+          for (int i = 0; i < requiredTeams && teamsList.Count * info.maximumPlayers < playersList.Count; i++)
           {
             AddTeam();
           }
@@ -339,8 +340,9 @@ namespace Dorreria.Games.Manager
         int totalTeams = teamsList.Count;
         
         // Earlier teams take the remainder, e.g. 7 players over 3 teams gives 3, 2, 2.
-        int perTeam = totalPlayers / totalTeams;
-        int remainder = totalPlayers % totalTeams;
+        // With no teams left there is nobody to place.
+        int perTeam = totalTeams > 0 ? totalPlayers / totalTeams : 0;
+        int remainder = totalTeams > 0 ? totalPlayers % totalTeams : 0;
         
         int k = 0;
 
