@@ -58,6 +58,10 @@ public class GameManager : MonoBehaviour
 
     [SerializeField, Header("Victory Audio")] private AudioClip winMusic;
     [SerializeField] private AudioClip drawMusic;
+    /// <summary>
+    /// The loop of the pause, which also follows the victory and draw clips.
+    /// </summary>
+    [SerializeField] private AudioClip pauseMusic;
     [SerializeField] private AudioMixerGroup output;
     private AudioSource audioSource;
 
@@ -368,6 +372,8 @@ public class GameManager : MonoBehaviour
         // MusicPlayer, and routes them through the given mixer group.
         audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.outputAudioMixerGroup = output;
+        audioSource.clip = pauseMusic;
+        audioSource.loop = true;
     }
 
     private void Start()
@@ -393,7 +399,11 @@ public class GameManager : MonoBehaviour
     public ExerciseBattery GetBattery(int level)
     {
         if (_lesson == null)
+        {
             Debug.LogError("The Manager has not lesson.");
+            // An empty battery counts as finished, so no exercise is served.
+            return new ExerciseBattery(new List<Exercise>(), 0, level, true);
+        }
         // Every exercise of the lesson is requested; the level filter and shuffling happen inside
         // ExerciseBattery.
         return new ExerciseBattery(_lesson.exercise, _lesson.exercise.Count, level, true);

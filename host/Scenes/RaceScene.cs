@@ -35,7 +35,8 @@ namespace Host.Scenes
             Framework.Pooling.PoolManager.CreatePoolForPrefab(Engine.CreatePrefab("PlayerSpawnFX").AddComponent<Framework.Pooling.PoolManaged>());
 
             game.Set("simulationMenu", SimulationMenuScene.Name).Set("canvas", Canvas(game, collector))
-                .Set("winMusic", AudioClip.Create("Win", 4)).Set("drawMusic", AudioClip.Create("Draw", 4));
+                .Set("winMusic", AudioClip.Create("Win", 4)).Set("drawMusic", AudioClip.Create("Draw", 4))
+                .Set("pauseMusic", AudioClip.Create("Pause", 30));
             game.Set("studentsMenu", Scenes.StudentMenu).Set("teachersMenu", Scenes.TeacherMenu);
 
             if (!Dorreria.PlayerNetwork.Instance)

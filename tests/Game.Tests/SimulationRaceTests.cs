@@ -150,6 +150,7 @@ public class SimulationRaceTests : EngineTest
         Assert.Equal(GameState.Pause, GameManager.Instance.state);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Active("Canvas/Pause/Window"));
+        Assert.Contains(GameManager.Instance.GetComponents<AudioSource>(), source => source.isPlaying);
 
         Commands.Execute("click Canvas/Pause/Window/Continue");
         Run(1f);
