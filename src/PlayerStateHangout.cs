@@ -103,7 +103,7 @@ public class PlayerStateHangout : StateBaseGeneric<PlayerController>
         // vertical axis.
         nextPoint.y = finalPos.y;
         owner.CachedTransform.position = finalPos;
-        owner.GetAvatar().shadowTransform.eulerAngles = groundNormal;
+        owner.GetAvatar().shadowTransform.rotation = Quaternion.FromToRotation(Vector3.up, groundNormal);
         var dir = nextPoint - finalPos;
         owner.CachedTransform.rotation = Quaternion.LookRotation(dir, Vector3.up);
         Debug.DrawLine(owner.CachedTransform.position, owner.CachedTransform.TransformPoint(new Vector3(0, 0.1f, 0.1f)), Color.red);

@@ -38,11 +38,13 @@ namespace Dorreria.Race
             }
             set
             {
-                // Clamped to 0..1, and reaching 1 schedules a reset to 0 after 1.5 s.
+                // Clamped to 0..1, and reaching 1 schedules a reset to 0 after 1.5 s, in place of
+                // a reset still pending.
                 target = Mathf.Clamp01(value);
                 energyInterpolator.targetValue = target;
                 if (target >= 1f)
                 {
+                    CancelInvoke("InvokeOnEnergyFilled");
                     Invoke("InvokeOnEnergyFilled", 1.5f);
                 }
             }

@@ -35,8 +35,8 @@ namespace Dorreria.Race
         private EnergyBar bar;
 
         /// <summary>
-        /// Static, so the flag is shared by every ship: while any ship is mid-move, all other ships
-        /// take the shorter path without the camera cinematic.
+        /// Static, so the flag is shared by every ship: while any ship's cinematic move runs, other
+        /// moves take the shorter path without the camera cinematic.
         /// </summary>
         private static bool movingForward;
         /// <summary>
@@ -44,6 +44,8 @@ namespace Dorreria.Race
         /// their moves stop interpolating.
         /// </summary>
         private static bool inGame;
+        // Set while one of this ship's moves slides, so a later move starts where it ends.
+        private bool sailing;
 
         // Invisible Spot
         private Transform invisibleSpot;
@@ -153,6 +155,9 @@ namespace Dorreria.Race
         {
             SetTeamEnergy(0);
             inGame = true;
+            // Moves cut short by a despawn leave no cinematic or slide running.
+            movingForward = false;
+            sailing = false;
         }
 
         // Add player to the Ship
@@ -203,6 +208,10 @@ namespace Dorreria.Race
 
             yield return new WaitForSeconds(3);
 
+            while (sailing)
+                yield return null;
+            sailing = true;
+
             CachedAudioSource.Play();
 
             
@@ -229,7 +238,8 @@ namespace Dorreria.Race
                 CachedTransform.position = endPosition;
             }
 
-            movingForward = false;
+            // movingForward stays with the cinematic that set it, which clears it when its shots end.
+            sailing = false;
         }
 
         /// <summary>
@@ -262,6 +272,10 @@ namespace Dorreria.Race
 
             yield return new WaitForSeconds(1);
 
+            while (sailing)
+                yield return null;
+            sailing = true;
+
             CachedAudioSource.Play();
 
             Vector3 startPotision = CachedTransform.position;
@@ -283,6 +297,7 @@ namespace Dorreria.Race
             {
                 CachedTransform.position = endPosition;
             }
+            sailing = false;
 
             // Rotates through the three shots: an endtake of 0, 3 or 6 gives the viking close-up,
             // 1, 4 or 7 the long shot, and 2, 5 or 8 the front shot.

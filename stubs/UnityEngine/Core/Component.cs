@@ -66,5 +66,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.Coroutines.Stop(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.Coroutines.Invoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { Engine.Coroutines.CancelInvoke(this, methodName); }
     }
 }

@@ -160,6 +160,11 @@ namespace UnityEngine
             invokes.Add((owner, methodName, Time.time + time));
         }
 
+        internal void CancelInvoke(MonoBehaviour owner, string methodName)
+        {
+            invokes.RemoveAll(call => call.owner == (object)owner && call.method == methodName);
+        }
+
         internal void Clear()
         {
             foreach (Coroutine c in running.ToList()) Finish(c);

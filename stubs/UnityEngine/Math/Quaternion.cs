@@ -206,8 +206,10 @@ namespace UnityEngine
             return result >= 360f ? 0f : result;
         }
 
-        static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
+            from = from.normalized;
+            to = to.normalized;
             float dot = Vector3.Dot(from, to);
             if (dot < -0.999999f)
             {
