@@ -40,7 +40,8 @@ public class LeaderboardPanel : MonoBehaviour
           results.Sort((x, y) => string.Compare(x.group, y.group, StringComparison.OrdinalIgnoreCase));
           break;
         case SortType.ByScore:
-          results.Sort((x, y) => x.points.CompareTo(y.points));
+          // The highest score comes first.
+          results.Sort((x, y) => y.points.CompareTo(x.points));
           break;
         case SortType.ByDate:
           results.Sort((x, y) => x.date.ToDateTime().CompareTo(y.date.ToDateTime()));

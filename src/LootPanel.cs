@@ -71,6 +71,11 @@ public class LootPanel : PanelBase
         {
             lootCamera.targetTexture = null;
         }
+
+        if (renderTexture != null)
+        {
+            Destroy(renderTexture);
+        }
     }
 
     private void OnDisable()
@@ -187,7 +192,7 @@ public class LootPanel : PanelBase
     IEnumerator CollectLootCoroutine(int count)
     {
         // The fixed chest prize is paid before play starts, whatever the player then collects.
-        int bonusCoins = PadManager.Instance.lootPrice;
+        int bonusCoins = PadManager.Instance ? PadManager.Instance.lootPrice : 0;
         MonoSingleton<RequestsManager>.Instance.AddCoins(bonusCoins, "Game Prize");
         MonoSingleton<ShopManager>.Instance.ModifyCurrency(bonusCoins);
         var timerCoroutine = TimerCoroutine(15);

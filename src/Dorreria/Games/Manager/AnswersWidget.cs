@@ -24,7 +24,8 @@ namespace Dorreria.Games.Manager
 
 		protected override void ExerciseAnswered(AnswerSlighter answer, PlayerController player)
 		{
-			if (answer.result==Result.CORRECT) {
+			// A simulated answer comes with no player, and the item shows the player's data.
+			if (answer.result==Result.CORRECT && player != null) {
 				// The layout is turned on only long enough for one forced rebuild to place the new
 				// item, then turned off again so the items' scale tweens are not overridden.
 				layoutGroup.enabled = false;

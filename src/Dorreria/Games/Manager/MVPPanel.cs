@@ -95,6 +95,10 @@ namespace Dorreria.Games.Manager
           Framework.Utils.MonoSingleton<AvatarRenderer>.Instance.Avatar.SetSerializedSkin(mvp.avatarInfo);
 
           Debug.Log("Clotes updated on MVP");
+          // Shown again after a call with no MVP hid them.
+          foreach (GameObject g in infoObjects)
+            g.SetActive(true);
+          playerImg.SetActive(true);
           playerUsername.text = mvp.user_name;
           pointsText.text = string.Format(Localization.GetLocalizedString("MVP_GEMS_LABEL", "TEACHER_LOBBY"), mvp.loot);
           skippedText.text = string.Format(Localization.GetLocalizedString("MVP_SKIPPED_LABEL", "TEACHER_LOBBY"), mvp.skipedAnswers);

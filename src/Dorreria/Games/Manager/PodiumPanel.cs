@@ -80,6 +80,12 @@ namespace Dorreria.Games.Manager
       }
       PodiumManager.Instance.Play();
       Framework.Utils.MonoSingleton<AvatarRenderer>.Instance.Avatar.gameObject.SetActive(false);
+      // The labels of an earlier call go before new ones replace them.
+      if (trackerLabels != null)
+      {
+        foreach (TrackerLabel label in trackerLabels)
+          LabelsPanel.RemoveLabel(label);
+      }
       // Holds five labels to match the five podium slots; only filled slots get a label.
       trackerLabels = new TrackerLabel[5];
       for (int i = 0; i < trackerLabels.Length; i++)
