@@ -79,7 +79,10 @@ namespace Dorreria {
       _isServerSimulated = GameManager.Instance.isSimulation;
       if (isServerSimulated) {
         _data = MonoSingleton<PlayerData>.Instance.RandomUserInfo(UserKind.TEACHER);
-        _data.id = Random.Range(0, 1000);
+        // AddPlayer turns away an id of zero or one another player holds.
+        do {
+          _data.id = Random.Range(1, 1000);
+        } while (GameManager.Instance.playersList.Exists(p => p.data.id == _data.id));
         avatar.skin.SetSerializedFeatures(_data.avatarSkin);
         avatar.UpdateSkin();
         GameManager.Instance.AddPlayer(this);
