@@ -121,7 +121,8 @@ public class ExerciseBattery
     {
         if (battery.Contains(exercise))
         {
-            // Removes the exercise but not its flag, so answered can end up longer than battery.
+            // Removes the exercise together with its flag, so each flag stays with its exercise.
+            answered.RemoveAt(battery.IndexOf(exercise));
             battery.Remove(exercise);
         }
         CheckBattery();
@@ -169,12 +170,12 @@ public class ExerciseBattery
     /// </summary>
     public void AnsweredExercise()
     {
-        // If currentExercise is not found, index 0 is marked; for duplicates, the last match is
-        // marked.
+        // If currentExercise is not found, index 0 is marked; for duplicates, the last match not
+        // yet answered is marked, or the first match when every copy is answered.
         int index = 0;
         for (int i = 0; i < battery.Count; i++)
         {
-            if (battery[i] == currentExercise)
+            if (battery[i] == currentExercise && (!answered[i] || battery[index] != currentExercise))
             {
                 index = i;
             }

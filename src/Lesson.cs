@@ -171,14 +171,15 @@ public class Lesson : ScriptableObject {
 
     /// <summary>
     /// Discards the current index and shows the one pushed before it. When nothing was pushed
-    /// before it, steps back from the current index and wraps, e.g. from 0 to Count - 1.
+    /// before it, steps back from the current index (0 with no history) and wraps, e.g. from 0 to
+    /// Count - 1.
     /// </summary>
     public Exercise LastExercise () {
 
         if (exercise.Count <= 0)
             return null;
 
-        int li = LastExercises.Pop();
+        int li = LastExercises.Count > 0 ? LastExercises.Pop() : 0;
         if (LastExercises.Count > 0) {
             li = LastExercises.Pop();
         } else {

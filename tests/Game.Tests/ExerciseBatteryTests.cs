@@ -42,4 +42,36 @@ public class ExerciseBatteryTests : EngineTest
         Assert.Equal(round[0], battery.GetExercise().id);
         Assert.False(battery.isAnswered);
     }
+
+    [Fact]
+    public void ABatteryLargerThanItsLessonRepeatsExercisesUntilEveryCopyIsAnswered()
+    {
+        Lesson lesson = LoadLesson();
+        var battery = new ExerciseBattery(lesson.exercise, 6, 0, true);
+
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.NotNull(battery.GetExercise());
+            battery.AnsweredExercise();
+        }
+        Assert.True(battery.isAnswered);
+    }
+
+    [Fact]
+    public void AnExerciseRemovedFromTheMiddleTakesItsAnsweredFlagWithIt()
+    {
+        Lesson lesson = LoadLesson();
+        var battery = new ExerciseBattery(lesson.exercise, lesson.exercise.Count, 0, false);
+
+        Assert.Equal("a", battery.GetExercise().id);
+        battery.AnsweredExercise();
+        battery.RemoveExercise(lesson.exercise[2]);
+        foreach (string id in new[] { "b", "d" })
+        {
+            Assert.False(battery.isAnswered);
+            Assert.Equal(id, battery.GetExercise().id);
+            battery.AnsweredExercise();
+        }
+        Assert.True(battery.isAnswered);
+    }
 }
