@@ -37,17 +37,20 @@ public class CalculatorBasic : CalculatorPanel
             }
         }
 
-        // Coroutines can only start on an active object, so an inactive panel skips clearing here.
+        // Coroutines can only start on an active object, so an inactive panel steps ClearAll here
+        // directly; its despawns all run before its first yield.
         if (gameObject.activeInHierarchy)
             StartCoroutine(ClearAll());
+        else
+            ClearAll().MoveNext();
 
 
         if (exercise != null)
         {
             string question = exercise.question;
 
-            // The blank is laid out only when the question ends with "="; otherwise blanks remains
-            // empty and the underscore loop below needs it.
+            // The blank is laid out only when the question ends with "="; otherwise the exercise is
+            // skipped, as the underscore loop below needs the blank.
             if (question[question.Length - 1].ToString().Contains("="))
             {
                 Basicpart[0].gameObject.SetActive(true);
@@ -70,6 +73,11 @@ public class CalculatorBasic : CalculatorPanel
                 blanks[0].GetComponent<RectTransform>().offsetMax = new Vector2(-20, 0);
                 blanks[0].GetComponent<RectTransform>().localPosition -= new Vector3(0, 0);
 
+            }
+            else
+            {
+                GetNextExercise();
+                return;
             }
             // UNDERSCORE SPAWN BASIC
             String aux = exercise.answer[0];

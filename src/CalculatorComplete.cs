@@ -35,6 +35,8 @@ public class CalculatorComplete : CalculatorPanel
 
         if (gameObject.activeInHierarchy)
             StartCoroutine(ClearAll());
+        else
+            ClearAll().MoveNext();
 
 
         if (exercise != null)

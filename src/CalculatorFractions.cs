@@ -42,11 +42,15 @@ public class CalculatorFractions : CalculatorPanel
             }
         }
 
-        // StartCoroutine fails on an inactive object, so clearing is skipped while the panel is
-        // hidden.
+        // StartCoroutine fails on an inactive object, so while the panel is hidden ClearAll is
+        // stepped here directly; its despawns all run before its first yield.
         if (this.gameObject.activeInHierarchy)
         {
             StartCoroutine(ClearAll());
+        }
+        else
+        {
+            ClearAll().MoveNext();
         }
 
         if (exercise != null)

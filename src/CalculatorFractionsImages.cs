@@ -56,6 +56,10 @@ public class CalculatorFractionsImages : CalculatorPanel {
         {
             StartCoroutine(ClearAll());
         }
+        else
+        {
+            ClearAll().MoveNext();
+        }
 
 
 

@@ -7,7 +7,7 @@ using Framework.Localization;
 
 /// <summary>
 /// Answer panel that lays out typing blanks for one of four question kinds. The kind is chosen by
-/// marker substrings inside exercise.question ("bs", "fr", "pr", "cp"), and the blank position by
+/// marker words inside exercise.question ("bs", "fr", "pr", "cp"), and the blank position by
 /// "init", "middle" or "last". Each blank holds one underscore child per expected digit, and every
 /// typed digit is parented under the matching underscore.
 /// </summary>
@@ -103,8 +103,11 @@ public class MathChoicePanel : CalculatorPanel
             ProportionsContainer.gameObject.SetActive(false);
             CompleteContainer.gameObject.SetActive(false);
 
+            // A kind marker is a word of its own, so a word that holds its letters does not count.
+            string[] words = exercise.question.Split(' ');
+
             //basic
-            if (exercise.question.Contains("bs"))
+            if (System.Array.IndexOf(words, "bs") >= 0)
             {
                 BasicContainer.gameObject.SetActive(true);
 
@@ -161,7 +164,7 @@ public class MathChoicePanel : CalculatorPanel
                 {
                     Basicpart[2].gameObject.GetComponent<Text>().text = "";
 
-                    blanks = new PoolManaged[2];
+                    blanks = new PoolManaged[1];
                     digitsPerBlank = new int[2];
                     currentDigitsPerBlank = new int[2];
 
@@ -196,7 +199,7 @@ public class MathChoicePanel : CalculatorPanel
                 {
                     Basicpart[3].gameObject.GetComponent<Text>().text = "";
 
-                    blanks = new PoolManaged[2];
+                    blanks = new PoolManaged[1];
                     digitsPerBlank = new int[2];
                     currentDigitsPerBlank = new int[2];
 
@@ -257,7 +260,7 @@ public class MathChoicePanel : CalculatorPanel
 
             }
             //fraction
-            else if (exercise.question.Contains("fr"))
+            else if (System.Array.IndexOf(words, "fr") >= 0)
             {
                 FractionsContainer.gameObject.SetActive(true);
 
@@ -455,7 +458,7 @@ public class MathChoicePanel : CalculatorPanel
                 }
             }
             //proportion
-            else if (exercise.question.Contains("pr"))
+            else if (System.Array.IndexOf(words, "pr") >= 0)
             {
                 ProportionsContainer.gameObject.SetActive(true);
 
@@ -581,7 +584,7 @@ public class MathChoicePanel : CalculatorPanel
                 }
             }
             //complete
-            else if (exercise.question.Contains("cp"))
+            else if (System.Array.IndexOf(words, "cp") >= 0)
             {
                 CompleteContainer.gameObject.SetActive(true);
 

@@ -114,6 +114,41 @@ public class CalculatorPadTests : PadTest
     }
 
     [Fact]
+    public void TappingTheOnlyBlankOfAnOperationKeepsItsFocus()
+    {
+        Ask(e => e.id == "MAT-3-NUM-01-E07");
+        string blank = Shown() + "/Operation/Blank";
+        Click(blank);
+        Assert.True(Commands.Find(blank).GetComponent<Outline>().enabled);
+        Answer("225");
+        Assert.Equal(1, Pad.combo);
+    }
+
+    [Fact]
+    public void AnOperationWithoutItsEqualsSignIsSkippedForTheNext()
+    {
+        ServeExercises("{'id':'E1','difficulty':'easy','mechanic':'CalculatorBasic','question':'356 + 127','answer':['483']},"
+            + "{'id':'E2','difficulty':'easy','mechanic':'CalculatorBasic','question':'8 x 7 =','answer':['56']}");
+        Run(2f);
+        Assert.Equal("E2", Pad.currentExercise.id);
+        Answer("56");
+        Run(5f);
+        Assert.Equal("E2", Pad.currentExercise.id);
+        Assert.Equal("8 x 7 =", Text(Shown() + "/Operation/Part 1"));
+    }
+
+    [Fact]
+    public void ACompleteQuestionWithAWordHoldingAnotherKindsMarkerIsLaidOutAsComplete()
+    {
+        ServeExercises("{'id':'E1','difficulty':'easy','mechanic':'MathChoice','question':'cp init ¿Cuántas frutas hay si hay 3 peras y 4 manzanas?','answer':['7']}");
+        Run(2f);
+        Assert.True(Commands.Find(Shown() + "/Problem").activeSelf);
+        Answer("7");
+        Assert.Equal("7", Text(Shown() + "/Answer"));
+        Assert.Equal(1, Pad.combo);
+    }
+
+    [Fact]
     public void AProportionIsDrawnWithAPictureForEachOfItsTwoNumbers()
     {
         Ask(e => e.id == "MAT-3-NUM-01-E03");

@@ -29,5 +29,14 @@ public abstract class PadTest : EngineTest
         return lesson.exercise;
     }
 
+    /// <summary>Serves the exercises given in the lessons' JSON form, as a lesson played without a server.</summary>
+    protected static void ServeExercises(string exercises)
+    {
+        var lesson = ScriptableObject.CreateInstance<Lesson>();
+        JsonUtility.FromJsonOverwrite("{\"exercise\":[" + exercises.Replace('\'', '"') + "]}", lesson);
+        PadManager.Instance.TestLesson = lesson;
+        PadManager.Instance.GetExercise();
+    }
+
     protected static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
 }
