@@ -39,8 +39,9 @@ public class CoordFeedback : MonoBehaviour
         if (item == null) {
             return;
         }
-        // Each call clears earlier feedback first; a coroutine still running from an earlier call
-        // keeps driving alpha.
+        // Each call clears earlier feedback first and stops a coroutine still running from an
+        // earlier call.
+        StopAllCoroutines();
         coordsList.ForEach(x => x.feedback.SetActive(false));
         group.alpha = 0;
         Coord coord = coordsList.Find(x => x.item == item);

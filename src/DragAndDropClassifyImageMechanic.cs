@@ -100,14 +100,15 @@ public class DragAndDropClassifyImageMechanic : DragAndDropMechanic
                 Sprite sprite = poolsList[j].spritesList.Find(s => s != null ? s.name == spriteName : false);
 
                 // The header sprites are looked up by the names in aux1 and aux2. Each one keeps
-                // the first pool match found, in any iteration.
+                // the first pool match found, in any iteration; the search goes on through the later
+                // pools until both are found.
                 if (leftSprite == null)
                     leftSprite = poolsList[j].spritesList.Find(s => s != null ? s.name == exercise.aux1 : false);
 
                 if (rightSprite == null)
                     rightSprite = poolsList[j].spritesList.Find(s => s != null ? s.name == exercise.aux2 : false);
 
-                if (sprite != null)
+                if (sprite != null && itemSprite == null && backgroundSprite == null)
                 {
                     if (background != string.Empty)
                     {
@@ -122,7 +123,8 @@ public class DragAndDropClassifyImageMechanic : DragAndDropMechanic
 
                     itemColor = poolsList[j].color;
 
-                    j = poolsList.Count;
+                    if (leftSprite != null && rightSprite != null)
+                        j = poolsList.Count;
                 }
             }
 
@@ -154,12 +156,13 @@ public class DragAndDropClassifyImageMechanic : DragAndDropMechanic
             return;
         }
 
-        // A missing header sprite requests the next exercise but does not return, so setup still
-        // goes on for this one.
+        // A missing header sprite requests the next exercise and ends this setup, as the checks
+        // above do.
         if (leftSprite == null || rightSprite == null)
         {
             Debug.LogWarning("No sprite found for containers EX#" + exercise.id);
             GetNextExercise();
+            return;
         }
         else
         {

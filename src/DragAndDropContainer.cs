@@ -71,6 +71,10 @@ public class DragAndDropContainer : MonoBehaviour
             if(i == 0 && !seats[i].Available)
             {
                 seats[i].draggable.ReturnToBase();
+                // With organize, leaving the seat has already moved the others down and freed the
+                // last seat.
+                if (organize)
+                    break;
                 seats[i].draggable = null;
             }
             else

@@ -143,9 +143,9 @@ public class DragAndDropDraggable : MonoBehaviour, IPointerUpHandler, IPointerDo
         switch (state)
         {
             case DraggableState.ENABLE: Idle(); break;
-            // Calls the state handler, not Unity's disable callback, although they share the name
-            // OnDisable.
-            case DraggableState.DISABLE: OnDisable(); break;
+            // The state handler has a name of its own, so Unity's OnDisable message does not reach
+            // it when the card is deactivated or destroyed.
+            case DraggableState.DISABLE: Disabled(); break;
             case DraggableState.DRAGGING: Dragging(); break;
             case DraggableState.HIGHLIGHTING: Highlighting(); break;
             case DraggableState.HINTING: Hinting(); break;
@@ -209,7 +209,7 @@ public class DragAndDropDraggable : MonoBehaviour, IPointerUpHandler, IPointerDo
     /// <summary>
     /// Disabled cards still follow their seat, so they settle into place when other cards leave.
     /// </summary>
-    private void OnDisable()
+    private void Disabled()
     {
         positionTarget = currentContainer.GetSeat(this);
         UpdateSmooth();
@@ -273,6 +273,10 @@ public class DragAndDropDraggable : MonoBehaviour, IPointerUpHandler, IPointerDo
     }
     public void OnPointerUp(PointerEventData data)
     {
+        // A disabled card ignores the release, as it ignores the press.
+        if (state == DraggableState.DISABLE)
+            return;
+
         state = DraggableState.ENABLE;
         // The drop is tested at the card's own eased position, not at the pointer, so a fast
         // release tests where the card has reached.
@@ -296,7 +300,7 @@ public class DragAndDropDraggable : MonoBehaviour, IPointerUpHandler, IPointerDo
         smoothCurrent = smoothness;
         smoothTarget = 0f;
         scaleTarget = Vector3.one;
-        // Runs on every release, including a drop back into the same container.
+        // Runs on every release of an enabled card, including a drop back into the same container.
         manager.SetAnswer();
     }
     public void OnPointerEnter(PointerEventData data)

@@ -97,8 +97,8 @@ namespace Host.Scenes
         }
 
         /// <summary>
-        /// The mechanic's pools of card sprites (its private CardsPool struct), each with its card colour. The headers' pool
-        /// comes first: the search for a card's sprite stops at the card's pool, and the headers are looked up on the way.
+        /// The mechanic's pools of card sprites (its private CardsPool struct), each with its card colour, the headers' pool
+        /// first.
         /// </summary>
         static IList Pools(Type mechanic, params (string name, Color color, string[] sprites)[] pools)
         {

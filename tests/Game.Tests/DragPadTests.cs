@@ -128,6 +128,31 @@ public class DragPadTests : PadTest
     }
 
     [Fact]
+    public void HeadersFoundInALaterPoolThanTheCardsAreShown()
+    {
+        ServeExercises("{'id':'E1','difficulty':'easy','mechanic':'DragAndDropClassifyImage','question':'Figuras de ángulos agudos y obtusos.','answer':['cuadrado','circulo','cubo','cono'],'aux1':'angulo_30','aux2':'angulo_150'},"
+            + "{'id':'E2','difficulty':'easy','mechanic':'MultipleChoice','question':'¿Cuántos lados tiene un triángulo?','answer':['3'],'lure':['4','5','6']}");
+        if (PadManager.Instance.currentExercise.id != "E1")
+            PadManager.Instance.GetExercise();
+        Run(0.5f);
+        Assert.Equal("E1", PadManager.Instance.currentExercise.id);
+        Assert.Equal("angulo_30", Commands.Find("Left Header").GetComponent<Image>().sprite.name);
+        Assert.Equal("angulo_150", Commands.Find("Right Header").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void AnExerciseWithoutItsHeadersIsSkippedAndLeavesTheNextAsItIs()
+    {
+        ServeExercises("{'id':'E1','difficulty':'easy','mechanic':'DragAndDropClassifyImage','question':'Sin encabezados.','answer':['cuadrado','circulo','cubo','cono'],'aux1':'nada','aux2':'nada'},"
+            + "{'id':'E2','difficulty':'easy','mechanic':'DragAndDropClassifyImage','question':'Figuras planas y cuerpos.','answer':['cuadrado','circulo','cubo','cono'],'aux1':'encabezado_2d','aux2':'encabezado_3d'}");
+        // Asks for the next exercise, as an answer would, so the one without headers comes up in either order.
+        PadManager.Instance.GetExercise();
+        Run(0.5f);
+        Assert.Equal("E2", PadManager.Instance.currentExercise.id);
+        Assert.Equal("Figuras planas y cuerpos.", Text("Question"));
+    }
+
+    [Fact]
     public void AnglesInSwappedGroupsAreWrongAndThenShownSorted()
     {
         Ask("MAT-4-GEO-01-E05");
