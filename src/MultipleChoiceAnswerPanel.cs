@@ -110,6 +110,11 @@ public class MultipleChoiceAnswerPanel : AnswerPanel
 				{
 					answer.NoInteractable();
 				}
+				else
+				{
+					// The chosen button keeps its look but takes no second press.
+					answer.NoEnable();
+				}
 			}
 
 			feedbackTime = ShowPositiveFeedback();

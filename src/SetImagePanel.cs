@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,7 +10,10 @@ public class SetImagePanel : MonoBehaviour
 
 	public void SetSprite ()
 	{
-		// float.Parse uses the current culture and throws on empty or non-numeric text.
-		SpritesManager.Instance.SetSprite (multiplier, input_name.text, float.Parse (input_count.text));
+		// Read in the current culture with no thousands separator, so a wrong separator is not misread;
+		// empty or non-numeric text leaves the picture as it is.
+		float count;
+		if (float.TryParse (input_count.text, NumberStyles.Float, CultureInfo.CurrentCulture, out count))
+			SpritesManager.Instance.SetSprite (multiplier, input_name.text, count);
 	}
 }

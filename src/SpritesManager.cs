@@ -34,9 +34,9 @@ public class SpritesManager : MonoBehaviour {
         // Example: count 7 with unity 2 and multiple set gives 3 copies, which uses positions[2].
         int multiplier = (int)Mathf.Floor(s.GetSpritesAmount(count));
 
-        // A multiplier of 0, when count is below unity, gives index -1 here, which throws.
+        // A multiplier of 0, when count is below unity, shows no copies.
         if (multiplier - 1 < positions.Count) {
-            image.SetPositions(multiplier, positions[multiplier - 1].list.ToArray());
+            image.SetPositions(multiplier, multiplier > 0 ? positions[multiplier - 1].list.ToArray() : new Vector2[0]);
         }
         else {
             Debug.LogWarning("Add more positions.");

@@ -65,6 +65,23 @@ public class FlexTestSceneTests : EngineTest
     }
 
     [Fact]
+    public void ACountThatIsNoNumberLeavesThePictureAsItIs()
+    {
+        Do("click Canvas/Top/Test");
+        Do("type Name Manzanas");
+        Do("type Count 3");
+        Do("click Set");
+        bool failed = false;
+        Application.LogCallback log = (text, trace, type) => failed |= type == LogType.Exception;
+        Application.logMessageReceived += log;
+        Do("type Count tres");
+        Do("click Set");
+        Application.logMessageReceived -= log;
+        Assert.False(failed);
+        Assert.Contains("Canvas/TestPanel/Grid/Picture  [image Manzana x3]", Commands.Execute("show"));
+    }
+
+    [Fact]
     public void TheVideoPlaysWithItsSliderPausesRewindsAndStopsHalfASecondBeforeItsEnd()
     {
         var player = Commands.Find("Canvas/HelpPanel/Video Player").GetComponent<VideoPlayer>();

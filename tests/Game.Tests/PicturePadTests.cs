@@ -47,6 +47,17 @@ public class PicturePadTests : PadTest
     }
 
     [Fact]
+    public void MultipleChoiceImageRightAnswerTakesNoSecondTap()
+    {
+        Exercise exercise = Serve("MultipleChoiceImage");
+        Commands.Execute("click " + Choice(exercise.answer[0]));
+        Assert.EndsWith("can't be pressed now", Commands.Execute("click " + Choice(exercise.answer[0])));
+        Run(0.5f);
+        Assert.Equal(1, PadManager.Instance.combo);
+        Assert.Equal(10, PadManager.Instance.bonus);
+    }
+
+    [Fact]
     public void MultipleChoiceImageWrongAnswerMarksThePickAndShowsTheRightAnswer()
     {
         Exercise exercise = Serve("MultipleChoiceImage");
