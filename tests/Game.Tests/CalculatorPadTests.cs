@@ -113,14 +113,16 @@ public class CalculatorPadTests : PadTest
         Assert.Equal(1, Pad.combo);
     }
 
-    [Fact]
-    public void TappingTheOnlyBlankOfAnOperationKeepsItsFocus()
+    [Theory]
+    [InlineData("MAT-3-NUM-01-E07", "225")]
+    [InlineData("MAT-3-NUM-01-E02", "83")]
+    public void TappingTheOnlyBlankOfAnOperationKeepsItsFocus(string id, string answer)
     {
-        Ask(e => e.id == "MAT-3-NUM-01-E07");
+        Ask(e => e.id == id);
         string blank = Shown() + "/Operation/Blank";
         Click(blank);
         Assert.True(Commands.Find(blank).GetComponent<Outline>().enabled);
-        Answer("225");
+        Answer(answer);
         Assert.Equal(1, Pad.combo);
     }
 

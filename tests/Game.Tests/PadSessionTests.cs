@@ -86,6 +86,18 @@ public class PadSessionTests : PadTest
     }
 
     [Fact]
+    public void TheCoinsLabelOfALeftPadTakesNoMoreCoins()
+    {
+        State(GameState.Lobby);
+        Text coins = Commands.Find("Pad/Lobby/Coins").GetComponent<Text>();
+        string shown = coins.text;
+        Engine.LoadScene("Game");
+        Run(0.1f);
+        ShopManager.Instance.ModifyCurrency(60);
+        Assert.Equal(shown, coins.text);
+    }
+
+    [Fact]
     public void TappingTheChestOpensItAndEachGemPickedIsWorthTenCoins()
     {
         Serve(e => e.mechanic == "MultipleChoice");
