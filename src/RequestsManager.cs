@@ -54,7 +54,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         form.AddField ("app_version", Application.version);
         form.AddField ("device", SystemInfo.deviceModel);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "student/in", form)) {
@@ -76,9 +76,9 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
+                response = www.downloadHandler.text;
                 try {
-                    ReadPlayerInfo (jsonBook);
+                    ReadPlayerInfo (response);
                 } catch (System.Exception e) {
                     online = false;
                     success = false;
@@ -97,10 +97,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             success = true;
             UserInfo tempUserInfo = new UserInfo ();
             tempUserInfo.kind = UserKind.STUDENT;
-            int id = loginResponse.student.id;
-            tempUserInfo.id = id;
-            int coins = loginResponse.student.coins;
-            tempUserInfo.coins = coins;
+            tempUserInfo.id = loginResponse.student.id;
+            tempUserInfo.coins = loginResponse.student.coins;
             if (loginResponse.student.user_name != null) {
                 tempUserInfo.user_name = loginResponse.student.user_name;
             }
@@ -201,7 +199,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         form.AddField ("app_version", Application.version);
         form.AddField ("device", SystemInfo.deviceModel);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "user/in", form)) {
@@ -222,9 +220,9 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
+                response = www.downloadHandler.text;
                 try {
-                    ReadTeacherInfo (jsonBook);
+                    ReadTeacherInfo (response);
                 } catch (System.Exception e) {
                     online = false;
                     success = false;
@@ -242,8 +240,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
 
         if (!string.IsNullOrEmpty (teacherServerResponse.status) && teacherServerResponse.status.Equals ("success")) {
             success = true;
-            int id = teacherServerResponse.user.id;
-            PlayerData.Instance.data.id = id;
+            PlayerData.Instance.data.id = teacherServerResponse.user.id;
             if (teacherServerResponse.user.full_name != null) {
                 PlayerData.Instance.data.name = teacherServerResponse.user.full_name;
             }
@@ -330,7 +327,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         WWWForm form = new WWWForm ();
         form.AddField ("group_code", group_code);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
         Debug.Log (hostname + "studentprogress/retrieveGroupLeaderboard");
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "studentprogress/retrieveGroupLeaderboard", form)) {
@@ -349,8 +346,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
-                ReadGroupLeaderboardInfo (jsonBook);
+                response = www.downloadHandler.text;
+                ReadGroupLeaderboardInfo (response);
             }
         }
         busy = false;
@@ -391,7 +388,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         form.AddField ("group_code", group_code);
         form.AddField ("app_game_id", app_game_id);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "studentprogress/retrieveGroupLeaderboardByContent", form)) {
@@ -410,8 +407,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
-                ReadGroupLeaderboardByContentInfo (jsonBook);
+                response = www.downloadHandler.text;
+                ReadGroupLeaderboardByContentInfo (response);
             }
         }
         busy = false;
@@ -439,7 +436,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         WWWForm form = new WWWForm ();
         form.AddField ("group_code", group_code);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "studentprogress/retrieveSchoolLeaderboard", form)) {
@@ -458,8 +455,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
-                ReadSchoolLeaderboardInfo (jsonBook);
+                response = www.downloadHandler.text;
+                ReadSchoolLeaderboardInfo (response);
             }
         }
         busy = false;
@@ -488,7 +485,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
         form.AddField ("group_code", group_code);
         form.AddField ("app_game_id", app_game_id);
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "studentprogress/retrieveSchoolLeaderboardByContent", form)) {
@@ -507,8 +504,8 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
-                ReadSchoolLeaderboardByContentInfo (jsonBook);
+                response = www.downloadHandler.text;
+                ReadSchoolLeaderboardByContentInfo (response);
             }
         }
         busy = false;
@@ -535,7 +532,7 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
     IEnumerator GetSettingsRequest () {
         WWWForm form = new WWWForm ();
 
-        string jsonBook = "";
+        string response = "";
         wrongPassword = false;
 
         using (UnityWebRequest www = UnityWebRequest.Post (hostname + "settings", form)) {
@@ -549,9 +546,9 @@ public class RequestsManager : MonoSingleton<RequestsManager> {
             } else {
                 online = true;
                 Debug.Log (www.downloadHandler.text);
-                jsonBook = www.downloadHandler.text;
+                response = www.downloadHandler.text;
                 try {
-                    ReadSettingsInfo (jsonBook);
+                    ReadSettingsInfo (response);
                 } catch (System.Exception e) {
                     online = false;
                     success = false;
