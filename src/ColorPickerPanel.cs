@@ -100,21 +100,21 @@ public class ColorPickerPanel : PanelBase
 	{
 		satLightButtonsRoot.DestroyChildren();
 
-		// s holds valueMax, the brightness shared by every button in the saturation row.
-		float s = feature.valueMax;
+		// rowValue holds valueMax, the brightness shared by every button in the saturation row.
+		float rowValue = feature.valueMax;
 		// With zero steps these divide by zero, but both loops then create no buttons.
-		float s2 = ( feature.saturationMax - feature.saturationMin ) / feature.saturationValueSteps;
-		float v2 = ( feature.valueMax - feature.valueMin ) / feature.saturationValueSteps;
+		float saturationStep = ( feature.saturationMax - feature.saturationMin ) / feature.saturationValueSteps;
+		float valueStep = ( feature.valueMax - feature.valueMin ) / feature.saturationValueSteps;
 
 		// Saturation row
-		for ( int v = 0; v < feature.saturationValueSteps; v++ )
+		for ( int i = 0; i < feature.saturationValueSteps; i++ )
 		{
 			// Stops one step short of saturationMax, e.g. 0.2–1 in 4 steps gives 0.2, 0.35, 0.5,
 			// 0.65. The full colour is left to the hue button.
-			float sat = Mathf.Lerp( feature.saturationMin, feature.saturationMax - s2, v / ( float )feature.saturationValueSteps );
+			float sat = Mathf.Lerp( feature.saturationMin, feature.saturationMax - saturationStep, i / ( float )feature.saturationValueSteps );
 			sat = Mathf.Clamp01( sat );
 
-			Color color = new HSVColor( hsvColor.h, sat, s ).ToColor();
+			Color color = new HSVColor( hsvColor.h, sat, rowValue ).ToColor();
 			var colorButton = GetButton( $"Button ({sat})", color, () => SetSaturation( sat ) );
 
 			colorButton.transform.SetParent( satLightButtonsRoot, false );
@@ -125,7 +125,7 @@ public class ColorPickerPanel : PanelBase
 		{
 			// Starts one step below valueMax for the same reason, so the full-value,
 			// full-saturation colour isn't repeated.
-			float val = Mathf.Lerp(feature.valueMax - v2, feature.valueMin, i / ( float )feature.saturationValueSteps );
+			float val = Mathf.Lerp(feature.valueMax - valueStep, feature.valueMin, i / ( float )feature.saturationValueSteps );
 			float sat = feature.saturationMax;
 
 			val = Mathf.Clamp01( val );
