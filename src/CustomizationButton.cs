@@ -84,12 +84,12 @@ public class CustomizationButton : MonoBehaviour
 		boughtObject.SetActive(value: false);
 		lockedObject.SetActive(value: false);
 		// Every other button in the scene is unequipped, so only one item shows as worn.
-		CustomizationButton[] array = Object.FindObjectsOfType<CustomizationButton>();
-		for (int i = 0; i < array.Length; i++)
+		CustomizationButton[] buttons = Object.FindObjectsOfType<CustomizationButton>();
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			if (this != array[i])
+			if (this != buttons[i])
 			{
-				array[i].UnEquip();
+				buttons[i].UnEquip();
 			}
 		}
 	}
@@ -112,7 +112,7 @@ public class CustomizationButton : MonoBehaviour
 	public void UnHighlight()
 	{
 		// Unity's bool check skips a missing or destroyed highlight object.
-		if ((bool)hightlightObject)
+		if (hightlightObject)
 		{
 			hightlightObject.SetActive(value: false);
 		}
