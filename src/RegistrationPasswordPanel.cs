@@ -63,12 +63,12 @@ public class RegistrationPasswordPanel : PanelBase
     /// </summary>
     public void SetPass(Image img)
     {
-        bool loser = false;
+        bool slotFilled = false;
         int i = 0;
         int j = 0;
         int order = -1;
         // Once a slot is filled the flag ends the loop, so a tap fills at most one slot.
-        while (i < passField.Length && loser == false)
+        while (i < passField.Length && slotFilled == false)
         {
             if (passField[i].available)
             {
@@ -79,7 +79,7 @@ public class RegistrationPasswordPanel : PanelBase
                        passField[i].image.sprite = img.sprite;
                        passField[i].value = d.value;
                        passField[i].available = false;
-                       loser = true;
+                       slotFilled = true;
 
                         order = j;
                     }
