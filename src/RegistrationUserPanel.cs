@@ -34,8 +34,7 @@ public class RegistrationUserPanel : PanelBase
         continueButton.interactable = false;
         usernameInputField.text = "";
 
-        UserInfo ui = new UserInfo();
-        PlayerData.Instance.data = ui;
+        PlayerData.Instance.data = new UserInfo();
 
     }
 
