@@ -120,7 +120,7 @@ public class MathChoicePanel : CalculatorPanel
                 type = "basic";
                 // Separators for splitting the question and the answer into tokens.
                 // RemoveEmptyEntries drops the empty pieces that arise from adjacent separators.
-                char[] rx = new char[4] { ' ', '.', '/', '=' };
+                char[] delimiterChars = new char[4] { ' ', '.', '/', '=' };
 
                 // Within each kind, "init" is tested before "middle" and "last", so a question
                 // containing several of these takes the first.
@@ -150,11 +150,11 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[0].GetComponent<RectTransform>().offsetMax = new Vector2(-20, -20);
                     blanks[0].GetComponent<RectTransform>().localPosition = blanks[0].GetComponent<RectTransform>().localPosition - new Vector3(0, 0, 0);
 
-                    string s4 = exercise.question.Replace("bs", "").Replace("init", "");
+                    string question = exercise.question.Replace("bs", "").Replace("init", "");
                     // Slot 0 holds the blank, so the question tokens fill Basicpart from 1 onward.
                     // There must be no more tokens than Basicpart has slots beyond the first.
                     int i = 1;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         Basicpart[i].text = split;
                         i++;
@@ -181,9 +181,9 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[0].GetComponent<RectTransform>().offsetMin = new Vector2(20, 20);
                     blanks[0].GetComponent<RectTransform>().offsetMax = new Vector2(-20, -20);
 
-                    string s4 = exercise.question.Replace("bs", "").Replace("middle", "");
+                    string question = exercise.question.Replace("bs", "").Replace("middle", "");
                     int i = 0;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         // Slot 2 is taken by the blank, so the token that would land there is
                         // moved to slot 3 and the rest follow.
@@ -218,9 +218,9 @@ public class MathChoicePanel : CalculatorPanel
                     // Moves the final blank 30 units to the right of the copied label position.
                     blanks[0].GetComponent<RectTransform>().localPosition = blanks[0].GetComponent<RectTransform>().localPosition + new Vector3(30, 0, 0);
 
-                    string s4 = exercise.question.Replace("bs", "").Replace("last", "");
+                    string question = exercise.question.Replace("bs", "").Replace("last", "");
                     int i = 0;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         Basicpart[i].text = split;
                         i++;
@@ -238,7 +238,7 @@ public class MathChoicePanel : CalculatorPanel
                 digitPos = new PoolManaged[exercise.answer[0].Length];
                 digits = new PoolManaged[exercise.answer[0].Length];
 
-                foreach (string split in cipher.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                foreach (string split in cipher.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     for (int j = 0; j < split.Length; j++)
                     {
@@ -271,7 +271,7 @@ public class MathChoicePanel : CalculatorPanel
 
 
                 type = "fraction";
-                char[] rx = new char[4] { ' ', '.', '/', '=' };
+                char[] delimiterChars = new char[4] { ' ', '.', '/', '=' };
 
                 // In fraction layouts each position uses two labels, numerator and denominator.
                 // Both are emptied and covered by blanks[0] and blanks[1].
@@ -313,10 +313,10 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[1].GetComponent<RectTransform>().offsetMin = new Vector2(20, 0);
                     blanks[1].GetComponent<RectTransform>().offsetMax = new Vector2(-20, 0);
 
-                    string s4 = exercise.question.Replace("fr", "").Replace("init", "");
+                    string question = exercise.question.Replace("fr", "").Replace("init", "");
                     // Slots 0 and 1 hold the two blanks, so the question tokens start at slot 2.
                     int i = 2;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         Fraqpart[i].text = split;
                         i++;
@@ -356,9 +356,9 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[1].GetComponent<RectTransform>().offsetMin = new Vector2(20, 0);
                     blanks[1].GetComponent<RectTransform>().offsetMax = new Vector2(-20, 0);
 
-                    string s4 = exercise.question.Replace("fr", "").Replace("middle", "");
+                    string question = exercise.question.Replace("fr", "").Replace("middle", "");
                     int i = 0;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         // Slots 3 and 4 are the blank numerator and denominator, so tokens
                         // continue from slot 5 after the first three.
@@ -404,9 +404,9 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[1].GetComponent<RectTransform>().offsetMin = new Vector2(20, 0);
                     blanks[1].GetComponent<RectTransform>().offsetMax = new Vector2(-20, 0);
 
-                    string s4 = exercise.question.Replace("fr", "").Replace("last", "");
+                    string question = exercise.question.Replace("fr", "").Replace("last", "");
                     int i = 0;
-                    foreach (string split in s4.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string split in question.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                     {
                         Fraqpart[i].text = split;
                         i++;
@@ -423,7 +423,7 @@ public class MathChoicePanel : CalculatorPanel
                 digitPos = new PoolManaged[exercise.answer[0].Length - 1];
                 digits = new PoolManaged[exercise.answer[0].Length - 1];
 
-                foreach (string split in cipher.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                foreach (string split in cipher.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     for (int j = 0; j < split.Length; j++)
                     {
@@ -468,7 +468,7 @@ public class MathChoicePanel : CalculatorPanel
                 }
 
                 type = "proportion";
-                char[] rx = new char[4] { ' ', '.', '/', '=' };
+                char[] delimiterChars = new char[4] { ' ', '.', '/', '=' };
 
                 // Only the "init" layout is built for proportions. blanks is used below regardless
                 // of which marker was found.
@@ -510,11 +510,11 @@ public class MathChoicePanel : CalculatorPanel
 
                     // Markers are stripped and the remaining text is shown whole in Proppart[0],
                     // without splitting into tokens.
-                    string s4 = exercise.question;
-                    s4 = s4.Replace("pr", "");
-                    s4 = s4.Replace("init", "");
-                    s4 = s4.Replace("last", "");
-                    Proppart[0].text = s4;
+                    string question = exercise.question;
+                    question = question.Replace("pr", "");
+                    question = question.Replace("init", "");
+                    question = question.Replace("last", "");
+                    Proppart[0].text = question;
                 }
 
 
@@ -527,7 +527,7 @@ public class MathChoicePanel : CalculatorPanel
                 digits = new PoolManaged[exercise.answer[0].Length - 1];
 
 
-                foreach (string split in cipher.Split(rx, System.StringSplitOptions.RemoveEmptyEntries))
+                foreach (string split in cipher.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     for (int j = 0; j < split.Length; j++)
                     {
@@ -558,29 +558,29 @@ public class MathChoicePanel : CalculatorPanel
                 }
 
 
-                int a;
-                int b;
+                int firstCount;
+                int secondCount;
 
                 // The two answer numbers also set how many pictures are drawn. TryParse leaves 0
                 // on failure, so a non-numeric token draws no pictures.
-                int.TryParse(cipher1, out a);
-                int.TryParse(cipher2, out b);
+                int.TryParse(cipher1, out firstCount);
+                int.TryParse(cipher2, out secondCount);
 
-                for (int i = 0; i < a; i++)
+                for (int i = 0; i < firstCount; i++)
                 {
                     // Pictures for the first number fan out to the left and rise 20 units each, so
                     // the third one sits at (-200, 40). Pictures for the second number fan out to
                     // the right in the same way.
-                    var g = PoolManager.SpawnAt(image, new Vector3(0 + (i * -100), i * 20, 0), new Quaternion(0, 0, 0, 0), Proppart[4].transform, gameObject);
-                    g.GetComponent<Image>().sprite = img1;
-                    g.transform.localScale = new Vector3(1, 1, 1);
+                    var picture = PoolManager.SpawnAt(image, new Vector3(0 + (i * -100), i * 20, 0), new Quaternion(0, 0, 0, 0), Proppart[4].transform, gameObject);
+                    picture.GetComponent<Image>().sprite = img1;
+                    picture.transform.localScale = new Vector3(1, 1, 1);
                 }
 
-                for (int i = 0; i < b; i++)
+                for (int i = 0; i < secondCount; i++)
                 {
-                    var h = PoolManager.SpawnAt(image, new Vector3(0 + (i * 100), i * 20, 0), new Quaternion(0, 0, 0, 0), Proppart[5].transform, gameObject);
-                    h.GetComponent<Image>().sprite = img2;
-                    h.transform.localScale = new Vector3(1, 1, 1);
+                    var picture = PoolManager.SpawnAt(image, new Vector3(0 + (i * 100), i * 20, 0), new Quaternion(0, 0, 0, 0), Proppart[5].transform, gameObject);
+                    picture.GetComponent<Image>().sprite = img2;
+                    picture.transform.localScale = new Vector3(1, 1, 1);
                 }
             }
             //complete
@@ -620,11 +620,11 @@ public class MathChoicePanel : CalculatorPanel
                     blanks[0].GetComponent<RectTransform>().offsetMax = new Vector2(-40, -80);
                     blanks[0].GetComponent<RectTransform>().localPosition = blanks[0].GetComponent<RectTransform>().localPosition + new Vector3(0, 0, 0);
 
-                    string s4 = exercise.question;
-                    s4 = s4.Replace("cp", "");
-                    s4 = s4.Replace("init", "");
-                    s4 = s4.Replace("last", "");
-                    Compart[0].text = s4;
+                    string question = exercise.question;
+                    question = question.Replace("cp", "");
+                    question = question.Replace("init", "");
+                    question = question.Replace("last", "");
+                    Compart[0].text = question;
                 }
 
                 {
