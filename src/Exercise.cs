@@ -82,20 +82,20 @@ public class Exercise
         if (info.ContainsKey("answer") && info["answer"] != null)
         {
             // The answer list must arrive as a List<object> of strings, or this cast throws.
-            List<object> a = (List<object>)info["answer"];
-            int len = a.Count;
+            List<object> answers = (List<object>)info["answer"];
+            int len = answers.Count;
             answer = new List<string>();
             for (int i = 0; i < len; i++)
-                answer.Add((string)a[i]);
+                answer.Add((string)answers[i]);
         }
 
         if (info.ContainsKey("lure") && info["lure"] != null)
         {
-            List<object> l = (List<object>)info["lure"];
-            int len = l.Count;
+            List<object> lures = (List<object>)info["lure"];
+            int len = lures.Count;
             lure = new List<string>();
             for (int i = 0; i < len; i++)
-                lure.Add((string)l[i]);
+                lure.Add((string)lures[i]);
         }
     }
 
