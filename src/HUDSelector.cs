@@ -49,18 +49,18 @@ public class HUDSelector : MonoSingleton<HUDSelector>
         }
         else
         {
-            GameObject obj = null;
+            GameObject prefab = null;
             // When several prefabs share a mechanic, the last one in the array wins.
             foreach (var p in padPrefabs)
                 if (p.mechanic == mode)
-                    obj = p.gameObject;
-            if (obj == null)
+                    prefab = p.gameObject;
+            if (prefab == null)
             {
                 Debug.Log("Pad no found");
                 return;
             }
 
-            panel = Instantiate(obj, Vector3.zero, Quaternion.identity, root).GetComponent<AnswerPanel>();
+            panel = Instantiate(prefab, Vector3.zero, Quaternion.identity, root).GetComponent<AnswerPanel>();
             padClones.Add(panel);
             // Subscribers are looked up again so the new panel is wired to the PadManager.
             if (PadManager.Instance)

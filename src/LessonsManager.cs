@@ -26,10 +26,10 @@ public class LessonsManager : MonoBehaviour
 
             if (instance == null)
             {
-                LessonsManager i = Resources.Load<LessonsManager>("Lessons Manager");
-                if (i != null)
+                LessonsManager prefab = Resources.Load<LessonsManager>("Lessons Manager");
+                if (prefab != null)
                 {
-                    instance = Instantiate(i.gameObject).GetComponent<LessonsManager>();
+                    instance = Instantiate(prefab.gameObject).GetComponent<LessonsManager>();
                     instance.name = "Lessons Manager";
                 }
                 else Debug.LogError("Prefab not Found in Assets/Resourses");
