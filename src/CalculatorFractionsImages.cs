@@ -172,13 +172,13 @@ public class CalculatorFractionsImages : CalculatorPanel {
 			// Rebuilt on every setup so words from the last question do not pile up.
 			tempSentence = "";
 			char[] del = {' ','/'};
-			string tempans = exercise.question.Replace("/", " ");
+			string question = exercise.question.Replace("/", " ");
 			string image = "";
 
 			int y = 0;
 			// The first token of the question only switches on the image; the rest is gathered in
 			// tempSentence.
-			foreach (string w in tempans.Split(del,System.StringSplitOptions.RemoveEmptyEntries)) {
+			foreach (string w in question.Split(del,System.StringSplitOptions.RemoveEmptyEntries)) {
 
 				if (y == 0) {
 					squareContainer.SetActive (true);

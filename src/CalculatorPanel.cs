@@ -146,9 +146,9 @@ public class CalculatorPanel : AnswerPanel
         if (selectedBlank.GetComponent<BlankSpace>().answer.Length > 0)
         {
             selectedBlank.transform.GetChild(selectedBlank.GetComponent<BlankSpace>().answer.Length - 1).transform.GetChild(0).GetComponent<PoolManaged>().Despawn();
-            string temp4 = selectedBlank.GetComponent<BlankSpace>().answer;
-            temp4 = temp4.Substring(0, temp4.Length - 1);
-            selectedBlank.GetComponent<BlankSpace>().answer = temp4;
+            string typed = selectedBlank.GetComponent<BlankSpace>().answer;
+            typed = typed.Substring(0, typed.Length - 1);
+            selectedBlank.GetComponent<BlankSpace>().answer = typed;
             currentDigit--;
         }
     }
