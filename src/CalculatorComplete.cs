@@ -84,8 +84,7 @@ public class CalculatorComplete : CalculatorPanel
             blanks[0].GetComponent<RectTransform>().localPosition = blanks[0].GetComponent<RectTransform>().localPosition;
             // The image stays hidden while the blank is moved and is shown once it is in place.
             blanks[0].gameObject.GetComponent<Image>().enabled = true;
-            string auxQ = StringValidation.ParseSentence(exercise.question);
-            Compart[0].gameObject.GetComponent<Text>().text = auxQ;
+            Compart[0].gameObject.GetComponent<Text>().text = StringValidation.ParseSentence(exercise.question);
             // Sized from the unaltered answer, which Replace leaves at the same length as aux.
             digitPos = new PoolManaged[exercise.answer[0].Length];
             for (int i = 0; i < aux.Length; i++)

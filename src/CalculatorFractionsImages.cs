@@ -208,9 +208,7 @@ public class CalculatorFractionsImages : CalculatorPanel {
 
 
 
-            string checkSent = StringValidation.ParseSentence(exercise.question);
-
-            textSentence.text = checkSent;
+            textSentence.text = StringValidation.ParseSentence(exercise.question);
 
 
 		}

@@ -267,8 +267,7 @@ public class DragAndDropDraggable : MonoBehaviour, IPointerUpHandler, IPointerDo
             scaleTarget = scaleOnDragging;
             // Moving the card to the last sibling draws it above the other cards while it is
             // dragged.
-            int last = transform.parent.childCount;
-            transform.SetSiblingIndex(last - 1);
+            transform.SetSiblingIndex(transform.parent.childCount - 1);
         }
     }
     public void OnPointerUp(PointerEventData data)

@@ -84,9 +84,8 @@ public class FindObjectMechanic : AnswerPanel
                 GetNextExercise();
                 return;
             }
-            string sentence = StringValidation
+            sentenceLabel.text = StringValidation
                             .HighlightSentence(exercise.question, exercise.aux3);
-            sentenceLabel.text = sentence;
             SetUpHint(this.exercise.aux2);
             selectButton.interactable = false;
             currentTemplate.BlockItems();

@@ -87,8 +87,7 @@ public class MultipleChoiceAnswerPanel : AnswerPanel
 
 		if (exercise != null)
 		{
-			string text = StringValidation.ParseSentence(exercise.question);
-			sentence.text = text;
+			sentence.text = StringValidation.ParseSentence(exercise.question);
 
 			string[] answers = exercise.GetAnswers(1, this.answers.Length - 1, true);
 

@@ -17,8 +17,7 @@ public class MultipleChoiceImageMechanic : MultipleChoiceAnswerPanel
 
 		if (exercise != null)
 		{
-			string text = StringValidation.ParseSentence(exercise.question);
-			sentence.text = text;
+			sentence.text = StringValidation.ParseSentence(exercise.question);
 
 			// The returned array needs at least answers.Length entries, or the loop throws.
 			string[] answers = exercise.GetAnswers(1, this.answers.Length - 1, true);
