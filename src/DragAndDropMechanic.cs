@@ -47,15 +47,14 @@ public class DragAndDropMechanic : AnswerPanel
     private bool Contains(DragAndDropContainer c, Vector2 position) {
         // The size is scaled by this panel's lossyScale, not by the container's own.
         Vector2 size = Vector2.Scale(c.Rect.size, transform.lossyScale);
-        // Despite the name, this holds the full width; the 0.5 factor below gives the half-extent.
-        float widthO2 = size.x;
-        float heightO2 = size.y;
+        float width = size.x;
+        float height = size.y;
 
         return
-            position.x < c.transform.position.x + 0.5f * widthO2 &&
-            position.x > c.transform.position.x - 0.5f * widthO2 &&
-            position.y < c.transform.position.y + 0.5f * heightO2 &&
-            position.y > c.transform.position.y - 0.5f * heightO2;
+            position.x < c.transform.position.x + 0.5f * width &&
+            position.x > c.transform.position.x - 0.5f * width &&
+            position.y < c.transform.position.y + 0.5f * height &&
+            position.y > c.transform.position.y - 0.5f * height;
     }
     /// <summary>
     /// Fisher–Yates shuffle: each position from the end swaps with a random index at or below it,
