@@ -124,9 +124,9 @@ public class LessonLeaderboardPanel : Panel
     /// <summary>
     /// The argument is stored as the school flag: true selects the school boards.
     /// </summary>
-    public void ShowSchool(bool showGroup)
+    public void ShowSchool(bool showSchool)
     {
-        _showSchool = showGroup;
+        _showSchool = showSchool;
         TabChanged();
     }
 
