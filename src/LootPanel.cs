@@ -126,8 +126,7 @@ public class LootPanel : PanelBase
 
             lootData[i].startPos = chest.lootSpawnPoint.TransformPoint(new Vector3(UnityEngine.Random.Range(-0.25f, 0.25f), -0.25f, UnityEngine.Random.Range(-0.125f, 0.125f)));
             // Viewport depth 0.75 places the gem 0.75 units in front of the loot camera.
-            Vector3 endPos = lootCamera.ViewportToWorldPoint(new Vector3(randomX, randomY, 0.75f));
-            lootData[i].endPos = endPos;
+            lootData[i].endPos = lootCamera.ViewportToWorldPoint(new Vector3(randomX, randomY, 0.75f));
             lootData[i].startRotation = Random.rotation;
             lootData[i].rotation = Random.onUnitSphere;
             // Each gem starts up to one second late and takes exactly one second to arrive.
@@ -221,7 +220,7 @@ public class LootPanel : PanelBase
         }
 
         yield return new WaitForSeconds(0.125f);
-        float remainremainiingLoot = count;
+        float remainingLoot = count;
         int loot = 0;
         // Gems appear only if the chest opened with time left; when time ran out, no gems spawn
         // and the bonus is zero.
@@ -231,7 +230,7 @@ public class LootPanel : PanelBase
             StartCoroutine(SpawnLootCoroutine(lootData));
             lootPrice.gameObject.SetActive(true);
             lootPrice.text = loot.ToString();
-            while (remainingTime > 0 && remainremainiingLoot > 0)
+            while (remainingTime > 0 && remainingLoot > 0)
             {
                 if (Input.GetMouseButtonDown(0))
                 {
@@ -245,7 +244,7 @@ public class LootPanel : PanelBase
                         {
                             hit.collider.GetComponent<Gem>().GetPickedUp();
                             PoolManager.SpawnAt(pickupFXPrefab, hit.point, Quaternion.identity, null, gameObject);
-                            remainremainiingLoot--;
+                            remainingLoot--;
                             loot += GEM_VALUE;
                             lootPrice.text = loot.ToString();
                         }
