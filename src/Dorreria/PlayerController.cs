@@ -63,8 +63,8 @@ namespace Dorreria {
     bool avatarDataSet;
 
     void Awake() {
-      GameObject a = (GameObject)Instantiate(avatarPrefab);
-      avatar = a.GetComponentInChildren<DorreriaAvatar>();
+      GameObject avatarObject = Instantiate(avatarPrefab);
+      avatar = avatarObject.GetComponentInChildren<DorreriaAvatar>();
       avatar.CachedTransform.SetParent(transform, false);
       avatar.transform.localScale = Vector3.one * 10f;
       cachedFSM.AddState("Idle", new PlayerStateIdle(this));
@@ -319,7 +319,7 @@ namespace Dorreria {
       }
 
       if (GameManager.Instance && GameStarter.Instance) {
-        Lesson lesson = (Lesson)LessonsManager.GetLesson(key);
+        Lesson lesson = LessonsManager.GetLesson(key);
         Debug.Log("Found: " + lesson + ", key: " + (lesson != null ? lesson.key : "--"));
         GameManager.Instance.lesson = lesson;
         battery = GameManager.Instance.GetBattery(difficultyLevel);
