@@ -59,7 +59,7 @@ public class PlayerStateHangout : StateBaseGeneric<PlayerController>
         danceCoroutine = DanceCoroutine();
         // walkCoroutine holds an idle routine here. The dance starts it, so the first phase after
         // dancing is an idle of 1 to 4 seconds.
-        walkCoroutine = IdleCoroutine((int)Random.Range(1, 5));
+        walkCoroutine = IdleCoroutine(Random.Range(1, 5));
 
         // Unparent first so the position set next is in world space.
         owner.CachedTransform.SetParent(null);
@@ -163,7 +163,7 @@ public class PlayerStateHangout : StateBaseGeneric<PlayerController>
         acceleration.targetValue = 1;
         yield return new WaitForSeconds(duration);
         // Walk and idle keep starting each other, walking 5 to 9 seconds and idling 1 to 4.
-        idleCoroutine = IdleCoroutine((int)UnityEngine.Random.Range(1, 5));
+        idleCoroutine = IdleCoroutine(UnityEngine.Random.Range(1, 5));
         owner.StartCoroutine(idleCoroutine);
     }
     private IEnumerator IdleCoroutine(float duration)
@@ -171,7 +171,7 @@ public class PlayerStateHangout : StateBaseGeneric<PlayerController>
         owner.GetAvatar().CachedAnimation.CrossFade("Idle", 0.5f);
         acceleration.targetValue = 0;
         yield return new WaitForSeconds(duration);
-        walkCoroutine = WalkCoroutine((int)UnityEngine.Random.Range(5, 10));
+        walkCoroutine = WalkCoroutine(UnityEngine.Random.Range(5, 10));
         owner.StartCoroutine(walkCoroutine);
     }
 }
