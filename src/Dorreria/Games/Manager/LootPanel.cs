@@ -105,12 +105,12 @@ namespace Dorreria.Games.Manager
           // Uses scaled Time.time, so the 15 s timer stops while timeScale is 0. For example, at 6
           // s the fill is 1 - 6/15 = 0.6.
           float initialTime = Time.time;
-          float f = Time.time - initialTime;
-          while (f < 15f)
+          float elapsed = Time.time - initialTime;
+          while (elapsed < 15f)
           {
             yield return null;
-            f = Time.time - initialTime;
-            fillImage.fillAmount = 1f - f / 15f;
+            elapsed = Time.time - initialTime;
+            fillImage.fillAmount = 1f - elapsed / 15f;
           }
           timer.SetActive(false);
           button.SetActive(true);
