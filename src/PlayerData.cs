@@ -78,16 +78,16 @@ public class PlayerData : MonoSingleton<PlayerData> {
 
     public string RandomIP()
     {
-        string _temp = "";
+        string ip = "";
         for (int i = 0; i < 4; i++)
         {
-            _temp += Random.Range(0, 128).ToString();
+            ip += Random.Range(0, 128).ToString();
             if(i < 3)
             {
-                _temp += ".";
+                ip += ".";
             }
         }
-        return _temp;
+        return ip;
     }
 
     public UserInfo RandomUserInfo(UserKind kind)
