@@ -70,7 +70,7 @@ public class FileBrowserPanel : PopupPanel
 
 	void AddFileButton(string fileName)
 	{
-		GameObject buttonObject = Instantiate(fileButtonPrefab) as GameObject;
+		GameObject buttonObject = Instantiate(fileButtonPrefab);
 		buttonObject.GetComponentInChildren<Text>().text = fileName;
 		buttonObject.transform.SetParent(contentRoot);
 		buttonObject.transform.localScale = Vector3.one;

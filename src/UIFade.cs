@@ -139,8 +139,8 @@ public class UIFade : MonoBehaviour
         // later UIFade instances reuse it.
         if (GameObject.FindGameObjectsWithTag(loader.tag).Length < 1)
         {
-            instance = GameObject.Instantiate(loader);
-            DontDestroyOnLoad(instance);
+            loaderInstance = GameObject.Instantiate(loader);
+            DontDestroyOnLoad(loaderInstance);
         }
 	}
 
@@ -400,7 +400,7 @@ public class UIFade : MonoBehaviour
     /// <summary>
     /// This field is static, so one loader copy is shared by every UIFade.
     /// </summary>
-    private static UnityEngine.Object instance;
+    private static UnityEngine.Object loaderInstance;
 
     public bool hasLoader = false;
 }
